@@ -1,0 +1,6 @@
+using System.Windows.Forms;
+using FI_PlugIn;
+
+namespace PRINODOR
+{
+}
