@@ -5,6 +5,8 @@ using System.Windows.Forms;
 
 namespace CodeProject.Win32
 {
+    public delegate void MessageEventHandler(object sender, ref Message m, ref bool Handled);
+
     public class NativeWindowWithEvent : NativeWindow
     {
         public event MessageEventHandler ProcessMessage;
