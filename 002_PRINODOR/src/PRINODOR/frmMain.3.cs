@@ -413,7 +413,7 @@ namespace PRINODOR {
 
                 // A Full scan empties the database before scanning, so every file found is added
                 // again.
-                if (SM == cFileSystem.ScanModes.Full) {
+                if (SM == cFileSystem.ScanModes.smComplete) {
                     fs.ClearDB(this.Con, ClearPlaylists);
                 } else { // Incremental
                     if (ClearPlaylists) fs.ClearPlaylists(this.Con);

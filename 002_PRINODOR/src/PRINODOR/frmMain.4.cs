@@ -156,7 +156,7 @@ namespace PRINODOR
             Settings.CustomProperties["G15_LCD_SCROLL_TEXTS", true, false.ToString()].Value = this.mnuLCD_SCROLL_TEXTS.Checked.ToString();
             Settings.CustomProperties["G15_LCD_TOPMOST", true, true.ToString()].Value = this.mnuLCD_TopMost.Checked.ToString();
 
-            Settings.CustomProperties["ESTIMATE_FILES_BEFORE_SCANNING", true, true.ToString()].Value = estimateFilesBeforeScanningToolStripMenuItem.Checked.ToString();
+            Settings.CustomProperties["ESTIMATE_FILES_BEFORE_SCANNING", true, false.ToString()].Value = estimateFilesBeforeScanningToolStripMenuItem.Checked.ToString();
 
             // VU METER
             Settings.CustomProperties["VuMeter_VuPeakDelay", true, "1000"].Value = FMODDisplay.VuPeakDelay.ToString();
@@ -892,7 +892,7 @@ namespace PRINODOR
                 #region "Hide"
                 // The buttons and the menu are disabled during the scan. The scan pumps messages
                 // through DoEvents, so they could otherwise be used while it runs.
-                foreach (Control c in this.dispPanel.Controls)
+                foreach (Control c in this.cmdPanel.Controls)
                 {
                     if (c is Button)
                     {
@@ -909,7 +909,7 @@ namespace PRINODOR
                 this.ScanFolders(ScanMode, ClearPlaylists);
 
                 #region "Unhide"
-                foreach (Control c in this.dispPanel.Controls)
+                foreach (Control c in this.cmdPanel.Controls)
                 {
                     if (c is Button)
                     {

@@ -1031,7 +1031,7 @@ namespace PRINODOR
         private void mnuAlwaysTrackPlaying_Click(object sender, System.EventArgs e)
         {
             this.mnuAlwaysTrackPlaying.Checked = !mnuAlwaysTrackPlaying.Checked;
-            this.Settings.CustomProperties["AlwaysTrackPlaying", true, false.ToString()].Value = this.mnuAlwaysTrackPlaying.Checked.ToString();
+            this.Settings.CustomProperties["AlwaysTrackPlaying", true, true.ToString()].Value = this.mnuAlwaysTrackPlaying.Checked.ToString();
         }
 
 

@@ -31,7 +31,7 @@ namespace PRINODOR
 						break;
 					case "hknexttrack":
 						if (cmdNext.Enabled)
-							EndOfTrack(false);
+							EndOfTrack(false, true);
 						break;
 					case "hknextlist":
 						NextList();

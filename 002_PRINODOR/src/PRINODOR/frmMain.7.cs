@@ -364,6 +364,7 @@ namespace PRINODOR
 
         private void PosPanel_SizeChanged(object sender, EventArgs e)
         {
+            if (!BW.IsBusy) CheckAndUpdateWaveForm();
         }
 
         private void CheckAndUpdateWaveForm()

@@ -28,7 +28,7 @@ namespace PRINODOR
                     lstPartyMode.Items[i].SubItems[7].Text = deta.Hours.ToString("00") + ":" + deta.Minutes.ToString("00") + ":" + deta.Seconds.ToString("00");
 
                     s = s.Add(songLength);
-                    if ((this._FadeMode == cFMODDisplayWaveForm.enCrossFade.SilenceFadeOutIn) || this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
+                    if (this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
                     {
                         s = s.Subtract(new TimeSpan(0, 0, GetFadeTime(true)));
                     }
@@ -40,7 +40,7 @@ namespace PRINODOR
                     TimeSpan pos = GetSongPos();
 
                     s = System.DateTime.Now.Add(len - pos);
-                    if ((this._FadeMode == cFMODDisplayWaveForm.enCrossFade.SilenceFadeOutIn) || this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
+                    if (this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
                     {
                         s = s.Subtract(new TimeSpan(0, 0, GetFadeTime(true)));
                     }
@@ -170,7 +170,7 @@ namespace PRINODOR
 
         private void DragDropScan(ArrayList Paths, Boolean Recursive)
         {
-            foreach (Control ctl in this.dispPanel.Controls)//disable buttons while during scan
+            foreach (Control ctl in this.cmdPanel.Controls)//disable buttons while during scan
             {
                 if (ctl is Button)
                 {
@@ -183,7 +183,7 @@ namespace PRINODOR
             }
             ScanFolders(cFileSystem.ScanModes.smFilesDifferential, Paths, Recursive, false);
 
-            foreach (Control ctl in this.Controls) //re enable buttons while during scan
+            foreach (Control ctl in this.cmdPanel.Controls) //re enable buttons while during scan
             {
                 if (ctl is Button)
                 {
@@ -682,7 +682,6 @@ namespace PRINODOR
             else
             {
                 this._TrackEndSilense = 0;
-                this.Text = "";
             }
         }
 
