@@ -286,7 +286,7 @@ namespace PRINODOR
         private Point _OldLocation;
 
         // The keyboard LCD; null while it is off or no device answers.
-        private LCDDEVICE LCD;
+        private lgLCDNETWrapper.LcdDevice LCD;
         #endregion
 
         public frmMain()

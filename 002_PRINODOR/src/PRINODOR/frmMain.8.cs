@@ -29,7 +29,7 @@ namespace PRINODOR
 
             FMOD.Sound s = null;
             if (system == null ||
-                system.createSound(path, FMOD.MODE.SOFTWARE | FMOD.MODE.CREATESTREAM, ref s) != RESULT.OK ||
+                system.createStream(path, FMOD.MODE.DEFAULT, ref s) != RESULT.OK ||
                 s == null)
             {
                 return false;
@@ -532,7 +532,7 @@ namespace PRINODOR
         {
             if (LCD == null)
             {
-                LCD = new LCDDEVICE();
+                LCD = new lgLCDNETWrapper.LcdDevice();
                 if (!LCD.Open("Universal JukeBox"))
                 {
                     LCD = null;
@@ -565,7 +565,7 @@ namespace PRINODOR
             if (LCD == null) return;
             if (G15_LCD_TYPE < 0 || G15_LCD_TYPE > 2) return;
 
-            int W = LCDDEVICE.Width, H = LCDDEVICE.Height;
+            int W = lgLCDNETWrapper.LcdDevice.Width, H = lgLCDNETWrapper.LcdDevice.Height;
             Bitmap frame = new Bitmap(W, H);
             Graphics G = Graphics.FromImage(frame);
             G.Clear(Color.White);
@@ -617,8 +617,8 @@ namespace PRINODOR
             }
             G.Dispose();
 
-            LCD.Priority = mnuLCD_TopMost.Checked;
-            LCD.Update(frame);
+            LCD.ShowBitmap(frame, mnuLCD_TopMost.Checked ?
+                lgLCDNETWrapper.LcdDevice.PriorityAlert : lgLCDNETWrapper.LcdDevice.PriorityNormal);
             frame.Dispose();
         }
 

@@ -28,7 +28,7 @@ namespace PRINODOR
                     lstPartyMode.Items[i].SubItems[7].Text = deta.Hours.ToString("00") + ":" + deta.Minutes.ToString("00") + ":" + deta.Seconds.ToString("00");
 
                     s = s.Add(songLength);
-                    if (this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
+                    if ((this._FadeMode == cFMODDisplayWaveForm.enCrossFade.SilenceFadeOutIn) || this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
                     {
                         s = s.Subtract(new TimeSpan(0, 0, GetFadeTime(true)));
                     }
@@ -40,7 +40,7 @@ namespace PRINODOR
                     TimeSpan pos = GetSongPos();
 
                     s = System.DateTime.Now.Add(len - pos);
-                    if (this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
+                    if ((this._FadeMode == cFMODDisplayWaveForm.enCrossFade.SilenceFadeOutIn) || this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
                     {
                         s = s.Subtract(new TimeSpan(0, 0, GetFadeTime(true)));
                     }
