@@ -43,7 +43,8 @@ namespace PRINODOR
             FadeOut = 0,
             FadeIn = 1,
             FadeOutIn = 2,
-            Disabled = 3
+            Disabled = 3,
+            SilenceFadeOutIn = 4
         }
 
         /// <summary>

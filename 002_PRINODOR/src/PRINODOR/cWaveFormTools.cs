@@ -27,6 +27,99 @@ namespace PRINODOR
         public cWaveFormTools()
         {}
 
+        /// <summary>
+        /// Decodes the whole file through FMOD into one block per 1/(10 * wScale) second: peakdata
+        /// holds each block's peak |sample|, weakdata its mean |sample|. ReadingAudioData is raised
+        /// every callbackpct percent. Returns null on GlobalCancel or when the file can't be read.
+        /// </summary>
+        public cWaveFormData GetWaveFormData(string SoundFile, double wScale, int callbackpct)
+        {
+            FMOD.System system = null;
+            FMOD.Sound sound = null;
+
+            try
+            {
+                FileInfo fi = new FileInfo(SoundFile);
+                FMOD.Factory.System_Create(ref system);
+                system.init(1, FMOD.INITFLAGS.NORMAL, IntPtr.Zero);
+                if (system.createStream(SoundFile, FMOD.MODE.DEFAULT, ref sound) != FMOD.RESULT.OK)
+                    return null;
+
+                FMOD.SOUND_FORMAT format = FMOD.SOUND_FORMAT.NONE;
+                int channels = 0, bits = 0, priority = 0;
+                float frequency = 0;
+                uint frames = 0;
+                sound.getFormat(ref format, ref channels, ref bits);
+                sound.getDefaults(ref frequency, ref priority);
+                sound.getLength(ref frames, FMOD.TIMEUNIT.PCM);
+
+                int blockframes = Math.Max(1, (int)(frequency / (10 * wScale)));
+                int blocks = (int)((frames + blockframes - 1) / blockframes);
+                short[] peakdata = new short[blocks];
+                short[] weakdata = new short[blocks];
+                short globalpeak = 0;
+                byte[] buffer = new byte[blockframes * channels * 2];
+                int nextpct = callbackpct;
+
+                for (int b = 0; b < blocks; b++)
+                {
+                    if (GlobalCancel)
+                        return null;
+
+                    uint read = 0;
+                    sound.readData(buffer, (uint)buffer.Length, ref read);
+                    int peak = 0;
+                    long sum = 0;
+                    int n = (int)read / 2;
+                    for (int i = 0; i < n; i++)
+                    {
+                        int v = Math.Abs((int)BitConverter.ToInt16(buffer, i * 2));
+                        if (v > peak)
+                            peak = v;
+                        sum += v;
+                    }
+                    peakdata[b] = (short)Math.Min(peak, short.MaxValue);
+                    weakdata[b] = (short)(n > 0 ? sum / n : 0);
+                    if (peakdata[b] > globalpeak)
+                        globalpeak = peakdata[b];
+
+                    int pct = (b + 1) * 100 / blocks;
+                    if (callbackpct > 0 && pct >= nextpct)
+                    {
+                        if (ReadingAudioData != null)
+                            ReadingAudioData(pct, GlobalCancel);
+                        while (nextpct <= pct)
+                            nextpct += callbackpct;
+                    }
+                }
+
+                if (GlobalCancel)
+                    return null;
+
+                cWaveFormData data = new cWaveFormData();
+                data.peakdata = peakdata;
+                data.weakdata = weakdata;
+                data.globalpeak = globalpeak;
+                data.audiolength = blocks;
+                data.filename = fi.Name;
+                data.filesize = fi.Length;
+                data.filemodfied = fi.LastWriteTime;
+                data.wScale = wScale;
+                return data;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+            finally
+            {
+                if (sound != null)
+                    sound.release();
+                if (system != null)
+                    system.release();
+            }
+        }
+
 
         /// <summary>
         /// Returns true both when the cache file was deleted and when none existed; false only on
