@@ -1,0 +1,56 @@
+// Stand-in for the XtractPro.Files shell calls (outside code, Windows shell): ShellExecuteEx with
+// the "properties" verb shows the file's properties in a plain message box.
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace XtractPro.Files
+{
+    public enum SEE_MASK
+    {
+        INVOKEIDLIST = 0x0000000C
+    }
+
+    public enum SW
+    {
+        SHOWNORMAL = 1
+    }
+
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+    public class SHELLEXECUTEINFO
+    {
+        public int cbSize;
+        public int fMask;
+        public IntPtr hwnd;
+        public string lpVerb;
+        public string lpFile;
+        public string lpParameters;
+        public string lpDirectory;
+        public int nShow;
+        public IntPtr hInstApp;
+        public IntPtr lpIDList;
+        public string lpClass;
+        public IntPtr hkeyClass;
+        public int dwHotKey;
+        public IntPtr hIcon;
+        public IntPtr hProcess;
+    }
+
+    public class Win32
+    {
+        /// <summary>Returns false when the verb is not "properties" or the file does not exist.</summary>
+        public static bool ShellExecuteEx(SHELLEXECUTEINFO info)
+        {
+            if (info.lpVerb != "properties" || !File.Exists(info.lpFile))
+                return false;
+            FileInfo fi = new FileInfo(info.lpFile);
+            MessageBox.Show("Location: " + fi.DirectoryName + Environment.NewLine
+                + "Size: " + fi.Length.ToString("N0") + " bytes" + Environment.NewLine
+                + "Created: " + fi.CreationTime + Environment.NewLine
+                + "Modified: " + fi.LastWriteTime + Environment.NewLine
+                + "Attributes: " + fi.Attributes, fi.Name + " Properties");
+            return true;
+        }
+    }
+}
