@@ -1,0 +1,170 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using vbAccelerator.Components.HotKey;
+using Xunit;
+
+namespace PRINODOR.Tests
+{
+    /// <summary>
+    /// The main window as the program runs it: shown, a folder of WAV files scanned in, driven
+    /// through its own buttons, menus and hot keys. Its per-user data goes to a temp folder.
+    /// </summary>
+    [Collection("DataFolder")]
+    public class MainFormTests : IDisposable
+    {
+        readonly string oldXdg = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+        readonly string home = TestAudio.NewTempDir();
+        readonly string music;
+        frmMain f;
+
+        public MainFormTests()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            music = Path.Combine(home, "music");
+            Directory.CreateDirectory(music);
+        }
+
+        public void Dispose()
+        {
+            if (f != null) { f.Close(); f.Dispose(); }
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldXdg);
+        }
+
+        /// <summary>Makes the tracks a.wav, b.wav... of the given lengths, starts the window and
+        /// scans the folder in (as dropping it on the folder list does), then opens it.</summary>
+        void Start(params double[] seconds)
+        {
+            for (int i = 0; i < seconds.Length; i++)
+                TestAudio.MakeWav(Path.Combine(music, (char)('a' + i) + ".wav"), 8000, (seconds[i], 440, 0.5));
+            f = new frmMain();
+            f.Show();
+            Pump(200);
+            Call("DragDropScan", new ArrayList { music }, true);
+            ListView folders = Get<ListView>("lstSystemFolders");
+            folders.Items[0].Selected = true;
+            Pump(100);
+        }
+
+        void Pick(string file)
+        {
+            ListView files = Get<ListView>("lstFiles");
+            foreach (ListViewItem it in files.Items)
+                it.Selected = ((string)it.Tag).Split(';')[1] == file;
+            Call("lstFiles_DoubleClick", files, EventArgs.Empty);
+        }
+
+        object Call(string name, params object[] args)
+        {
+            foreach (MethodInfo m in typeof(frmMain).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                if (m.Name == name && m.GetParameters().Length == args.Length)
+                    return m.Invoke(f, args);
+            throw new MissingMethodException(name);
+        }
+
+        T Get<T>(string field)
+        {
+            return (T)typeof(frmMain).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(f);
+        }
+
+        static void Pump(int ms)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(5); }
+        }
+
+        static bool PumpUntil(Func<bool> done, int ms)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!done() && sw.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(5); }
+            return done();
+        }
+
+        double Pos() { return ((TimeSpan)Call("GetSongPos")).TotalMilliseconds; }
+        bool Paused() { return (bool)Call("IsPaused"); }
+        string Playing() { return f.Settings.LastFileID; }
+
+        [Fact]
+        public void PickedFilePlaysAndThePauseButtonPausesAndResumes()
+        {
+            Start(5, 5);
+            Pick("b.wav");
+            Assert.Equal("b.wav", Playing());
+            Assert.True((bool)Call("IsPlaying"));
+            double p0 = Pos();
+            Pump(400);
+            Assert.True(Pos() > p0 + 200);
+
+            Get<Button>("pauseButton").PerformClick();
+            Assert.True(Paused());
+            double p1 = Pos();
+            Pump(300);
+            Assert.True(Pos() - p1 < 50);
+
+            Get<Button>("pauseButton").PerformClick();
+            Assert.False(Paused());
+            Pump(300);
+            Assert.True(Pos() > p1 + 150);
+        }
+
+        [Fact]
+        public void NextPreviousHotKeyAndTrackEndMoveThroughTheFolder()
+        {
+            Start(5, 1, 5);
+            Assert.Equal(cSettings.TrackModes.NextTrack, f.Settings.TrackMode);
+            Pick("a.wav");
+
+            Get<Button>("cmdNext").PerformClick();
+            Assert.Equal("b.wav", Playing());
+            Get<Button>("cmdPrev").PerformClick();
+            Assert.Equal("a.wav", Playing());
+
+            // A registered hot key reaches hotKey_Pressed by its name.
+            HotKey next = new HotKey();
+            next.Name = "hkNextTrack";
+            next.KeyCode = Keys.F9;
+            f.Settings.HotKeys.Add(next);
+            Call("RegisterHotkeys");
+            Message msg = new Message();
+            object[] args = new object[] { msg, Keys.F9 };
+            typeof(Form).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, args);
+            Assert.Equal("b.wav", Playing());
+
+            // b lasts one second; at its end the next track starts by itself.
+            Assert.True(PumpUntil(() => Playing() == "c.wav", 3000));
+            Assert.True((bool)Call("IsPlaying"));
+        }
+
+        [Fact]
+        public void FadeOutInCrossFadesAndLeavesOneChannel()
+        {
+            Start(3, 6);
+            ((ToolStripMenuItem)Get<ToolStripMenuItem>("mnuFadeOutIn")).PerformClick();
+            ((ToolStripMenuItem)Get<ToolStripMenuItem>("mnuFadeSpeedFast")).PerformClick();
+            Pick("a.wav");
+
+            // With a fast (2 s) fade, b starts two seconds before a ends, in the other slot.
+            Assert.True(PumpUntil(() => Playing() == "b.wav", 3000));
+            FMOD.Channel[] channel = Get<FMOD.Channel[]>("channel");
+            FMOD.Sound[] sound = Get<FMOD.Sound[]>("sound");
+            int p = Get<int>("_PrimaryChannelIndex");
+            Assert.NotNull(channel[0]);
+            Assert.NotNull(channel[1]);
+            float v = 1;
+            channel[p].getVolume(ref v);
+            Assert.True(v < 0.5f);
+
+            // After the fade only the new track is left, at full volume.
+            Pump(2600);
+            Assert.NotNull(channel[p]);
+            Assert.Null(channel[1 - p]);
+            Assert.Null(sound[1 - p]);
+            channel[p].getVolume(ref v);
+            Assert.True(v >= f.Settings.Volume);
+        }
+    }
+}
