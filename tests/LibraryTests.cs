@@ -1,0 +1,126 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.OleDb;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace PRINODOR.Tests
+{
+    /// <summary>The music library through cFileSystem, on a database made from schema.sql.</summary>
+    public class LibraryTests : IDisposable
+    {
+        readonly string root = TestAudio.NewTempDir();
+        readonly OleDbConnection con;
+        readonly cFileSystem fs = new cFileSystem(true);
+        const string Ext = "*.mp3;*.wav";
+
+        public LibraryTests()
+        {
+            con = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source='" + Path.Combine(TestAudio.NewTempDir(), "Library.mdb") + "';");
+            con.Open();
+            MakeMp3("a1.mp3", "Alpha Song", "Bob", "Rock", 1995);
+            MakeMp3("a2.mp3", "Beta Song", "Bob", "Rock", 2001);
+            MakeMp3("e.mp3", "Echo", "Eve", "Rock", 1990);
+            MakeMp3("j.mp3", "Juliet", "Dan", "Jazz", 1998);
+            TestAudio.MakeWav(Path.Combine(root, "c.wav"), 8000, (0.2, 440, 0.5));
+            Assert.True(fs.ScanPath(root, Ext, true, con, cFileSystem.ScanModes.smComplete));
+        }
+
+        public void Dispose() { con.Close(); }
+
+        /// <summary>A short MP3 of silent MPEG-1 layer III frames, tagged through TagLib.</summary>
+        string MakeMp3(string name, string title, string artist, string genre, uint year)
+        {
+            string path = Path.Combine(root, name);
+            byte[] frame = new byte[417];
+            frame[0] = 0xFF; frame[1] = 0xFB; frame[2] = 0x90; frame[3] = 0xC0; // 128 kbit/s, 44.1 kHz, mono
+            using (var s = File.Create(path))
+                for (int i = 0; i < 40; i++) s.Write(frame, 0, frame.Length);
+            using (var f = TagLib.File.Create(path))
+            {
+                f.Tag.Title = title; f.Tag.Performers = new[] { artist }; f.Tag.Genres = new[] { genre };
+                f.Tag.Year = year; f.Tag.Album = "Album " + genre;
+                f.Save();
+            }
+            return path;
+        }
+
+        List<string> Names(IEnumerable<cFile> files) { return files.Select(f => f.FileName).OrderBy(n => n).ToList(); }
+
+        [Fact]
+        public void ScanFillsTheLibraryAndRescanFollowsTheDisk()
+        {
+            cFolder folder = fs.GetDBFolder(root, con);
+            List<cFile> files = folder.GetDBFiles("", false, con);
+            Assert.Equal(new[] { "a1.mp3", "a2.mp3", "c.wav", "e.mp3", "j.mp3" }, files.Select(f => f.FileName));
+            Assert.Equal(5, folder.NumberOfFiles);
+            Assert.Equal(Directory.GetFiles(root).Sum(p => new FileInfo(p).Length), (long)folder.Size);
+            cFile a1 = files[0];
+            Assert.Equal(new object[] { "Alpha Song", "Bob", "Rock", 1995, "Album Rock", "MP3", root },
+                new object[] { a1.Attributes.Title, a1.Attributes.Artist, a1.Attributes.Genre, a1.Attributes.Year, a1.Attributes.Album, a1.Attributes.FileType, a1.FolderPath });
+            Assert.InRange(a1.Attributes.Duration, 900, 1200);
+            Assert.Equal(new object[] { "c.wav", ".wav" }, new object[] { files[2].Attributes.Title, files[2].Attributes.FileType });
+
+            File.Delete(Path.Combine(root, "a2.mp3"));
+            MakeMp3("n.mp3", "November", "Nina", "Pop", 2005);
+            fs.RemoveNonExistingFilesFromDB(new ArrayList { root }, new ArrayList { true }, con);
+            Assert.True(fs.ScanPath(root, Ext, true, con, cFileSystem.ScanModes.smFilesDifferential));
+
+            folder = fs.GetDBFolder(root, con);
+            Assert.Equal(new[] { "a1.mp3", "c.wav", "e.mp3", "j.mp3", "n.mp3" }, Names(folder.GetDBFiles("", false, con)));
+            Assert.Equal(5, folder.NumberOfFiles);
+            Assert.Equal(Directory.GetFiles(root).Sum(p => new FileInfo(p).Length), (long)folder.Size);
+        }
+
+        [Fact]
+        public void FilterSearchKeepsPlainAddsAndDropsMinusWords()
+        {
+            Assert.Equal(new[] { "a1.mp3", "a2.mp3" }, Names(fs.GetDBFilesWithFilter("song", "", true, con)));
+            Assert.Equal(new[] { "a1.mp3", "j.mp3" }, Names(fs.GetDBFilesWithFilter("alpha, juliet", "", true, con)));
+            Assert.Equal(new[] { "a2.mp3" }, Names(fs.GetDBFilesWithFilter("+bob, +beta", "", true, con)));
+            Assert.Equal(new[] { "a1.mp3", "e.mp3" }, Names(fs.GetDBFilesWithFilter("rock, -beta", "", true, con)));
+            Assert.Equal(new[] { "a1.mp3", "c.wav", "e.mp3", "j.mp3" }, Names(fs.GetDBFilesWithFilter("-beta", "", true, con)));
+        }
+
+        [Fact]
+        public void PlaylistsAddRenameTracksRemoveAndClear()
+        {
+            int mix = fs.AddPlaylist("Mix", true, con);
+            int mix1 = fs.AddPlaylist("Mix", true, con);
+            Assert.Equal(new[] { 1, 2, mix, mix1 }, fs.GetPlaylists(con).Select(p => p.PlaylistID));
+            Assert.Equal("Mix (1)", fs.GetPlaylist(mix1, con).PlaylistName);
+
+            fs.AddTrackToPlayList(mix, "e.mp3", root, -1, con);
+            fs.AddTrackToPlayList(mix, "a1.mp3", root, -1, con);
+            fs.AddTrackToPlayList(1, "j.mp3", root, -1, con);
+            Assert.True(fs.PlaylistTrackExist(mix, "a1.mp3", root, 0, con));
+            Assert.False(fs.PlaylistTrackExist(mix1, "a1.mp3", root, 0, con));
+            Assert.Equal(2, fs.GetPlaylist(mix, con).FilesCount);
+
+            List<cFile> tracks = new cFolder().GetDBPlaylistFiles(mix, "SortID", con);
+            Assert.Equal(new[] { "e.mp3", "a1.mp3" }, tracks.Select(f => f.FileName));
+            Assert.True(fs.RemovePlaylistTrack(mix, tracks[1].ID, con));
+            Assert.False(fs.RemovePlaylistTrack(mix, tracks[1].ID, con));
+            Assert.False(fs.PlaylistTrackExist(mix, "a1.mp3", root, 0, con));
+
+            Assert.True(fs.RemovePlaylist(mix1, con));
+            Assert.Equal(new[] { 1, 2, mix }, fs.GetPlaylists(con).Select(p => p.PlaylistID));
+            Assert.True(fs.ClearPlaylists(con));
+            Assert.Equal(new[] { 1, 2 }, fs.GetPlaylists(con).Select(p => p.PlaylistID));
+            Assert.Equal(new[] { "j.mp3" }, Names(new cFolder().GetDBPlaylistFiles(1, "", con)));
+            Assert.Empty(new cFolder().GetDBPlaylistFiles(mix, "", con));
+        }
+
+        [Fact]
+        public void RadioPicksOnlyTracksOfItsGenresAndYears()
+        {
+            cRadioStation station = new cRadioStation();
+            station.Genres.Add("Rock");
+            station.Years.Add("199%");
+            Assert.Equal(new[] { "a1.mp3", "e.mp3" }, Names(fs.GetRandomTracks(station, con)));
+            Assert.Equal(2, fs.GetRandomTracksCount(station, con));
+        }
+    }
+}
