@@ -505,15 +505,15 @@ namespace PRINODOR
 					else sFilterBuilder += sFilter_ADD;
 				}
 
-				// If only "-" words are given, no NOT is added, so the clause keeps rows that
-				// match them.
+				// If only "-" words are given, the clause is just NOT, so it keeps the rows that
+				// match none of them.
 				if (min.Count > 0)
 				{
 					if (m.Count > 0 || m2.Count > 0)
 					{
 						sFilterBuilder += " AND NOT " + sFilter_REMOVE;
 					}
-					else sFilterBuilder += sFilter_REMOVE;
+					else sFilterBuilder += "NOT " + sFilter_REMOVE;
 				}
 
 
