@@ -44,7 +44,6 @@ namespace PRINODOR.Tests
             }
         }
 
-#if FRMMAIN // needs frmMain, cFileSystem and the OleDb stand-in in the build: drop this #if (and its #endif) when they join it
         [Fact]
         public void ScanMethod_ReturnsTheChosenModeAndClearPlaylists()
         {
@@ -115,6 +114,5 @@ namespace PRINODOR.Tests
             }
             Assert.Empty(Directory.GetFiles(dst));
         }
-#endif
     }
 }

@@ -97,7 +97,6 @@ namespace PRINODOR.Tests
             Assert.Equal("New", radio[1].StationName);
         }
 
-#if FRMMAIN // needs frmMain and frmHotkeyDefine in the build: drop this #if (and its #endif) when they join it
         [Fact]
         public void HotkeyBindingReachesSettingsAndRegistration()
         {
@@ -132,6 +131,5 @@ namespace PRINODOR.Tests
             Assert.Throws<System.InvalidOperationException>(() => main.HotKeys.Add(new HotKey("x", Keys.M, HotKeyModifiers.Control)));
             main.Dispose();
         }
-#endif
     }
 }

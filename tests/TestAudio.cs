@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using Xunit;
+
+// The tests share the forms' thread and the per-user data folder: they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace PRINODOR.Tests
 {
