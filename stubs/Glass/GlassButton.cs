@@ -12,6 +12,13 @@ namespace Glass
         private Color m_OuterBorderColor = Color.White;
         private bool m_Hot = false;
 
+        public GlassButton()
+        {
+            // a glass button is dark: its text is light
+            BackColor = Color.Black;
+            ForeColor = Color.White;
+        }
+
         public Color GlowColor
         {
             get { return m_GlowColor; }
