@@ -140,6 +140,15 @@ namespace PRINODOR.Tests
         }
 
         [Fact]
+        public void FindSelectsTheRowWhoseTitleMatches()
+        {
+            Start(1, 1, 1);
+            Call("Find", "B.WAV");
+            ListView files = Get<ListView>("lstFiles");
+            Assert.Equal("b.wav", files.SelectedItems[0].Text);
+        }
+
+        [Fact]
         public void FadeOutInCrossFadesAndLeavesOneChannel()
         {
             Start(3, 6);

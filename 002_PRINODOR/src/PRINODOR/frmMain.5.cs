@@ -131,8 +131,9 @@ namespace PRINODOR
 
                 for (int i = f; i < lstFiles.Items.Count; i++)
                 {
-                    // Case-insensitive substring match on column 1, as in party mode.
-                    if (lstFiles.Items[i].SubItems[1].Text.ToLower().IndexOf(SearchFor.ToLower()) > -1)
+                    // Case-insensitive substring match on the title, which is column 0 here
+                    // (column 1 holds the row number; party mode has the title in column 1).
+                    if (lstFiles.Items[i].SubItems[0].Text.ToLower().IndexOf(SearchFor.ToLower()) > -1)
                     {
                         lstFiles.SelectedItems.Clear();
                         lstFiles.Items[i].Selected = true;
