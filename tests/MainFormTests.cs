@@ -166,5 +166,25 @@ namespace PRINODOR.Tests
             channel[p].getVolume(ref v);
             Assert.True(v >= f.Settings.Volume);
         }
+
+        [Fact]
+        public void KeyboardLcdShowsTheVisualizationWhilePlaying()
+        {
+            Start(5);
+            Pick("a.wav");
+            Get<ToolStripMenuItem>("mnu_LCD_MV").PerformClick();
+            Pump(500);
+
+            // The visualization reaches the device's frame, not only the hidden picture box.
+            System.Drawing.Bitmap frame = Get<lgLCDNETWrapper.LcdDevice>("LCD").LastFrame;
+            int drawn = 0;
+            for (int x = 0; x < frame.Width; x++)
+                for (int y = 0; y < frame.Height; y++)
+                    if (frame.GetPixel(x, y).ToArgb() != System.Drawing.Color.White.ToArgb()) drawn++;
+            Assert.True(drawn > frame.Width * frame.Height / 2);
+
+            Get<ToolStripMenuItem>("mnu_LCD_OFF").PerformClick();
+            Assert.Null(Get<lgLCDNETWrapper.LcdDevice>("LCD"));
+        }
     }
 }

@@ -333,7 +333,10 @@ namespace PRINODOR
                         if (picVU_MiniR.Image != null) G.DrawImage(picVU_MiniR.Image, 8, 0, 8, 16);
                         break;
                     case cSettings.TrayVisTypes.tvScope:
+                        bool redraw = FMODDisplay.AutoRedraw;
+                        FMODDisplay.AutoRedraw = true;
                         FMODDisplay.DrawVisualization(system, picLCD, cFMODDisplay.VisType.Oscilliscope, false, GetVolume());
+                        FMODDisplay.AutoRedraw = redraw;
                         if (picLCD.Image != null) G.DrawImage(picLCD.Image, 0, 0, 16, 16);
                         break;
                     default:
@@ -575,7 +578,11 @@ namespace PRINODOR
                 if (system != null && IsPlaying())
                 {
                     picLCD.Size = new Size(W, H);
+                    // picLCD is hidden: the frame is needed as its Image, not painted on screen.
+                    bool redraw = FMODDisplay.AutoRedraw;
+                    FMODDisplay.AutoRedraw = true;
                     FMODDisplay.DrawVisualization(system, picLCD, Visualization, false, GetVolume());
+                    FMODDisplay.AutoRedraw = redraw;
                     if (picLCD.Image != null)
                         G.DrawImage(picLCD.Image, 0, 0, W, H);
                 }
