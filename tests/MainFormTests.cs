@@ -186,5 +186,25 @@ namespace PRINODOR.Tests
             Get<ToolStripMenuItem>("mnu_LCD_OFF").PerformClick();
             Assert.Null(Get<lgLCDNETWrapper.LcdDevice>("LCD"));
         }
+
+        [Fact]
+        public void PartyListPlaysItsTracksInTurn()
+        {
+            Start(1, 1);
+            Get<Button>("cmdPartyMode").PerformClick();
+            // Added as the find dialog adds them (WAV files: no duration text in the list).
+            foreach (string n in new[] { "a.wav", "b.wav" })
+            {
+                new cFileSystem().AddTrackToPlayList(2, n, music, -1, f.Con);
+                f.LoadPlaylists(2);
+            }
+            ListView party = Get<ListView>("lstPartyMode");
+            Assert.Equal(2, party.Items.Count);
+
+            Get<Button>("pauseButton").PerformClick();
+            Assert.Equal("a.wav", Playing());
+            Assert.True(PumpUntil(() => Playing() == "b.wav" && party.Items.Count == 1, 3000));
+            Assert.True(PumpUntil(() => party.Items.Count == 0, 3000));
+        }
     }
 }

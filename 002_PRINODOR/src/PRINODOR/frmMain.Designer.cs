@@ -20,7 +20,8 @@ namespace PRINODOR
                 if (i > 0)
                 {
                     t = lstPartyMode.Items[i].SubItems[5].Text.Split(':');
-                    TimeSpan songLength = new TimeSpan(Convert.ToInt32(t[0]), Convert.ToInt32(t[1]), Convert.ToInt32(t[2]));
+                    // A file type no tag plug-in reads (e.g. WAV) has no duration text; it counts as 0.
+                    TimeSpan songLength = t.Length == 3 ? new TimeSpan(Convert.ToInt32(t[0]), Convert.ToInt32(t[1]), Convert.ToInt32(t[2])) : TimeSpan.Zero;
 
                     lstPartyMode.Items[i].SubItems[6].Text = s.ToString("HH:mm:ss");
 
