@@ -175,5 +175,45 @@ namespace PRINODOR.Tests
             channel[p].getVolume(ref v);
             Assert.True(v >= f.Settings.Volume);
         }
+
+        [Fact]
+        public void KeyboardLcdShowsTheVisualizationWhilePlaying()
+        {
+            Start(5);
+            Pick("a.wav");
+            Get<ToolStripMenuItem>("mnu_LCD_MV").PerformClick();
+            Pump(500);
+
+            // The visualization reaches the device's frame, not only the hidden picture box.
+            System.Drawing.Bitmap frame = Get<lgLCDNETWrapper.LcdDevice>("LCD").LastFrame;
+            int drawn = 0;
+            for (int x = 0; x < frame.Width; x++)
+                for (int y = 0; y < frame.Height; y++)
+                    if (frame.GetPixel(x, y).ToArgb() != System.Drawing.Color.White.ToArgb()) drawn++;
+            Assert.True(drawn > frame.Width * frame.Height / 2);
+
+            Get<ToolStripMenuItem>("mnu_LCD_OFF").PerformClick();
+            Assert.Null(Get<lgLCDNETWrapper.LcdDevice>("LCD"));
+        }
+
+        [Fact]
+        public void PartyListPlaysItsTracksInTurn()
+        {
+            Start(1, 1);
+            Get<Button>("cmdPartyMode").PerformClick();
+            // Added as the find dialog adds them (WAV files: no duration text in the list).
+            foreach (string n in new[] { "a.wav", "b.wav" })
+            {
+                new cFileSystem().AddTrackToPlayList(2, n, music, -1, f.Con);
+                f.LoadPlaylists(2);
+            }
+            ListView party = Get<ListView>("lstPartyMode");
+            Assert.Equal(2, party.Items.Count);
+
+            Get<Button>("pauseButton").PerformClick();
+            Assert.Equal("a.wav", Playing());
+            Assert.True(PumpUntil(() => Playing() == "b.wav" && party.Items.Count == 1, 3000));
+            Assert.True(PumpUntil(() => party.Items.Count == 0, 3000));
+        }
     }
 }
