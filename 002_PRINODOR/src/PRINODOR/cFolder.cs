@@ -42,8 +42,6 @@ namespace PRINODOR
         /// </summary>
         public List<cFile> GetDBFiles(string OrderBy, bool SortDesc, OleDbConnection Con)
         {
-            List<cFile> ret = new List<cFile>();
-            OleDbDataReader reader = null;
             string dir = !SortDesc ? " ASC" : "DESC";
             string SortQry;
 
@@ -52,36 +50,7 @@ namespace PRINODOR
             else
                 SortQry = " ORDER BY FileName " + dir;
 
-            try
-            {
-                OleDbCommand cmd = new OleDbCommand("SELECT TAB_FILES.*,TAB_FOLDERS.FolderPath FROM TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FolderID WHERE TAB_FILES.FolderID = @FolderID" + SortQry, Con);
-                OleDbParameter portParam = new OleDbParameter();
-                portParam.DbType = DbType.Int32;
-                portParam.ParameterName = "FolderID";
-                portParam.Value = ID;
-                cmd.Parameters.Add(portParam);
-
-                reader = cmd.ExecuteReader();
-                while (reader.Read())
-                {
-                    cFile f = ReadFile(reader);
-                    f.ID = (int)reader["FolderID"];
-                    ret.Add(f);
-                }
-                return ret;
-            }
-            catch (Exception ex)
-            {
-                cErrorHandler.ShowError(ex, "cFolder");
-                return null;
-            }
-            finally
-            {
-                if (reader != null)
-                {
-                    reader.Close();
-                }
-            }
+            return ReadFiles("SELECT TAB_FILES.*,TAB_FOLDERS.FolderPath FROM TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FolderID WHERE TAB_FILES.FolderID = @FolderID" + SortQry, "FolderID", ID, "FolderID", Con);
         }
 
         /// <summary>
@@ -90,23 +59,32 @@ namespace PRINODOR
         /// </summary>
         public List<cFile> GetDBPlaylistFiles(int PlaylistID, string OrderBy, OleDbConnection Con)
         {
+            return ReadFiles("SELECT * FROM QUY_PLAYLIST_DATA WHERE refID = @refID ORDER BY " + (OrderBy.Length > 0 ? OrderBy : "SortID"), "refID", PlaylistID, "ID", Con);
+        }
+
+        /// <summary>
+        /// Runs a query with one Int32 parameter and reads its rows as files; ID comes from
+        /// IDColumn. Null on error.
+        /// </summary>
+        private static List<cFile> ReadFiles(string Sql, string ParamName, int ParamValue, string IDColumn, OleDbConnection Con)
+        {
             List<cFile> ret = new List<cFile>();
             OleDbDataReader reader = null;
 
             try
             {
-                OleDbCommand cmd = new OleDbCommand("SELECT * FROM QUY_PLAYLIST_DATA WHERE refID = @refID ORDER BY " + (OrderBy.Length > 0 ? OrderBy : "SortID"), Con);
+                OleDbCommand cmd = new OleDbCommand(Sql, Con);
                 OleDbParameter portParam = new OleDbParameter();
                 portParam.DbType = DbType.Int32;
-                portParam.ParameterName = "refID";
-                portParam.Value = PlaylistID;
+                portParam.ParameterName = ParamName;
+                portParam.Value = ParamValue;
                 cmd.Parameters.Add(portParam);
 
                 reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
                     cFile f = ReadFile(reader);
-                    f.ID = (int)reader["ID"];
+                    f.ID = (int)reader[IDColumn];
                     ret.Add(f);
                 }
                 return ret;
