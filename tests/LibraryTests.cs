@@ -30,21 +30,9 @@ namespace PRINODOR.Tests
 
         public void Dispose() { con.Close(); }
 
-        /// <summary>A short MP3 of silent MPEG-1 layer III frames, tagged through TagLib.</summary>
         string MakeMp3(string name, string title, string artist, string genre, uint year)
         {
-            string path = Path.Combine(root, name);
-            byte[] frame = new byte[417];
-            frame[0] = 0xFF; frame[1] = 0xFB; frame[2] = 0x90; frame[3] = 0xC0; // 128 kbit/s, 44.1 kHz, mono
-            using (var s = File.Create(path))
-                for (int i = 0; i < 40; i++) s.Write(frame, 0, frame.Length);
-            using (var f = TagLib.File.Create(path))
-            {
-                f.Tag.Title = title; f.Tag.Performers = new[] { artist }; f.Tag.Genres = new[] { genre };
-                f.Tag.Year = year; f.Tag.Album = "Album " + genre;
-                f.Save();
-            }
-            return path;
+            return TestAudio.MakeMp3(Path.Combine(root, name), title, artist, "Album " + genre, genre, year);
         }
 
         List<string> Names(IEnumerable<cFile> files) { return files.Select(f => f.FileName).OrderBy(n => n).ToList(); }
@@ -121,6 +109,29 @@ namespace PRINODOR.Tests
             station.Years.Add("199%");
             Assert.Equal(new[] { "a1.mp3", "e.mp3" }, Names(fs.GetRandomTracks(station, con)));
             Assert.Equal(2, fs.GetRandomTracksCount(station, con));
+        }
+
+        [Fact]
+        public void RadioExcludedWordsKeepTheirTracksOut()
+        {
+            List<cRadioStation> radio = new List<cRadioStation> { new cRadioStation() };
+            radio[0].StationName = "No Rock";
+            // Radio Mode > Edit Radio Stations..., as frmMain.EditRadioStations shows it
+            frmRadioSchemes F = new frmRadioSchemes();
+            F.RadioStations = radio;
+            F.Shown += delegate
+            {
+                ((System.Windows.Forms.ListBox)F.Controls.Find("lstStations", true)[0]).SelectedIndex = 0;
+                F.Controls.Find("txtNoWords", true)[0].Text = "%rock%, +%jazz%";
+                ((System.Windows.Forms.Button)F.Controls.Find("cmdOK", true)[0]).PerformClick();
+            };
+            F.ShowDialog();
+            F.Dispose();
+
+            cRadioStation station = radio[0];
+            Assert.Equal(new[] { "-%rock%", "+%jazz%" }, station.NoWords);
+            Assert.Equal(new[] { "j.mp3" }, Names(fs.GetRandomTracks(station, con)));
+            Assert.Equal(1, fs.GetRandomTracksCount(station, con));
         }
     }
 }

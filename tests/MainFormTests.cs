@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -129,6 +130,19 @@ namespace PRINODOR.Tests
             next.KeyCode = Keys.F9;
             f.Settings.HotKeys.Add(next);
             Call("RegisterHotkeys");
+            // Options > Edit Hotkeys... closed with Cancel keeps the saved keys acting.
+            using (System.Windows.Forms.Timer t = new System.Windows.Forms.Timer())
+            {
+                t.Interval = 1;
+                t.Tick += delegate
+                {
+                    Form o = Application.OpenForms.OfType<frmHotkeyDefine>().FirstOrDefault();
+                    if (o != null)
+                        ((Button)o.Controls.Find("cmdCancel", true)[0]).PerformClick();
+                };
+                t.Start();
+                Call("editHotkeysToolStripMenuItem_Click", null, EventArgs.Empty);
+            }
             Message msg = new Message();
             object[] args = new object[] { msg, Keys.F9 };
             typeof(Form).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, args);
@@ -214,6 +228,83 @@ namespace PRINODOR.Tests
             Assert.Equal("a.wav", Playing());
             Assert.True(PumpUntil(() => Playing() == "b.wav" && party.Items.Count == 1, 3000));
             Assert.True(PumpUntil(() => party.Items.Count == 0, 3000));
+        }
+
+        [Fact]
+        public void LcdsShowTheTagsOfAnMp3AndTheNameOfAWav()
+        {
+            TestAudio.MakeMp3(Path.Combine(music, "m.mp3"), "Morning Light", "Anna Berg", "First Days", "Pop", 2001);
+            Start(1);
+            Pick("m.mp3");
+            Assert.Equal(new[] { "MORNING LIGHT", "ANNA BERG", "FIRST DAYS" },
+                new[] { "lcd1", "lcd2", "lcd3" }.Select(n => Get<LCDDotMatrix.LCD>(n).DisplayText));
+            Pick("a.wav");
+            Assert.Equal(new[] { "A.WAV", "", "" },
+                new[] { "lcd1", "lcd2", "lcd3" }.Select(n => Get<LCDDotMatrix.LCD>(n).DisplayText));
+        }
+
+        [Fact]
+        public void PositionBarAfterStopKeepsRunningAndPlayStartsAgain()
+        {
+            Start(5);
+            Pick("a.wav");
+            Pump(300);
+            Get<Button>("stopButton").PerformClick();
+            Assert.False((bool)Call("IsPlaying"));
+            Call("SetPosFromPosBar", 50);
+            Pump(200);
+            Assert.Equal(0, Pos());
+
+            Call("Play");
+            Assert.True((bool)Call("IsPlaying"));
+            Assert.True(Pos() < 1000);
+        }
+
+        [Fact]
+        public void RepeatListStartsTheFolderAgainAfterItsLastTrack()
+        {
+            Start(5, 1);
+            f.Settings.ListMode = cSettings.ListModes.RepeatList;
+            Pick("b.wav");
+            Assert.True(PumpUntil(() => Playing() == "a.wav", 3000));
+            Assert.True((bool)Call("IsPlaying"));
+        }
+
+        [Fact]
+        public void PlayingTrackIsAddedToTheDefaultPlaylistOnce()
+        {
+            Start(5);
+            Pick("a.wav");
+            string cwd = Environment.CurrentDirectory;
+            // Program.Main runs in the program's folder, where the sound cues are.
+            Environment.CurrentDirectory = Path.GetDirectoryName(typeof(frmMain).Assembly.Location);
+            try
+            {
+                Call("AddPlayingTrackToDefaultPlaylist");
+                Pump(300);
+                Call("AddPlayingTrackToDefaultPlaylist");
+                Pump(300);
+                Assert.Equal(new[] { "a.wav" }, new cFolder().GetDBPlaylistFiles(1, "", f.Con).Select(t => t.FileName));
+            }
+            finally { Environment.CurrentDirectory = cwd; }
+        }
+
+        [Fact]
+        public void DroppingAPlaylistRowRenumbersTheRowsAndKeepsTheTitles()
+        {
+            Start(1, 1, 1);
+            foreach (string n in new[] { "a.wav", "b.wav", "c.wav" })
+                new cFileSystem().AddTrackToPlayList(1, n, music, -1, f.Con);
+            Call("LoadFiles", "1", true);
+            ListView files = Get<ListView>("lstFiles");
+            files.Items[2].Selected = true;
+            System.Drawing.Rectangle r = files.Items[0].Bounds;
+            System.Drawing.Point p = files.PointToScreen(new System.Drawing.Point(r.X + 5, r.Y + r.Height / 2));
+            Call("lstFiles_DragDrop", files, new DragEventArgs(null, 0, p.X, p.Y, DragDropEffects.Move, DragDropEffects.Move));
+
+            Assert.Equal(new[] { "c.wav", "a.wav", "b.wav" }, files.Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "0001", "0002", "0003" }, files.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+            Assert.Equal(new[] { "c.wav", "a.wav", "b.wav" }, new cFolder().GetDBPlaylistFiles(1, "SortID", f.Con).Select(t => t.FileName));
         }
     }
 }

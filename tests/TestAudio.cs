@@ -47,5 +47,21 @@ namespace PRINODOR.Tests
             }
             return path;
         }
+
+        /// <summary>A short MP3 of silent MPEG-1 layer III frames, tagged through TagLib.</summary>
+        public static string MakeMp3(string path, string title, string artist, string album, string genre, uint year)
+        {
+            byte[] frame = new byte[417];
+            frame[0] = 0xFF; frame[1] = 0xFB; frame[2] = 0x90; frame[3] = 0xC0; // 128 kbit/s, 44.1 kHz, mono
+            using (var s = File.Create(path))
+                for (int i = 0; i < 40; i++) s.Write(frame, 0, frame.Length);
+            using (var f = TagLib.File.Create(path))
+            {
+                f.Tag.Title = title; f.Tag.Performers = new[] { artist }; f.Tag.Genres = new[] { genre };
+                f.Tag.Year = year; f.Tag.Album = album;
+                f.Save();
+            }
+            return path;
+        }
     }
 }

@@ -414,7 +414,7 @@ namespace FMOD
         internal Sound sound;
         internal Stopwatch clock = new Stopwatch();
         internal double start;
-        internal bool paused, stopped;
+        internal bool paused, stopped, released;
         internal float volume = 1f;
 
         /// <summary>Brings the position up to the clock and stops the channel at the end.</summary>
@@ -439,6 +439,9 @@ namespace FMOD
         {
             lock (System.Sync)
             {
+                // A channel stopped by stop() is an invalid handle, as with the engine.
+                if (released)
+                    return RESULT.ERR_INVALID_HANDLE;
                 Position();
                 isplaying = !stopped;
                 return RESULT.OK;
@@ -516,7 +519,7 @@ namespace FMOD
             lock (System.Sync)
             {
                 Position();
-                stopped = true;
+                stopped = released = true;
                 clock.Reset();
                 system.channels.Remove(this);
                 return RESULT.OK;

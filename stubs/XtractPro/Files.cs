@@ -1,5 +1,5 @@
 // Stand-in for the XtractPro.Files shell calls (outside code, Windows shell): ShellExecuteEx with
-// the "properties" verb shows the file's properties in a plain message box.
+// the "properties" verb shows a file's or folder's properties in a plain message box.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -39,9 +39,22 @@ namespace XtractPro.Files
 
     public class Win32
     {
-        /// <summary>Returns false when the verb is not "properties" or the file does not exist.</summary>
+        /// <summary>Returns false when the verb is not "properties" or no file or folder has that path.</summary>
         public static bool ShellExecuteEx(SHELLEXECUTEINFO info)
         {
+            if (info.lpVerb == "properties" && Directory.Exists(info.lpFile))
+            {
+                DirectoryInfo di = new DirectoryInfo(info.lpFile);
+                FileInfo[] files = di.GetFiles("*", SearchOption.AllDirectories);
+                long size = 0;
+                foreach (FileInfo f in files)
+                    size += f.Length;
+                MessageBox.Show("Location: " + di.FullName + Environment.NewLine
+                    + "Contains: " + files.Length + " files" + Environment.NewLine
+                    + "Size: " + size.ToString("N0") + " bytes" + Environment.NewLine
+                    + "Created: " + di.CreationTime, di.Name + " Properties");
+                return true;
+            }
             if (info.lpVerb != "properties" || !File.Exists(info.lpFile))
                 return false;
             FileInfo fi = new FileInfo(info.lpFile);

@@ -15,7 +15,7 @@ namespace PRINODOR
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            // The sound cue paths (sounds\*.wav) are relative to the program folder.
+            // The sound cue paths (Path.Combine("sounds", ...)) are relative to the program folder.
             Environment.CurrentDirectory = Application.StartupPath;
 
             cSettings s = new cSettings();

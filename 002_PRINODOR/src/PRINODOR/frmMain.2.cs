@@ -891,6 +891,10 @@ namespace PRINODOR
                                     this.PlayFirstTrack();
                                 }
                             }
+                            else
+                            {
+                                PlayNextTrack();
+                            }
                         }
                         else
                         {

@@ -380,7 +380,7 @@ namespace PRINODOR
                 SoundPlayer player;
 
                 // Sound paths are relative, so they resolve against the current working directory.
-                player = new SoundPlayer(@"sounds\wav_tudtud.wav");
+                player = new SoundPlayer(Path.Combine("sounds", "wav_tudtud.wav"));
                 player.Play();
 
                 return;
@@ -400,7 +400,7 @@ namespace PRINODOR
                 {
                     SoundPlayer player;
 
-                    player = new SoundPlayer(@"sounds\wav_beep.wav");
+                    player = new SoundPlayer(Path.Combine("sounds", "wav_beep.wav"));
                     player.Play();
                 }
                 catch 
@@ -413,7 +413,7 @@ namespace PRINODOR
                 {
                     SoundPlayer player;
 
-                    player = new SoundPlayer(@"sounds\wav_buzzer.wav");
+                    player = new SoundPlayer(Path.Combine("sounds", "wav_buzzer.wav"));
                     player.Play();
                 }
                 catch 
@@ -576,13 +576,13 @@ namespace PRINODOR
             }
 
             cFileSystem myFunctions = new cFileSystem();
-            // After any move, every row is renumbered from 1 with three digits (row 0 becomes
-            // "001"). Tag field 2 is written back as the new sort position, so the database order
-            // matches the list.
+            // After any move, every row's number column is renumbered from 1 with four digits (row
+            // 0 becomes "0001"). Tag field 2 is written back as the new sort position, so the
+            // database order matches the list.
             for (int i = 0; i < this.lstFiles.Items.Count; i++)
             {
-                // Update item text
-                this.lstFiles.Items[i].Text = (i + 1).ToString("000");
+                // Update the row number
+                this.lstFiles.Items[i].SubItems[1].Text = (i + 1).ToString("0000");
 
                 // Update DB!
                 myFunctions.SetPlaylistTrackSortID(

@@ -40,7 +40,7 @@ namespace PRINODOR
             _TrackEndSilense = 0;
             LoadWaveForm(!autoGenerateWaveformToolStripMenuItem.Checked);
 
-            cFileSystem fs = new cFileSystem();
+            cFileSystem fs = new cFileSystem(true);
             FI_PlugIn.cAttributes att = fs.GetFileAttributes(path);
             string title = System.IO.Path.GetFileName(path);
             string artist = "";
@@ -192,7 +192,8 @@ namespace PRINODOR
         }
 
         /// <summary>
-        /// Stops both slots. The primary sound stays loaded, so Play starts it again.
+        /// Stops both slots. The primary's stopped channel stays (its calls answer an error code)
+        /// and its sound stays loaded, so Play starts it again.
         /// </summary>
         private void Stop()
         {
@@ -202,10 +203,7 @@ namespace PRINODOR
             int other = _PrimaryChannelIndex == 0 ? 1 : 0;
             ReleaseSlot(other);
             if (channel[_PrimaryChannelIndex] != null)
-            {
                 channel[_PrimaryChannelIndex].stop();
-                channel[_PrimaryChannelIndex] = null;
-            }
 
             SetSpectrumTimer(false);
             FMODDisplay.ClearSpectrum(ref picSpectrum);
@@ -286,10 +284,8 @@ namespace PRINODOR
         private uint GetSongPos_Precise()
         {
             FMOD.Channel c = channel[_PrimaryChannelIndex];
-            if (c == null) return 0;
-
             bool playing = false;
-            c.isPlaying(ref playing);
+            if (c == null || c.isPlaying(ref playing) != RESULT.OK) return 0;
             if (!playing) return GetSongLength_Precise();
 
             uint pos = 0;

@@ -536,10 +536,7 @@ namespace PRINODOR
                 frmHD = new frmHotkeyDefine();
                 HotKeys.Clear();
                 frmHD.ShowDialog(this);
-                if (frmHD.DialogResult == DialogResult.OK)
-                {
-                    this.RegisterHotkeys();
-                }
+                this.RegisterHotkeys();
             }
             catch (Exception ex)
             {

@@ -116,7 +116,8 @@ namespace PRINODOR
             Stations[i].Genres = SplitList(txtGenres.Text);
             Stations[i].Years = SplitList(txtYears.Text);
             Stations[i].SearchCriteria = string.Join(",", SplitList(txtSearch.Text).ToArray());
-            Stations[i].NoWords = SplitList(txtNoWords.Text);
+            // An excluded word without a sign is stored with "-", the filter's sign for "must not match".
+            Stations[i].NoWords = SplitList(txtNoWords.Text).ConvertAll(w => w.StartsWith("+") || w.StartsWith("-") ? w : "-" + w);
 
             Loading = true;
             lstStations.Items[i] = txtName.Text;
