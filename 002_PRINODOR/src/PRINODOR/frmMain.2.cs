@@ -882,7 +882,8 @@ namespace PRINODOR
                         if (LastFileFound)
                         {
                             // At the end of a list an explicit call moves to the next list. In
-                            // Stop list mode, PlayFirstTrack runs after Stop.
+                            // Stop list mode, PlayFirstTrack runs after Stop. Called from
+                            // EndOfList, PlayNextTrack wraps to the list's first track.
                             if (!FromEOL)
                             {
                                 this.EndOfList();
