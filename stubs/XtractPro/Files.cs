@@ -42,7 +42,9 @@ namespace XtractPro.Files
         /// <summary>Returns false when the verb is not "properties" or no file or folder has that path.</summary>
         public static bool ShellExecuteEx(SHELLEXECUTEINFO info)
         {
-            if (info.lpVerb == "properties" && Directory.Exists(info.lpFile))
+            if (info.lpVerb != "properties")
+                return false;
+            if (Directory.Exists(info.lpFile))
             {
                 DirectoryInfo di = new DirectoryInfo(info.lpFile);
                 FileInfo[] files = di.GetFiles("*", SearchOption.AllDirectories);
@@ -55,7 +57,7 @@ namespace XtractPro.Files
                     + "Created: " + di.CreationTime, di.Name + " Properties");
                 return true;
             }
-            if (info.lpVerb != "properties" || !File.Exists(info.lpFile))
+            if (!File.Exists(info.lpFile))
                 return false;
             FileInfo fi = new FileInfo(info.lpFile);
             MessageBox.Show("Location: " + fi.DirectoryName + Environment.NewLine

@@ -429,18 +429,7 @@ namespace PRINODOR
             tmrAutoFadeOut.Enabled = false;
             CloseLCD();
             for (int i = 0; i < channel.Length; i++)
-            {
-                if (channel[i] != null)
-                {
-                    channel[i].stop();
-                    channel[i] = null;
-                }
-                if (sound[i] != null)
-                {
-                    sound[i].release();
-                    sound[i] = null;
-                }
-            }
+                ReleaseSlot(i);
             if (system != null)
             {
                 system.close();
