@@ -60,6 +60,13 @@ namespace PRINODOR.Tests
             Assert.Equal(new[] { "a1.mp3", "c.wav", "e.mp3", "j.mp3", "n.mp3" }, Names(folder.GetDBFiles("", false, con)));
             Assert.Equal(5, folder.NumberOfFiles);
             Assert.Equal(Directory.GetFiles(root).Sum(p => new FileInfo(p).Length), (long)folder.Size);
+
+            // a complete rescan updates the stored files: the folder totals stay those of the disk
+            Assert.True(fs.ScanPath(root, Ext, true, con, cFileSystem.ScanModes.smComplete));
+            Assert.Equal(new object[] { 5, folder.Size }, new object[] { fs.GetDBFolder(root, con).NumberOfFiles, fs.GetDBFolder(root, con).Size });
+            // a scan path written in other letter case keeps the folder with its files
+            Assert.Equal(0, fs.RemoveNonExistingFilesFromDB(new ArrayList { root.ToUpper() }, new ArrayList { true }, con).Folders);
+            Assert.Equal(5, fs.GetDBFolder(root, con).NumberOfFiles);
         }
 
         [Fact]
@@ -70,6 +77,8 @@ namespace PRINODOR.Tests
             Assert.Equal(new[] { "a2.mp3" }, Names(fs.GetDBFilesWithFilter("+bob, +beta", "", true, con)));
             Assert.Equal(new[] { "a1.mp3", "e.mp3" }, Names(fs.GetDBFilesWithFilter("rock, -beta", "", true, con)));
             Assert.Equal(new[] { "a1.mp3", "c.wav", "e.mp3", "j.mp3" }, Names(fs.GetDBFilesWithFilter("-beta", "", true, con)));
+            Assert.Equal(new[] { "a1.mp3", "j.mp3" }, Names(fs.GetDBFilesWithFilter("alpha,, juliet,", "", true, con)));
+            Assert.Empty(fs.GetDBFilesWithFilter("", "", true, con));
         }
 
         [Fact]
@@ -109,6 +118,29 @@ namespace PRINODOR.Tests
             station.Years.Add("199%");
             Assert.Equal(new[] { "a1.mp3", "e.mp3" }, Names(fs.GetRandomTracks(station, con)));
             Assert.Equal(2, fs.GetRandomTracksCount(station, con));
+
+            station = new cRadioStation();
+            station.SearchCriteria = "%Bob%,,%Eve%";
+            Assert.Equal(new[] { "a1.mp3", "a2.mp3", "e.mp3" }, Names(fs.GetRandomTracks(station, con)));
+            Assert.Equal(3, fs.GetRandomTracksCount(station, con));
+        }
+
+        [Fact]
+        public void PluginsFolderWithABadFileLogsItAndLoadsTheRest()
+        {
+            string dir = TestAudio.NewTempDir();
+            File.WriteAllText(Path.Combine(dir, "bad.upa"), "not an assembly");
+            List<FI_PlugIn.iAttributeHandler> plugins;
+            using (System.Windows.Forms.Timer t = new System.Windows.Forms.Timer())
+            {
+                // closes the warning box as soon as it shows
+                t.Interval = 50;
+                t.Tick += delegate { foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList()) f.Close(); };
+                t.Start();
+                plugins = fs.Load_iA_Plugins(dir);
+            }
+            Assert.Equal(new[] { typeof(cAttributeHandler) }, plugins.Select(p => p.GetType()));
+            Assert.Contains("bad.upa", File.ReadAllText(Path.Combine(dir, "errors.log")));
         }
 
         [Fact]

@@ -95,7 +95,7 @@ public class cAttributeHandler : iAttributeHandler
 
                 
 
-                aTag.FileType = "MP3";
+                aTag.FileType = fi.Extension.ToUpper().TrimStart('.');
 
                 // Frequency
                 aTag.Frequency = f.Properties.AudioSampleRate.ToString();

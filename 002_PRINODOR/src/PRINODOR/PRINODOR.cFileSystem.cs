@@ -90,9 +90,9 @@ namespace PRINODOR
 
 				foreach (FileInfo f in fileList)
 				{
-					Assembly ass = Assembly.LoadFile(f.FullName);
 					try
 					{
+						Assembly ass = Assembly.LoadFile(f.FullName);
 						Type type = null;
 						// If the name is not found, GetType returns null and CreateInstance
 						// throws. The plugin is then logged as failed.
@@ -207,6 +207,9 @@ namespace PRINODOR
 				{
 					for (int q = 0; q < Fields.Length; q++)
 					{
+						// An empty piece, as from a doubled comma, is skipped.
+						if (Fields[q].Length == 0) continue;
+
 						if (Fields[q].Substring(0, 1) == "+")
 						{
 							m.Add(Fields[q].Remove(0, 1));
@@ -363,8 +366,10 @@ namespace PRINODOR
 
 			for (int q = 0; q < a.Length; q++)
 			{
-				// A piece with no text after trimming makes Substring throw here, before the try
-				// block.
+				// A piece with no text after trimming, as from a doubled or trailing comma, is
+				// skipped.
+				if (a[q].Length == 0) continue;
+
 				if (a[q].Substring(0, 1) == "+")
 				{
 					m.Add(a[q].Substring(1, (a[q].Length - 1)));
@@ -514,6 +519,12 @@ namespace PRINODOR
 						sFilterBuilder += " AND NOT " + sFilter_REMOVE;
 					}
 					else sFilterBuilder += "NOT " + sFilter_REMOVE;
+				}
+
+				// A filter with no words matches no track.
+				if (sFilterBuilder.Length == 0)
+				{
+					return ret;
 				}
 
 
@@ -801,17 +812,23 @@ namespace PRINODOR
 			}
 
 			reader = cmd.ExecuteReader();
-			while (reader.Read())
+			try
 			{
-				cFile f = new cFile();
-				f.FileName = (string)reader["FileName"];
-				f.FolderPath = (string)reader["FolderPath"];
-				f.ID = (int)reader["FolderID"];
+				while (reader.Read())
+				{
+					cFile f = new cFile();
+					f.FileName = (string)reader["FileName"];
+					f.FolderPath = (string)reader["FolderPath"];
+					f.ID = (int)reader["FolderID"];
 
-				Files.Add(f);
+					Files.Add(f);
 
+				}
 			}
-			reader.Close();
+			finally
+			{
+				reader.Close();
+			}
 
 
 			// If no track matches, File is set to null and the method reports false.
@@ -1153,6 +1170,7 @@ namespace PRINODOR
 		public cPlaylist GetPlaylist(int PlaylistID, OleDbConnection Con)
 		{
 			cPlaylist ret;
+			OleDbDataReader reader = null;
 
 
 			try
@@ -1160,7 +1178,7 @@ namespace PRINODOR
 				// The duration sum is divided by 1000 to get Siz. For example, durations of 180000
 				// and 240000 give 420.
 				OleDbCommand cmd = new OleDbCommand("SELECT *,(Select Count(refID) from QUY_PLAYLIST_DATA where refID = TAB_PLAYLISTS.ID) as Cnt,(select (sum(attDuration)/1000) as Siz from QUY_PLAYLIST_DATA where refID = TAB_PLAYLISTS.ID) as Siz FROM TAB_PLAYLISTS WHERE ID = " + PlaylistID, Con);
-				OleDbDataReader reader = cmd.ExecuteReader();
+				reader = cmd.ExecuteReader();
 
 				ret = new cPlaylist();
 				if (reader.Read())
@@ -1187,6 +1205,13 @@ namespace PRINODOR
 			{
 				cErrorHandler.ShowError(ex, "cFileSystem");
 				return new cPlaylist();
+			}
+			finally
+			{
+				if (reader != null)
+				{
+					reader.Close();
+				}
 			}
 		}
 
@@ -1957,7 +1982,8 @@ namespace PRINODOR
 
 		/// <summary>
 		/// This adds or updates one folder and all its scanned files. For an existing folder, the
-		/// stored file count and size are loaded first and then increased for each file.
+		/// stored file count and size are loaded first and then increased for each new file; an
+		/// updated file replaces its stored size.
 		/// </summary>
 		public bool AddDBFolder(List<cFile> Files, string FolderPath, OleDbConnection Con)
 		{
@@ -2058,7 +2084,7 @@ namespace PRINODOR
 					FolderSize += UJFile.Attributes.DataSize;
 					NumberOfFiles++;
 
-					cmd = new OleDbCommand("SELECT FileName from TAB_FILES WHERE Filename = @Fn AND FolderID = @FID", Con);
+					cmd = new OleDbCommand("SELECT attDataSize from TAB_FILES WHERE Filename = @Fn AND FolderID = @FID", Con);
 					portParam = new OleDbParameter();
 					portParam.DbType = DbType.String;
 					portParam.ParameterName = "Fn";
@@ -2073,9 +2099,9 @@ namespace PRINODOR
 
 					try
 					{
-						// An existing row for this name in this folder is updated. Otherwise a new
-						// row is inserted.
-						string UpdateFile = (string)cmd.ExecuteScalar();
+						// An existing row for this name in this folder is updated, and its stored
+						// size and count come off the totals again. Otherwise a new row is inserted.
+						object UpdateFile = cmd.ExecuteScalar();
 						if (UpdateFile == null)
 						{
 							TestUpdateSQL = false;
@@ -2083,6 +2109,8 @@ namespace PRINODOR
 						else
 						{
 							TestUpdateSQL = true;
+							FolderSize -= Convert.ToDecimal(UpdateFile);
+							NumberOfFiles--;
 						}
 					}
 					catch
@@ -2711,6 +2739,7 @@ namespace PRINODOR
 					MarkedFiles.Add(f);
 				}
 			}
+			reader.Close();
 
 			if (FolderPath.Length > 0)
 			{
@@ -2734,8 +2763,8 @@ namespace PRINODOR
 				Pos = -1;
 				for (int p = 0; p < ScanPaths.Count; p++)
 				{
-					// Unlike the file pass above, this comparison is case-sensitive.
-					if (((string)reader["FolderPath"]).IndexOf((string)ScanPaths[p]) > -1)
+					// As in the file pass above, this comparison ignores case.
+					if (((string)reader["FolderPath"]).ToLower().IndexOf(((string)ScanPaths[p]).ToLower()) > -1)
 					{
 						Pos = p;
 						break;
@@ -2761,6 +2790,7 @@ namespace PRINODOR
 					MarkedFolders.Add(f);
 				}
 			}
+			reader.Close();
 
 
 			// Folder rows are deleted before their files. The per-folder total updates below then
@@ -2851,6 +2881,7 @@ namespace PRINODOR
 			{
 				List.Add((int)reader["ID"]);
 			}
+			reader.Close();
 
 			if (List.Count > 0)
 			{
@@ -2921,9 +2952,9 @@ namespace PRINODOR
 				{
 					switch (((int)ss))
 					{
-						// Below 1024 bytes, only the word "bytes" is returned, with no number.
+						// Below 1024 bytes, the count is shown in bytes.
 						case 0:
-							return "bytes";
+							return Size.ToString("#,0") + " bytes";
 						case 1:
 							// This is integer division, so 1536 bytes gives 1 and shows "1 KB".
 							tmpVal = Size / 1024L;

@@ -10,9 +10,9 @@ namespace PRINODOR
 
         public static bool SupportedFormat(string pathOrFile)
         {
-            // Substring match on the extension list, so an empty extension or a partial one such
-            // as ".mp" also counts as supported.
-            if (cWaveFormTools.supportedFormats.ToLower().IndexOf(System.IO.Path.GetExtension(pathOrFile).ToLower()) == -1)
+            // The extension must match a whole "*.ext" entry of the list, so an empty extension or a
+            // partial one such as ".mp" is not supported.
+            if ((cWaveFormTools.supportedFormats.ToLower() + ";").IndexOf("*" + System.IO.Path.GetExtension(pathOrFile).ToLower() + ";") == -1)
                 return false;
             return true;
         }
