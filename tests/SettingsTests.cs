@@ -23,6 +23,7 @@ namespace PRINODOR.Tests
             s.ScanPathsEnabled.Add(false);
             s.FileColumnWidths.Add(120);
             s.CustomProperties["CrossFader", true, "0"].Value = "2";
+            s.CustomProperties["Volume", true, "50"] = new cCustomProperty("Volume", "80");
             s.HotKeys.Add(new HotKey("Play", Keys.P, HotKeyModifiers.Control | HotKeyModifiers.Alt));
             s.Password = "secret";
             s.SaveSettings(path);
@@ -37,6 +38,7 @@ namespace PRINODOR.Tests
             Assert.False((bool)l.ScanPathsEnabled[0]);
             Assert.Equal(120, (int)l.FileColumnWidths[0]);
             Assert.Equal("2", l.CustomProperties["CrossFader", true, "0"].Value);
+            Assert.Equal("80", l.CustomProperties["Volume", false, ""].Value);
             Assert.Single(l.HotKeys);
             Assert.Equal(Keys.P, l.HotKeys[0].KeyCode);
             Assert.Equal(HotKeyModifiers.Control | HotKeyModifiers.Alt, l.HotKeys[0].Modifiers);

@@ -22,7 +22,7 @@ namespace PRINODOR
 
         /// <summary>
         /// Set only by the picture-box constructors; the parameterless constructor leaves it at
-        /// Left, so Initialize then builds bufferL from a null PicL and throws.
+        /// Left with no picture box, so Initialize builds no bufferL for it.
         /// </summary>
         VuMeterTypes VuMeterType;
 
@@ -109,7 +109,7 @@ namespace PRINODOR
 
         /// <summary>
         /// Compared with the brushes on every frame; a change replaces the brush on the next draw.
-        /// They start as Color.Empty, so the first draw replaces every default brush.
+        /// Initialize sets them to the default brush colours.
         /// </summary>
         public Color vuBackgroundColor { get; set; }
         public Color vuLeftColor { get; set; }
@@ -208,10 +208,10 @@ namespace PRINODOR
 
         private void CheckColors()
         {
-            if (this._VuMeterBackground.Color != vuBackgroundColor) this._VuMeterBackground = new SolidBrush(this.vuBackgroundColor);
-            if (this._VUMeterL.Color != vuLeftColor) this._VUMeterL = new SolidBrush(this.vuLeftColor);
-            if (this._VUMeterR.Color != vuRightColor) this._VUMeterR = new SolidBrush(this.vuRightColor);
-            if (this._VuMeterBorder.Color != vuBorderColor) this._VuMeterBorder = new Pen(this.vuBorderColor);
+            if (this._VuMeterBackground.Color != vuBackgroundColor) { this._VuMeterBackground.Dispose(); this._VuMeterBackground = new SolidBrush(this.vuBackgroundColor); }
+            if (this._VUMeterL.Color != vuLeftColor) { this._VUMeterL.Dispose(); this._VUMeterL = new SolidBrush(this.vuLeftColor); }
+            if (this._VUMeterR.Color != vuRightColor) { this._VUMeterR.Dispose(); this._VUMeterR = new SolidBrush(this.vuRightColor); }
+            if (this._VuMeterBorder.Color != vuBorderColor) { this._VuMeterBorder.Dispose(); this._VuMeterBorder = new Pen(this.vuBorderColor); }
 
         }
 
@@ -226,6 +226,10 @@ namespace PRINODOR
             PeakClearDelay = _def_PeakClearDelay;
             DrawSpeed = _def_DrawSpeed;
             PeakFallBackSpeed = _def_PeakFallbackSpeed;
+            vuBackgroundColor = _VuMeterBackground.Color;
+            vuLeftColor = _VUMeterL.Color;
+            vuRightColor = _VUMeterR.Color;
+            vuBorderColor = _VuMeterBorder.Color;
 
             switch (VuMeterType)
             {
@@ -236,7 +240,7 @@ namespace PRINODOR
                     break;
 
                 case VuMeterTypes.Left:
-                    bufferL = new Bitmap(this.PicL.Width, this.PicL.Height);
+                    if (this.PicL != null) bufferL = new Bitmap(this.PicL.Width, this.PicL.Height);
                     break;
                 case VuMeterTypes.Right:
                     bufferR = new Bitmap(this.PicR.Width, this.PicR.Height);
@@ -307,9 +311,10 @@ namespace PRINODOR
 
             if (PicL.Image == null)
             {
-                // The first call assigns the buffer itself as the image and shows nothing new
-                // until the next pass; later passes copy into that same bitmap.
-                PicL.Image = (Image)bufferL;
+                // The first call assigns a copy of the buffer as the image and shows nothing new
+                // until the next pass; later passes copy into that copy, so the worker never
+                // draws into the bitmap the box is painting.
+                PicL.Image = (Image)bufferL.Clone();
                 return;
             }
             else
@@ -334,7 +339,7 @@ namespace PRINODOR
             {
                 if (PicR.Image == null)
                 {
-                    // Unlike the left side, the right box gets a copy, so later frames are copied
+                    // As on the left side, the right box gets a copy, so later frames are copied
                     // into it instead of sharing the drawing bitmap.
                     PicR.Image = (Image)bufferR.Clone();
                     return;
@@ -463,7 +468,7 @@ namespace PRINODOR
                                 // Keeps the 2-pixel marker line inside the top edge at full scale.
                                 if (r.Y < (int)linethick) r.Y = (int)linethick;
 
-                                gl.DrawLine(new Pen(_VUMeterL, linethick), 0, r.Y, bufferL.Width, r.Y);
+                                using (Pen peakPen = new Pen(_VUMeterL, linethick)) gl.DrawLine(peakPen, 0, r.Y, bufferL.Width, r.Y);
 
                                 if (this.Border)
                                     gl.DrawRectangle(this._VuMeterBorder, new Rectangle(0, 0, bufferL.Width - 1, bufferL.Height - 1));
@@ -493,7 +498,7 @@ namespace PRINODOR
 
                                 if (r.Y < (int)linethick) r.Y = (int)linethick;
 
-                                gl.DrawLine(new Pen(_VUMeterR, linethick), 0, r.Y, bufferR.Width, r.Y);
+                                using (Pen peakPen = new Pen(_VUMeterR, linethick)) gl.DrawLine(peakPen, 0, r.Y, bufferR.Width, r.Y);
 
                                 if (this.Border)
                                     gl.DrawRectangle(this._VuMeterBorder, new Rectangle(0, 0, bufferR.Width - 1, bufferR.Height - 1));
@@ -527,7 +532,7 @@ namespace PRINODOR
                                 if (r.Y > bufferL.Height - (int)linethick) r.Y = bufferL.Height - (int)linethick;
 
 
-                                gl.DrawLine(new Pen(_VUMeterL, linethick), 0, r.Y, bufferL.Width, r.Y);
+                                using (Pen peakPen = new Pen(_VUMeterL, linethick)) gl.DrawLine(peakPen, 0, r.Y, bufferL.Width, r.Y);
                                 if (this.Border)
                                     gl.DrawRectangle(this._VuMeterBorder, new Rectangle(0, 0, bufferL.Width - 1, bufferL.Height - 1));
                             }
@@ -556,7 +561,7 @@ namespace PRINODOR
                                 if (r.Y > bufferR.Height - (int)linethick) r.Y = bufferR.Height - (int)linethick;
 
 
-                                gl.DrawLine(new Pen(_VUMeterR, linethick), 0, r.Y, bufferR.Width, r.Y);
+                                using (Pen peakPen = new Pen(_VUMeterR, linethick)) gl.DrawLine(peakPen, 0, r.Y, bufferR.Width, r.Y);
                                 if (this.Border)
                                     gl.DrawRectangle(this._VuMeterBorder, new Rectangle(0, 0, bufferR.Width - 1, bufferR.Height - 1));
                             }
@@ -587,7 +592,7 @@ namespace PRINODOR
                                 if (r.X > bufferL.Width - (int)linethick) r.X = bufferL.Width - (int)linethick;
 
 
-                                gl.DrawLine(new Pen(_VUMeterL, linethick), r.X, 0, r.X, r.Height);
+                                using (Pen peakPen = new Pen(_VUMeterL, linethick)) gl.DrawLine(peakPen, r.X, 0, r.X, r.Height);
                                 if (this.Border)
                                     gl.DrawRectangle(this._VuMeterBorder, new Rectangle(0, 0, bufferL.Width - 1, bufferL.Height - 1));
                             }
@@ -616,7 +621,7 @@ namespace PRINODOR
                                 if (r.X > bufferR.Width - (int)linethick) r.X = bufferR.Width - (int)linethick;
 
 
-                                gl.DrawLine(new Pen(_VUMeterR, linethick), r.X, 0, r.X, r.Height);
+                                using (Pen peakPen = new Pen(_VUMeterR, linethick)) gl.DrawLine(peakPen, r.X, 0, r.X, r.Height);
                                 if (this.Border)
                                     gl.DrawRectangle(this._VuMeterBorder, new Rectangle(0, 0, bufferR.Width - 1, bufferR.Height - 1));
                             }
@@ -647,7 +652,7 @@ namespace PRINODOR
                                 // Moves the marker back inside if the level goes over full scale.
                                 if (r.X < 0) r.X = 1;
 
-                                gl.DrawLine(new Pen(_VUMeterL, linethick), r.X, 0, r.X, r.Height);
+                                using (Pen peakPen = new Pen(_VUMeterL, linethick)) gl.DrawLine(peakPen, r.X, 0, r.X, r.Height);
                                 if (this.Border)
                                     gl.DrawRectangle(this._VuMeterBorder, new Rectangle(0, 0, bufferL.Width - 1, bufferL.Height - 1));
                             }
@@ -675,7 +680,7 @@ namespace PRINODOR
 
                                 if (r.X < 0) r.X = 1;
 
-                                gl.DrawLine(new Pen(_VUMeterR, linethick), r.X, 0, r.X, r.Height);
+                                using (Pen peakPen = new Pen(_VUMeterR, linethick)) gl.DrawLine(peakPen, r.X, 0, r.X, r.Height);
                                 if (this.Border)
                                     gl.DrawRectangle(this._VuMeterBorder, new Rectangle(0, 0, bufferR.Width - 1, bufferR.Height - 1));
                             }

@@ -116,12 +116,10 @@ namespace PRINODOR
                         return;
                     }
                 }
-                // A set on a missing key adds a new entry holding DefaultValue, not the assigned
-                // value.
+                // A set on a missing key adds the assigned entry.
                 if (AutoAdd == true)
                 {
-                    cCustomProperty p = new cCustomProperty(Key, DefaultValue);
-                    _Properties.Add(p);
+                    _Properties.Add(value);
 
                 }
                 else
