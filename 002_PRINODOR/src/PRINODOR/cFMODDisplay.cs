@@ -278,8 +278,9 @@ namespace PRINODOR
                 for (size = 0; size < TargetPictureBox.Width; size += m_SpectrumSeparation)
                 {
                     // Scales against this frame's loudest bin, so the tallest bar always reaches
-                    // the top. For example, a bin at half of max in a 100 px box gives 50 px.
-                    height1 = spectrum[size] / max * TargetPictureBox.Height;
+                    // the top. For example, a bin at half of max in a 100 px box gives 50 px. A
+                    // silent frame (max 0) draws every bar at 0.
+                    height1 = max > 0 ? spectrum[size] / max * TargetPictureBox.Height : 0;
                     // Clamped to Height - 1 so the full-scale bar still lands inside the bitmap.
                     if (height1 >= TargetPictureBox.Height)
                         height1 = TargetPictureBox.Height - 1;
@@ -301,7 +302,7 @@ namespace PRINODOR
                         }
 
                         // Calculating Peak
-                        height2 = _PeakSpectrum[size] / peak_max * TargetPictureBox.Height;
+                        height2 = peak_max > 0 ? _PeakSpectrum[size] / peak_max * TargetPictureBox.Height : 0;
                             if (height2 >= TargetPictureBox.Height)
                                 height2 = TargetPictureBox.Height - 1;
                             if (height2 < 0)
@@ -557,7 +558,7 @@ namespace PRINODOR
                 }
 
                 #region Invoke FMODAPI.System Spectrum Retrieval Properties
-                for (int x = 0; x < TargetPictureBox.Width; x++)
+                for (int x = 0; x < TargetPictureBox.Width && x < spectrum.Length; x++)
                 {
                     spectrum[x] = (spectrumL[x] + spectrumR[x]) / 2;
                     if (max < spectrum[x])
@@ -568,7 +569,10 @@ namespace PRINODOR
                 // dot.
                 for (size = 0; size <= TargetPictureBox.Width; size += m_SpectrumSeparation)
                 {
-                    height1 = spectrum[size] / max * TargetPictureBox.Height;
+                    // Stops at the last bin when the box is wider than the spectrum.
+                    if (size > (spectrum.Length - 1))
+                        break;
+                    height1 = max > 0 ? spectrum[size] / max * TargetPictureBox.Height : 0;
                     if (height1 >= TargetPictureBox.Height)
                         height1 = TargetPictureBox.Height - 1;
                     if (height1 < 0)
@@ -679,12 +683,16 @@ namespace PRINODOR
         private void SetUpLinearGradientBrushes(RectangleF BrushA, RectangleF BrushB)
         {
             if ((LG_BrushA != null) && (LG_BrushB != null) &&
-                (Rectangle.Ceiling(BrushA) == LG_BrushA.Rectangle) && (Rectangle.Ceiling(BrushB) == LG_BrushB.Rectangle))
+                (Rectangle.Ceiling(BrushA) == LG_BrushA.Rectangle) && (Rectangle.Ceiling(BrushB) == LG_BrushB.Rectangle) &&
+                (LG_BrushA.LinearColors[0].ToArgb() == m_SpectrumColorA.ToArgb()) && (LG_BrushA.LinearColors[1].ToArgb() == m_SpectrumColorB.ToArgb()) &&
+                (LG_BrushB.LinearColors[1].ToArgb() == m_SpectrumColorC.ToArgb()))
             {
                 return;
             }
             else
             {
+                if (LG_BrushA != null) LG_BrushA.Dispose();
+                if (LG_BrushB != null) LG_BrushB.Dispose();
                 LG_BrushA = new LinearGradientBrush(BrushA, m_SpectrumColorA,
                     m_SpectrumColorB, LinearGradientMode.Vertical);
                 LG_BrushB = new LinearGradientBrush(BrushB, m_SpectrumColorB,
@@ -776,7 +784,7 @@ namespace PRINODOR
                     // Stops at the last bin when the box is wider than the spectrum.
                     if (size > (spectrum.Length - 1))
                         break;
-                    height1 = spectrum[size] / max * TargetPictureBox.Height;
+                    height1 = max > 0 ? spectrum[size] / max * TargetPictureBox.Height : 0;
                     if (height1 >= TargetPictureBox.Height)
                         height1 = TargetPictureBox.Height - 1;
                     if (height1 < 0)
