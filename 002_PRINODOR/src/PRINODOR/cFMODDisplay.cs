@@ -1040,8 +1040,8 @@ namespace PRINODOR
                                 }
                             }
                         }
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushLeftCenterLine), path);
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushRightCenterLine), path3);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushLeftCenterLine)) g.DrawPath(tracePen, path);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushRightCenterLine)) g.DrawPath(tracePen, path3);
                         if (ShowInfo)
                             g.DrawString("L+R", f, Brushes.Yellow, 1, 0);
                         break;
@@ -1089,8 +1089,8 @@ namespace PRINODOR
                                 }
                             }
                         }
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushLeftCenterLine), path);
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushRightCenterLine), path3);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushLeftCenterLine)) g.DrawPath(tracePen, path);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushRightCenterLine)) g.DrawPath(tracePen, path3);
                         break;
                     #endregion
                     #region Left Channel Oscilliscope
@@ -1121,7 +1121,7 @@ namespace PRINODOR
 
                                 path.AddLine(j, Height, j, Height);
                         }
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushLeftCenterLine), path);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushLeftCenterLine)) g.DrawPath(tracePen, path);
                         if (ShowInfo)
                             g.DrawString("L", f, Brushes.Yellow, 1, 0);
                         break;
@@ -1154,7 +1154,7 @@ namespace PRINODOR
                                 float Height =(CompressedValue + 1.0f) / 2.0f * TargetPictureBox.Height;
                                 path3.AddLine(j, Height, j, Height);
                         }
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushRightCenterLine), path3);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushRightCenterLine)) g.DrawPath(tracePen, path3);
                         if (ShowInfo)
                             g.DrawString("R", f, Brushes.Yellow, 1, 0);
                         break;
@@ -1182,10 +1182,12 @@ namespace PRINODOR
                     {
                         TargetPictureBox.Image = null;
                     }
-                    // In direct mode, g is pointed at the window to blit the bitmap. Only that
-                    // window Graphics is disposed below.
+                    // In direct mode, g is pointed at the window to blit the bitmap. The bitmap
+                    // Graphics and the bitmap are disposed here, the window Graphics below.
+                    g.Dispose();
                     g = System.Drawing.Graphics.FromHwnd(TargetPictureBox.Handle);
                     g.DrawImageUnscaled(bmp, 0, 0);
+                    bmp.Dispose();
                 }
                 else
                 {
@@ -1194,6 +1196,7 @@ namespace PRINODOR
                 }
 
                 g.Dispose();
+                f.Dispose();
             }
             catch { }
         }
@@ -1380,12 +1383,12 @@ namespace PRINODOR
                                 if (SrcRect.Y < (int)peakLineWidth)
                                     SrcRect.Y = (int)peakLineWidth;
 
-                                g.DrawLine(new Pen(peak, peakLineWidth), 0, SrcRect.Y, picVuL.Width, SrcRect.Y);
+                                using (Pen peakPen = new Pen(peak, peakLineWidth)) g.DrawLine(peakPen, 0, SrcRect.Y, picVuL.Width, SrcRect.Y);
 
                                 if (!NoBorder)
                                     g.DrawRectangle(_ControlBorder, 0, 0, picVuL.Width - 1, picVuL.Height - 1);
                                 g.Dispose();
-                                picVuL.Image = BmpL;
+                                Image oldL = picVuL.Image; picVuL.Image = BmpL; if (oldL != null) oldL.Dispose();
                     }
 
                     // Right Meter
@@ -1407,11 +1410,11 @@ namespace PRINODOR
                                 if (SrcRect2.Y < (int)peakLineWidth)
                                     SrcRect2.Y = (int)peakLineWidth;
 
-                                g.DrawLine(new Pen(peak, peakLineWidth), 0, SrcRect2.Y, picVuR.Width, SrcRect2.Y);
+                                using (Pen peakPen = new Pen(peak, peakLineWidth)) g.DrawLine(peakPen, 0, SrcRect2.Y, picVuR.Width, SrcRect2.Y);
                                 if (!NoBorder)
                                     g.DrawRectangle(_ControlBorder, 0, 0, picVuR.Width - 1, picVuR.Height - 1);
                                 g.Dispose();
-                                picVuR.Image = BmpR;
+                                Image oldR = picVuR.Image; picVuR.Image = BmpR; if (oldR != null) oldR.Dispose();
                     }
 
                 }
@@ -1446,11 +1449,11 @@ namespace PRINODOR
 
                                 // Drawn one pixel left of the computed X so the line sits on the
                                 // last lit column, the same column DrawVu samples for the colour.
-                                g.DrawLine(new Pen(peak, peakLineWidth), SrcRect.X - 1, 0, SrcRect.X - 1, SrcRect.Height);
+                                using (Pen peakPen = new Pen(peak, peakLineWidth)) g.DrawLine(peakPen, SrcRect.X - 1, 0, SrcRect.X - 1, SrcRect.Height);
                                 if (!NoBorder)
                                     g.DrawRectangle(_ControlBorder, 0, 0, picVuL.Width - 1, picVuL.Height - 1);
                                 g.Dispose();
-                                picVuL.Image = BmpL;
+                                Image oldL = picVuL.Image; picVuL.Image = BmpL; if (oldL != null) oldL.Dispose();
                     }
 
                     if (BmpR != null)
@@ -1471,11 +1474,11 @@ namespace PRINODOR
                                 if (SrcRect2.X > picVuR.Width - (int)peakLineWidth)
                                     SrcRect2.X = picVuR.Width - (int)peakLineWidth;
 
-                                g.DrawLine(new Pen(peak, peakLineWidth), SrcRect2.X - 1, 0, SrcRect2.X - 1, SrcRect2.Height);
+                                using (Pen peakPen = new Pen(peak, peakLineWidth)) g.DrawLine(peakPen, SrcRect2.X - 1, 0, SrcRect2.X - 1, SrcRect2.Height);
                                 if (!NoBorder)
                                     g.DrawRectangle(_ControlBorder, 0, 0, picVuR.Width - 1, picVuR.Height - 1);
                                 g.Dispose();
-                                picVuR.Image = BmpR;
+                                Image oldR = picVuR.Image; picVuR.Image = BmpR; if (oldR != null) oldR.Dispose();
                     }
 
                 }
@@ -1588,24 +1591,26 @@ namespace PRINODOR
                         // downward and loud levels reach up.
                         br = new LinearGradientBrush(rec, m_VUMeterHighColor, m_VUMeterMidColor, 90f);
                         temp.FillRectangle(br, rec);
+                        br.Dispose();
 
                         rec = new RectangleF(0, divdwhr * 2, rtMemSurface.Width, divdwhr);
-                        temp.FillRectangle(new SolidBrush(m_VUMeterMidColor), rec);
+                        using (SolidBrush mid = new SolidBrush(m_VUMeterMidColor)) temp.FillRectangle(mid, rec);
 
                         rec = new RectangleF(0, divdwhr * 3, rtMemSurface.Width, divdwhr * 2);
                         br = new LinearGradientBrush(rec, m_VUMeterMidColor, m_VUMeterLowColor, 90f);
                         temp.FillRectangle(br, rec);
+                        br.Dispose();
                     }
 
                     // Draw the image.
                     gr.DrawImage(rtMemSurface, DestRect, DestRect, GraphicsUnit.Pixel);
 
                     // Get Peak Color
-                    if (peakValue > 0)
+                    if (peakValue >= 0)
                     {
                         // Samples the column at x = 1 on the row just above the marker. A peak at
-                        // 0 has no row to sample, so a transparent marker is returned.
-                        peak = rtMemSurface.GetPixel(1, peakValue - 1);
+                        // 0 (full scale) samples row 0, where the marker is drawn just below.
+                        peak = rtMemSurface.GetPixel(1, Math.Max(peakValue - 1, 0));
                     }
                     else
                     {
@@ -1622,13 +1627,15 @@ namespace PRINODOR
                         // vertical colour order.
                         br = new LinearGradientBrush(rec, m_VUMeterLowColor, m_VUMeterMidColor, 0f);
                         temp.FillRectangle(br, rec);
+                        br.Dispose();
 
                         rec = new RectangleF(divdwhr * 2, 0, divdwhr, rtMemSurface.Height);
-                        temp.FillRectangle(new SolidBrush(m_VUMeterMidColor), rec);
+                        using (SolidBrush mid = new SolidBrush(m_VUMeterMidColor)) temp.FillRectangle(mid, rec);
 
                         rec = new RectangleF(divdwhr * 3, 0, divdwhr * 2, rtMemSurface.Height);
                         br = new LinearGradientBrush(rec, m_VUMeterMidColor, m_VUMeterHighColor, 0f);
                         temp.FillRectangle(br, rec);
+                        br.Dispose();
                     }
 
                     // Draw the image.
@@ -1646,6 +1653,7 @@ namespace PRINODOR
                         peak = Color.Transparent;
                     }
                 }
+                rtMemSurface.Dispose();
         }
 
         public enum VisType { Spectrum, Oscilliscope, OscilliscopeDouble, OscilliscopeL, OscilliscopeR, SpectrumLinearGradient };

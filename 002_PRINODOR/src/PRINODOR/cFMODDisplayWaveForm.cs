@@ -140,14 +140,14 @@ namespace PRINODOR
                 gfx.Clear(BackColor);
 
                 int l = 0;
-                // Integer division runs before the float conversion: peak 3000 at height 200 gives
-                // 3000/200 = 15, times 2 = 30 units per pixel.
-                float ts = _WFData.globalpeak / _Buffer.Height * 2;
+                // Units per pixel, so the global peak reaches the half height: peak 3000 at height
+                // 200 gives 3000/200 = 15, times 2 = 30 units per pixel.
+                float ts = (float)_WFData.globalpeak / _Buffer.Height * 2;
 
-                // A zero or tiny result (peak smaller than the height) falls back to full-scale
+                // A zero or tiny result (a near-silent file) falls back to full-scale
                 // short.MaxValue so the division below is never by zero.
                 if (ts < 0.1)
-                    ts = short.MaxValue / _Buffer.Height * 2;
+                    ts = (float)short.MaxValue / _Buffer.Height * 2;
                 // Pixels per sample block, e.g. 800 px over 4000 blocks gives 0.2, so blocks
                 // overlap several to a pixel.
                 float ns = (float)_Buffer.Width / (float)_WFData.audiolength;
@@ -170,11 +170,11 @@ namespace PRINODOR
                     // Draw Background (middle line)
                     if (Smooth == true)
                     {
-                        gfx.DrawLine(new Pen(System.Drawing.Color.FromArgb(100, WeakColor)), 0, _Buffer.Height / 2f, (float)(_Buffer.Width), _Buffer.Height / 2f);
+                        using (Pen middle = new Pen(System.Drawing.Color.FromArgb(100, WeakColor))) gfx.DrawLine(middle, 0, _Buffer.Height / 2f, (float)(_Buffer.Width), _Buffer.Height / 2f);
                     }
                     else
                     {
-                        gfx.DrawLine(new Pen(WeakColor), 0, _Buffer.Height / 2f, (float)(_Buffer.Width), _Buffer.Height / 2f);
+                        using (Pen middle = new Pen(WeakColor)) gfx.DrawLine(middle, 0, _Buffer.Height / 2f, (float)(_Buffer.Width), _Buffer.Height / 2f);
                     }
 
                     float w = ns;
@@ -198,6 +198,8 @@ namespace PRINODOR
                         r = new RectangleF(i, (_Buffer.Height / 2f), w, (float)(_WFData.peakdata[l - 1] / ts));
                         gfx.FillRectangle(b2, r);
                     }
+                    b1.Dispose();
+                    b2.Dispose();
                 }
                 catch (Exception )
                 {}

@@ -22,6 +22,11 @@ namespace PRINODOR
         private cColorScheme ColorScheme;
         cWaveFormTools WT = new cWaveFormTools();
         /// <summary>
+        /// Files whose waveform could not be read, computed or saved; the closing message names
+        /// the count.
+        /// </summary>
+        private int Failed = 0;
+        /// <summary>
         /// Generates large waveform caches for a list of files.
         /// </summary>
         /// <param name="files">Files to process</param>
@@ -72,8 +77,11 @@ namespace PRINODOR
                             // The preview is sized to the picture box on the dialog.
                             BG = Wave.Redraw(ColorScheme.SeekBarWaveFormA, ColorScheme.SeekBarWaveFormB, picW.Width, picW.Height, ColorScheme.SeekBarBackgroundColor, false);
 
-                            WT.SaveWaveFormData(System.IO.Path.Combine(Files[i].FolderPath, Files[i].FileName), data, true);
+                            if (!WT.SaveWaveFormData(System.IO.Path.Combine(Files[i].FolderPath, Files[i].FileName), data, true))
+                                Failed++;
                         }
+                        else if (!BW.CancellationPending)
+                            Failed++;
                         // Reports the file as finished even when no data was produced; BG then
                         // still holds the previous file's image, or null for the first one.
                         UpdateOverallProgress(null, Win32Native.CompactPath(System.IO.Path.Combine(Files[i].FolderPath, Files[i].FileName), 75), BG, i, true);
@@ -85,7 +93,7 @@ namespace PRINODOR
                         UpdateOverallProgress(null, "Waveform Cache OK, skipping to next...", null, i, true);
                     }
                 }
-                catch { }
+                catch { Failed++; }
             }
             // Sets the overall bar to its maximum, Files.Count.
             UpdateOverallProgress("Done", "Done", null, Files.Count, false);
@@ -130,11 +138,11 @@ namespace PRINODOR
 
         /// <summary>
         /// Runs after a cancel too, so the same message is shown either way before the dialog
-        /// closes.
+        /// closes; it gives the count of files that failed, if any.
         /// </summary>
         private void BW_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            MessageBox.Show("Finished generating Waveform Cache files.", "Done", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show("Finished generating Waveform Cache files." + (Failed > 0 ? " " + Failed.ToString() + " file(s) could not be generated." : ""), "Done", MessageBoxButtons.OK, MessageBoxIcon.Information);
             this.Close();
         }
 
