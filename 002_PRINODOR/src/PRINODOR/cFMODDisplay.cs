@@ -278,8 +278,9 @@ namespace PRINODOR
                 for (size = 0; size < TargetPictureBox.Width; size += m_SpectrumSeparation)
                 {
                     // Scales against this frame's loudest bin, so the tallest bar always reaches
-                    // the top. For example, a bin at half of max in a 100 px box gives 50 px.
-                    height1 = spectrum[size] / max * TargetPictureBox.Height;
+                    // the top. For example, a bin at half of max in a 100 px box gives 50 px. A
+                    // silent frame (max 0) draws every bar at 0.
+                    height1 = max > 0 ? spectrum[size] / max * TargetPictureBox.Height : 0;
                     // Clamped to Height - 1 so the full-scale bar still lands inside the bitmap.
                     if (height1 >= TargetPictureBox.Height)
                         height1 = TargetPictureBox.Height - 1;
@@ -301,7 +302,7 @@ namespace PRINODOR
                         }
 
                         // Calculating Peak
-                        height2 = _PeakSpectrum[size] / peak_max * TargetPictureBox.Height;
+                        height2 = peak_max > 0 ? _PeakSpectrum[size] / peak_max * TargetPictureBox.Height : 0;
                             if (height2 >= TargetPictureBox.Height)
                                 height2 = TargetPictureBox.Height - 1;
                             if (height2 < 0)
@@ -557,7 +558,7 @@ namespace PRINODOR
                 }
 
                 #region Invoke FMODAPI.System Spectrum Retrieval Properties
-                for (int x = 0; x < TargetPictureBox.Width; x++)
+                for (int x = 0; x < TargetPictureBox.Width && x < spectrum.Length; x++)
                 {
                     spectrum[x] = (spectrumL[x] + spectrumR[x]) / 2;
                     if (max < spectrum[x])
@@ -568,7 +569,10 @@ namespace PRINODOR
                 // dot.
                 for (size = 0; size <= TargetPictureBox.Width; size += m_SpectrumSeparation)
                 {
-                    height1 = spectrum[size] / max * TargetPictureBox.Height;
+                    // Stops at the last bin when the box is wider than the spectrum.
+                    if (size > (spectrum.Length - 1))
+                        break;
+                    height1 = max > 0 ? spectrum[size] / max * TargetPictureBox.Height : 0;
                     if (height1 >= TargetPictureBox.Height)
                         height1 = TargetPictureBox.Height - 1;
                     if (height1 < 0)
@@ -679,12 +683,16 @@ namespace PRINODOR
         private void SetUpLinearGradientBrushes(RectangleF BrushA, RectangleF BrushB)
         {
             if ((LG_BrushA != null) && (LG_BrushB != null) &&
-                (Rectangle.Ceiling(BrushA) == LG_BrushA.Rectangle) && (Rectangle.Ceiling(BrushB) == LG_BrushB.Rectangle))
+                (Rectangle.Ceiling(BrushA) == LG_BrushA.Rectangle) && (Rectangle.Ceiling(BrushB) == LG_BrushB.Rectangle) &&
+                (LG_BrushA.LinearColors[0].ToArgb() == m_SpectrumColorA.ToArgb()) && (LG_BrushA.LinearColors[1].ToArgb() == m_SpectrumColorB.ToArgb()) &&
+                (LG_BrushB.LinearColors[1].ToArgb() == m_SpectrumColorC.ToArgb()))
             {
                 return;
             }
             else
             {
+                if (LG_BrushA != null) LG_BrushA.Dispose();
+                if (LG_BrushB != null) LG_BrushB.Dispose();
                 LG_BrushA = new LinearGradientBrush(BrushA, m_SpectrumColorA,
                     m_SpectrumColorB, LinearGradientMode.Vertical);
                 LG_BrushB = new LinearGradientBrush(BrushB, m_SpectrumColorB,
@@ -776,7 +784,7 @@ namespace PRINODOR
                     // Stops at the last bin when the box is wider than the spectrum.
                     if (size > (spectrum.Length - 1))
                         break;
-                    height1 = spectrum[size] / max * TargetPictureBox.Height;
+                    height1 = max > 0 ? spectrum[size] / max * TargetPictureBox.Height : 0;
                     if (height1 >= TargetPictureBox.Height)
                         height1 = TargetPictureBox.Height - 1;
                     if (height1 < 0)
@@ -1032,8 +1040,8 @@ namespace PRINODOR
                                 }
                             }
                         }
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushLeftCenterLine), path);
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushRightCenterLine), path3);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushLeftCenterLine)) g.DrawPath(tracePen, path);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushRightCenterLine)) g.DrawPath(tracePen, path3);
                         if (ShowInfo)
                             g.DrawString("L+R", f, Brushes.Yellow, 1, 0);
                         break;
@@ -1081,8 +1089,8 @@ namespace PRINODOR
                                 }
                             }
                         }
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushLeftCenterLine), path);
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushRightCenterLine), path3);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushLeftCenterLine)) g.DrawPath(tracePen, path);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushRightCenterLine)) g.DrawPath(tracePen, path3);
                         break;
                     #endregion
                     #region Left Channel Oscilliscope
@@ -1113,7 +1121,7 @@ namespace PRINODOR
 
                                 path.AddLine(j, Height, j, Height);
                         }
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushLeftCenterLine), path);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushLeftCenterLine)) g.DrawPath(tracePen, path);
                         if (ShowInfo)
                             g.DrawString("L", f, Brushes.Yellow, 1, 0);
                         break;
@@ -1146,7 +1154,7 @@ namespace PRINODOR
                                 float Height =(CompressedValue + 1.0f) / 2.0f * TargetPictureBox.Height;
                                 path3.AddLine(j, Height, j, Height);
                         }
-                        g.DrawPath(new System.Drawing.Pen(_DrawBrushRightCenterLine), path3);
+                        using (System.Drawing.Pen tracePen = new System.Drawing.Pen(_DrawBrushRightCenterLine)) g.DrawPath(tracePen, path3);
                         if (ShowInfo)
                             g.DrawString("R", f, Brushes.Yellow, 1, 0);
                         break;
@@ -1174,10 +1182,12 @@ namespace PRINODOR
                     {
                         TargetPictureBox.Image = null;
                     }
-                    // In direct mode, g is pointed at the window to blit the bitmap. Only that
-                    // window Graphics is disposed below.
+                    // In direct mode, g is pointed at the window to blit the bitmap. The bitmap
+                    // Graphics and the bitmap are disposed here, the window Graphics below.
+                    g.Dispose();
                     g = System.Drawing.Graphics.FromHwnd(TargetPictureBox.Handle);
                     g.DrawImageUnscaled(bmp, 0, 0);
+                    bmp.Dispose();
                 }
                 else
                 {
@@ -1186,6 +1196,7 @@ namespace PRINODOR
                 }
 
                 g.Dispose();
+                f.Dispose();
             }
             catch { }
         }
@@ -1372,12 +1383,12 @@ namespace PRINODOR
                                 if (SrcRect.Y < (int)peakLineWidth)
                                     SrcRect.Y = (int)peakLineWidth;
 
-                                g.DrawLine(new Pen(peak, peakLineWidth), 0, SrcRect.Y, picVuL.Width, SrcRect.Y);
+                                using (Pen peakPen = new Pen(peak, peakLineWidth)) g.DrawLine(peakPen, 0, SrcRect.Y, picVuL.Width, SrcRect.Y);
 
                                 if (!NoBorder)
                                     g.DrawRectangle(_ControlBorder, 0, 0, picVuL.Width - 1, picVuL.Height - 1);
                                 g.Dispose();
-                                picVuL.Image = BmpL;
+                                Image oldL = picVuL.Image; picVuL.Image = BmpL; if (oldL != null) oldL.Dispose();
                     }
 
                     // Right Meter
@@ -1399,11 +1410,11 @@ namespace PRINODOR
                                 if (SrcRect2.Y < (int)peakLineWidth)
                                     SrcRect2.Y = (int)peakLineWidth;
 
-                                g.DrawLine(new Pen(peak, peakLineWidth), 0, SrcRect2.Y, picVuR.Width, SrcRect2.Y);
+                                using (Pen peakPen = new Pen(peak, peakLineWidth)) g.DrawLine(peakPen, 0, SrcRect2.Y, picVuR.Width, SrcRect2.Y);
                                 if (!NoBorder)
                                     g.DrawRectangle(_ControlBorder, 0, 0, picVuR.Width - 1, picVuR.Height - 1);
                                 g.Dispose();
-                                picVuR.Image = BmpR;
+                                Image oldR = picVuR.Image; picVuR.Image = BmpR; if (oldR != null) oldR.Dispose();
                     }
 
                 }
@@ -1438,11 +1449,11 @@ namespace PRINODOR
 
                                 // Drawn one pixel left of the computed X so the line sits on the
                                 // last lit column, the same column DrawVu samples for the colour.
-                                g.DrawLine(new Pen(peak, peakLineWidth), SrcRect.X - 1, 0, SrcRect.X - 1, SrcRect.Height);
+                                using (Pen peakPen = new Pen(peak, peakLineWidth)) g.DrawLine(peakPen, SrcRect.X - 1, 0, SrcRect.X - 1, SrcRect.Height);
                                 if (!NoBorder)
                                     g.DrawRectangle(_ControlBorder, 0, 0, picVuL.Width - 1, picVuL.Height - 1);
                                 g.Dispose();
-                                picVuL.Image = BmpL;
+                                Image oldL = picVuL.Image; picVuL.Image = BmpL; if (oldL != null) oldL.Dispose();
                     }
 
                     if (BmpR != null)
@@ -1463,11 +1474,11 @@ namespace PRINODOR
                                 if (SrcRect2.X > picVuR.Width - (int)peakLineWidth)
                                     SrcRect2.X = picVuR.Width - (int)peakLineWidth;
 
-                                g.DrawLine(new Pen(peak, peakLineWidth), SrcRect2.X - 1, 0, SrcRect2.X - 1, SrcRect2.Height);
+                                using (Pen peakPen = new Pen(peak, peakLineWidth)) g.DrawLine(peakPen, SrcRect2.X - 1, 0, SrcRect2.X - 1, SrcRect2.Height);
                                 if (!NoBorder)
                                     g.DrawRectangle(_ControlBorder, 0, 0, picVuR.Width - 1, picVuR.Height - 1);
                                 g.Dispose();
-                                picVuR.Image = BmpR;
+                                Image oldR = picVuR.Image; picVuR.Image = BmpR; if (oldR != null) oldR.Dispose();
                     }
 
                 }
@@ -1580,24 +1591,26 @@ namespace PRINODOR
                         // downward and loud levels reach up.
                         br = new LinearGradientBrush(rec, m_VUMeterHighColor, m_VUMeterMidColor, 90f);
                         temp.FillRectangle(br, rec);
+                        br.Dispose();
 
                         rec = new RectangleF(0, divdwhr * 2, rtMemSurface.Width, divdwhr);
-                        temp.FillRectangle(new SolidBrush(m_VUMeterMidColor), rec);
+                        using (SolidBrush mid = new SolidBrush(m_VUMeterMidColor)) temp.FillRectangle(mid, rec);
 
                         rec = new RectangleF(0, divdwhr * 3, rtMemSurface.Width, divdwhr * 2);
                         br = new LinearGradientBrush(rec, m_VUMeterMidColor, m_VUMeterLowColor, 90f);
                         temp.FillRectangle(br, rec);
+                        br.Dispose();
                     }
 
                     // Draw the image.
                     gr.DrawImage(rtMemSurface, DestRect, DestRect, GraphicsUnit.Pixel);
 
                     // Get Peak Color
-                    if (peakValue > 0)
+                    if (peakValue >= 0)
                     {
                         // Samples the column at x = 1 on the row just above the marker. A peak at
-                        // 0 has no row to sample, so a transparent marker is returned.
-                        peak = rtMemSurface.GetPixel(1, peakValue - 1);
+                        // 0 (full scale) samples row 0, where the marker is drawn just below.
+                        peak = rtMemSurface.GetPixel(1, Math.Max(peakValue - 1, 0));
                     }
                     else
                     {
@@ -1614,13 +1627,15 @@ namespace PRINODOR
                         // vertical colour order.
                         br = new LinearGradientBrush(rec, m_VUMeterLowColor, m_VUMeterMidColor, 0f);
                         temp.FillRectangle(br, rec);
+                        br.Dispose();
 
                         rec = new RectangleF(divdwhr * 2, 0, divdwhr, rtMemSurface.Height);
-                        temp.FillRectangle(new SolidBrush(m_VUMeterMidColor), rec);
+                        using (SolidBrush mid = new SolidBrush(m_VUMeterMidColor)) temp.FillRectangle(mid, rec);
 
                         rec = new RectangleF(divdwhr * 3, 0, divdwhr * 2, rtMemSurface.Height);
                         br = new LinearGradientBrush(rec, m_VUMeterMidColor, m_VUMeterHighColor, 0f);
                         temp.FillRectangle(br, rec);
+                        br.Dispose();
                     }
 
                     // Draw the image.
@@ -1638,6 +1653,7 @@ namespace PRINODOR
                         peak = Color.Transparent;
                     }
                 }
+                rtMemSurface.Dispose();
         }
 
         public enum VisType { Spectrum, Oscilliscope, OscilliscopeDouble, OscilliscopeL, OscilliscopeR, SpectrumLinearGradient };
