@@ -90,6 +90,63 @@ namespace PRINODOR.Tests
         string Playing() { return f.Settings.LastFileID; }
 
         [Fact]
+        public void NextInAFolderWhoseTracksAreGoneDoesNothing()
+        {
+            Start(5, 5);
+            Pick("a.wav");
+            // The folder's row is still there, its tracks are not.
+            new System.Data.OleDb.OleDbCommand("DELETE FROM TAB_FILES", f.Con).ExecuteNonQuery();
+            Get<Button>("cmdNext").PerformClick();
+            f.Settings.TrackMode = cSettings.TrackModes.RandomTrack;
+            Get<Button>("cmdNext").PerformClick();
+            Assert.Equal("a.wav", Playing());
+        }
+
+        [Fact]
+        public void RandomNextMovesOnWhenOnlyTheHandPickedTrackIsUnplayed()
+        {
+            Start(5, 5);
+            f.Settings.TrackMode = cSettings.TrackModes.RandomTrack;
+            Pick("a.wav");
+            f.Settings.TrackMode = cSettings.TrackModes.NextTrack;
+            Pick("b.wav");
+            f.Settings.TrackMode = cSettings.TrackModes.RandomTrack;
+            Get<Button>("cmdNext").PerformClick();
+            Assert.Equal("a.wav", Playing());
+
+            // A playlist that lists a.wav twice: after b, both of its rows play.
+            foreach (string n in new[] { "a.wav", "a.wav", "b.wav" })
+                new cFileSystem().AddTrackToPlayList(1, n, music, -1, f.Con);
+            int[] rows = new cFolder().GetDBPlaylistFiles(1, "", f.Con).Select(t => t.ID).ToArray();
+            f.Settings.PlayingFromPlaylist = true;
+            f.Settings.LastPlaylistID = 1;
+            Call("HandleFileSelect", music, "b.wav", false, rows[2], false);
+            Get<Button>("cmdNext").PerformClick();
+            int first = f.Settings.LastPlaylistFileID;
+            Get<Button>("cmdNext").PerformClick();
+            Assert.Equal(new[] { rows[0], rows[1] }, new[] { first, f.Settings.LastPlaylistFileID }.OrderBy(i => i));
+        }
+
+        [Fact]
+        public void RandomPlaylistPicksAmongThePlaylistsThatExist()
+        {
+            Start(1);
+            cFileSystem fs = new cFileSystem();
+            int gone = fs.AddPlaylist("Gone", f.Con);
+            int kept = fs.AddPlaylist("Kept", f.Con);
+            fs.RemovePlaylist(gone, f.Con);
+            f.Settings.PlayingFromPlaylist = true;
+            System.Collections.Generic.HashSet<int> picks = new System.Collections.Generic.HashSet<int>();
+            for (int i = 0; i < 40; i++)
+            {
+                f.Settings.LastPlaylistID = 1;
+                Call("RandomList");
+                picks.Add(f.Settings.LastPlaylistID);
+            }
+            Assert.Equal(new[] { 2, kept }, picks.OrderBy(p => p));
+        }
+
+        [Fact]
         public void PickedFilePlaysAndThePauseButtonPausesAndResumes()
         {
             Start(5, 5);

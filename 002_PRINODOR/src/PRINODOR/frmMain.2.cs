@@ -41,6 +41,7 @@ namespace PRINODOR
                 if (SelectedFolder == null) return;
                 files = SelectedFolder.GetDBFiles(m_FileListSort, false, Con);
                 if (files == null) return;
+                if (files.Count == 0) return;
             }
             else
             {
@@ -1220,9 +1221,9 @@ namespace PRINODOR
                 {
                     do
                     {
-                        // Picks an ID in the range 1 to Count inclusive and repeats until it
-                        // differs from the current playlist.
-                        randompick = _RandomObj.Next(1, Playlists.Count + 1);
+                        // Picks one of the existing playlists' IDs and repeats until it differs
+                        // from the current playlist.
+                        randompick = Playlists[_RandomObj.Next(Playlists.Count)].PlaylistID;
                     } while (randompick == Settings.LastPlaylistID);
                 }
                 else

@@ -42,8 +42,10 @@ namespace PRINODOR {
                     this.m_Random_PlayedTracksSystemListID = Settings.LastFolderID;
                 } else {
                     // An empty history means nothing has been excluded yet, so the files-left
-                    // query is skipped.
+                    // query is skipped. The current track counts as played, because the pick loop
+                    // rejects it too.
                     if (m_Random_PlayedTracks.Count > 0) {
+                        if (m_Random_PlayedTracks.IndexOf(Settings.LastFileID) == -1) m_Random_PlayedTracks.Add(Settings.LastFileID);
                         if (Fs.GetSystemFolderFilesLeft(Settings.LastFolderID, this.m_Random_PlayedTracks, this.Con) == 0) {
                             return false;
                         }
@@ -54,6 +56,7 @@ namespace PRINODOR {
                 if (SelFolder == null) return false;
                 AllFilesInNextFolder = SelFolder.GetDBFiles(m_FileListSort, false, this.Con);
                 if (AllFilesInNextFolder == null) return false;
+                if (AllFilesInNextFolder.Count == 0) return false;
 
             } else { // PlayList
                 if (Settings.LastPlaylistID < 0) return false;
@@ -65,6 +68,7 @@ namespace PRINODOR {
                     this.m_Random_PlayedTracksPlayListID = Settings.LastPlaylistID;
                 } else {
                     if (m_Random_PlayedTracks.Count > 0) {
+                        if (m_Random_PlayedTracks.IndexOf(Settings.LastPlaylistFileID.ToString()) == -1) m_Random_PlayedTracks.Add(Settings.LastPlaylistFileID.ToString());
                         if (Fs.GetPlaylistFilesLeft(Settings.LastPlaylistID, this.m_Random_PlayedTracks, this.Con) == 0) {
                             return false;
                         }
@@ -75,7 +79,7 @@ namespace PRINODOR {
                 AllFilesInNextFolder = SelFolder.GetDBPlaylistFiles(Settings.LastPlaylistID, m_PlaylistSort, Con);
                 if (AllFilesInNextFolder == null) return false;
                 // An empty playlist would make Next(0) return 0 and the indexer throw, so it is
-                // rejected here.
+                // rejected here, as an empty folder is above.
                 if (AllFilesInNextFolder.Count == 0) return false;
                 if (Settings.LastPlaylistID == 0) MessageBox.Show("Fatal error, we need to investigate this!");
             }
@@ -85,7 +89,7 @@ namespace PRINODOR {
 
                 do {
                     NewFile = AllFilesInNextFolder[_RandomObj.Next(AllFilesInNextFolder.Count)];
-                } while ((AllFilesInNextFolder.Count > 1 && (NewFile.FileName == Settings.LastFileID || m_Random_PlayedTracks.IndexOf(NewFile.ID.ToString()) > -1)) == true);
+                } while ((AllFilesInNextFolder.Count > 1 && (NewFile.ID == Settings.LastPlaylistFileID || m_Random_PlayedTracks.IndexOf(NewFile.ID.ToString()) > -1)) == true);
             } else {
 
                 do {
