@@ -146,9 +146,8 @@ namespace PRINODOR
             bool done = false;
             int previd = -1;
 
-            // This check also runs in playlist mode, so playlist playback needs a non-empty
-            // LastFolderID here too.
-            if (Settings.LastFolderID.Length == 0) return;
+            // Only folder playback needs a LastFolderID; playlist playback goes by the playlist.
+            if (!Settings.PlayingFromPlaylist && Settings.LastFolderID.Length == 0) return;
 
             if (!Settings.PlayingFromPlaylist)
             {
@@ -362,7 +361,8 @@ namespace PRINODOR
                         Color FadeBlendedColored = Color.FromArgb(180,
                             ColorSchemes[Settings.ColorSchemeIndex].SeekBarElapsedColor);
                         //green
-                        G.FillRectangle(new SolidBrush(FadeBlendedColored), r);
+                        using (SolidBrush ElapsedBrush = new SolidBrush(FadeBlendedColored))
+                            G.FillRectangle(ElapsedBrush, r);
                     }
                     else if (BW.IsBusy)
                     {
@@ -397,12 +397,15 @@ namespace PRINODOR
 
                         //draw text & green box
                         G.DrawString(MessageText, fnt, Brushes.White, TextPoint);
-                        G.FillRectangle(new SolidBrush(FadeBlendedColored), r);
+                        fnt.Dispose();
+                        using (SolidBrush ElapsedBrush = new SolidBrush(FadeBlendedColored))
+                            G.FillRectangle(ElapsedBrush, r);
                     }
                     else
                     {
-                        G.FillRectangle(new SolidBrush(
-                            ColorSchemes[Settings.ColorSchemeIndex].SeekBarElapsedColor), r);
+                        using (SolidBrush ElapsedBrush = new SolidBrush(
+                            ColorSchemes[Settings.ColorSchemeIndex].SeekBarElapsedColor))
+                            G.FillRectangle(ElapsedBrush, r);
                     }
 
                     //white line
@@ -417,12 +420,17 @@ namespace PRINODOR
                 // fall inside the bitmap.
                 OutRect.Width = PosPanel.Width - 1;
                 OutRect.Height = PosPanel.Height - 1;
-                G.DrawRectangle(new Pen(
-                    ColorSchemes[Settings.ColorSchemeIndex].SeekBarBorderColor), OutRect);
+                using (Pen BorderPen = new Pen(
+                    ColorSchemes[Settings.ColorSchemeIndex].SeekBarBorderColor))
+                    G.DrawRectangle(BorderPen, OutRect);
 
                 G.Dispose();
+                WhitePen.Dispose();
 
+                // PosPanel.Image is only set here, so the previous frame can be freed.
+                Image OldImage = PosPanel.Image;
                 PosPanel.Image = buffer;
+                if (OldImage != null) OldImage.Dispose();
             }
 
             // With a drag or hover position, the left time is the time under the pointer, not the
@@ -587,6 +595,7 @@ namespace PRINODOR
             }
 
             G.SmoothingMode = OldMode;
+            bgbrush.Dispose();
 
         }
 

@@ -425,11 +425,13 @@ namespace PRINODOR {
                     StatusBarStripA.Text = "Removing non-existing files from database...";
                     Application.DoEvents();
 
-                    // With explicit paths, each path gets its own removal pass. Otherwise one pass
-                    // covers all configured paths.
+                    // With explicit paths, each path gets its own removal pass and the counts are
+                    // summed. Otherwise one pass covers all configured paths.
                     if (!UseFolderList) {
                         for (int i = 0; i < Paths.Count; i++) {
-                            removeInformation = fs.RemoveNonExistingFilesFromDB(Settings.ScanPaths, Settings.ScanPathsEnabled, (string)Paths[i], this.Con);
+                            cFileSystem.RemoveInformation pathRemoved = fs.RemoveNonExistingFilesFromDB(Settings.ScanPaths, Settings.ScanPathsEnabled, (string)Paths[i], this.Con);
+                            removeInformation.Files += pathRemoved.Files;
+                            removeInformation.Folders += pathRemoved.Folders;
                         }
                     } else {
                         removeInformation = fs.RemoveNonExistingFilesFromDB(Settings.ScanPaths, Settings.ScanPathsEnabled, null, this.Con);

@@ -31,7 +31,8 @@ namespace PRINODOR
                 // truncated to whole seconds. For example, 60 s for 300 of 1200 files gives 0.2 ×
                 // 900 = 180 s. That shows as 00h, 03m, 00s, with the finish clock time 3 minutes
                 // from now.
-                TimeSpan EOS = new TimeSpan(0, 0, (int)((SofarX.TotalSeconds / m_FilesProgress) * (m_TotalFiles - m_FilesProgress)));
+                // Before the first file is counted there is no average yet, so nothing is left to show.
+                TimeSpan EOS = new TimeSpan(0, 0, m_FilesProgress == 0 ? 0 : (int)((SofarX.TotalSeconds / m_FilesProgress) * (m_TotalFiles - m_FilesProgress)));
                 TimeToGo = ((DateTime.Now).AddSeconds(EOS.TotalSeconds)).ToLongTimeString() + " - " + EOS.Hours.ToString("00") + "h, " + EOS.Minutes.ToString("00") + "m, " + EOS.Seconds.ToString("00") + "s";
 
                 // The percentage is 100 / total × done, so 300 of 1200 shows "25.00 %". The
