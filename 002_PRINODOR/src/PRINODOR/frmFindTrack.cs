@@ -118,6 +118,8 @@ namespace PRINODOR {
 			{
 				// Any failure leaves whatever rows were added before it; the finally block still
 				// updates the count and restores sorting.
+				// The failed text is forgotten, so the same search can be tried again.
+				this.LastSearchString = null;
 				MessageBox.Show("Error, please try again");
 			} finally{
 				lbMatch.Text = this.lstFiles.Items.Count.ToString() + " tracks in list.";
@@ -327,7 +329,7 @@ namespace PRINODOR {
 			if (dlgResult == DialogResult.OK) {
 				newListIndex = objfrmPlaylists.NewPlaylistID;
 			} else {
-				// On cancel the playlists form is returned from without the Dispose below.
+				objfrmPlaylists.Dispose();
 				return;
 			}
 			objfrmPlaylists.Dispose();
@@ -455,9 +457,9 @@ namespace PRINODOR {
 			for (int i = 0; i < this.lstFiles.Columns.Count; i++) {
 				this.lstFiles.Columns[i].ImageIndex = -1;
 			}
-			// The arrow image is chosen from the order before it is updated below: 9 when the
-			// order was ascending, otherwise 8.
-			this.lstFiles.Columns[e.Column].ImageIndex = (this.lvwColumnSorter.Order == SortOrder.Ascending) ? 9 : 8;
+			// The arrow image follows the order set below: 9 (descending) when the same column
+			// was ascending, otherwise 8.
+			this.lstFiles.Columns[e.Column].ImageIndex = (e.Column == lvwColumnSorter.SortColumn && this.lvwColumnSorter.Order == SortOrder.Ascending) ? 9 : 8;
 
 
 			// Determine what the last sort order was and change it.

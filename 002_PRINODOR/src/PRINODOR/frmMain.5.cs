@@ -210,6 +210,7 @@ namespace PRINODOR
             }
             else
             {
+                frmPlaylists1.Dispose();
                 return;
             }
 
@@ -294,6 +295,7 @@ namespace PRINODOR
             }
             else
             {
+                frmPlaylists1.Dispose();
                 return;
             }
 
@@ -377,11 +379,18 @@ namespace PRINODOR
             // a sound cue, and nothing is added.
             if (Settings.PlayingFromPlaylist && Settings.LastPlaylistID == 1)
             {
-                SoundPlayer player;
-
                 // Sound paths are relative, so they resolve against the current working directory.
-                player = new SoundPlayer(Path.Combine("sounds", "wav_tudtud.wav"));
-                player.Play();
+                // As with the other cues, a sound failure is swallowed.
+                try
+                {
+                    SoundPlayer player;
+
+                    player = new SoundPlayer(Path.Combine("sounds", "wav_tudtud.wav"));
+                    player.Play();
+                }
+                catch 
+                {
+                }
 
                 return;
             }
@@ -669,8 +678,10 @@ namespace PRINODOR
             }
 
             frmPlaylists1.ShowDialog(this);
+            DialogResult r = frmPlaylists1.DialogResult;
+            frmPlaylists1.Dispose();
 
-            if (frmPlaylists1.DialogResult == DialogResult.OK)
+            if (r == DialogResult.OK)
             {
                 this.LoadPlaylists();
                 // After the reload, the earlier selection is restored only while playback comes
@@ -898,7 +909,7 @@ namespace PRINODOR
             if (File.Exists(TempPath))
             {
                 // A leftover temp file from an earlier run is removed first. If it cannot be
-                // deleted, the method returns without reopening the connection.
+                // deleted, the connection is reopened and nothing is compacted.
                 try
                 {
                     File.Delete(TempPath);
@@ -906,6 +917,7 @@ namespace PRINODOR
                 catch(Exception error)
                 {
                     MessageBox.Show("Unable to delete temp-file before compacting\n" + error.Message);
+                    OpenCon();
                     return;
                 }
             }

@@ -50,21 +50,20 @@ namespace PRINODOR
 					case "hkseekforward":
 						this.SeekForward(2);
 						break;
-					// The guard only checks the current value, so one press can take the volume
-					// slightly past 0 before SetVolume applies it.
+					// A press near either end stops at 0 or 1.
 					case "hkvolumedown":
 						if (Settings.Volume > 0)
 						{
 							// Each press moves the volume by four dots of the bar. With a
 							// 100-pixel bar that is 4 × (1/100) = 0.04, or 4%.
-							Settings.Volume -= (1f / picVol.Height) * 4;
+							Settings.Volume = Math.Max(0f, Settings.Volume - (1f / picVol.Height) * 4);
 							this.SetVolume(Settings.Volume);
 						}
 						break;
 					case "hkvolumeup":
 						if (Settings.Volume < 1)
 						{
-							Settings.Volume += (1f / picVol.Height) * 4;
+							Settings.Volume = Math.Min(1f, Settings.Volume + (1f / picVol.Height) * 4);
 							this.SetVolume(Settings.Volume);
 						}
 						break;
@@ -111,12 +110,11 @@ namespace PRINODOR
 				frm = new frmHotkeyDefine();
 
 				// Registered hotkeys are removed while the define dialog is open. They are
-				// registered again only when the dialog returns OK.
+				// registered again however the dialog closes.
 				HotKeys.Clear(); // unregister hotkeys
 
 				frm.ShowDialog(this);
-				if (frm.DialogResult == System.Windows.Forms.DialogResult.OK)
-					RegisterHotkeys(); // register hotkeys
+				RegisterHotkeys(); // register hotkeys
 			}
 			catch (Exception ex)
 			{
@@ -198,10 +196,15 @@ namespace PRINODOR
 				else
 					G.DrawLine(actpen, 0, g, picVol.Width, g);
 			}
-			G.DrawRectangle(new Pen(ColorSchemes[Settings.ColorSchemeIndex].VolumeBorderColor), 0, 0, picVol.Width - 1, picVol.Height - 1);
+			using (Pen borderpen = new Pen(ColorSchemes[Settings.ColorSchemeIndex].VolumeBorderColor))
+				G.DrawRectangle(borderpen, 0, 0, picVol.Width - 1, picVol.Height - 1);
 			G.Dispose();
+			actpen.Dispose();
+			inactpen.Dispose();
 
+			Image old = picVol.Image;
 			picVol.Image = BMP;
+			if (old != null) old.Dispose();
 
 			// t is clamped only after drawing, and only for positioning the label. The clamp uses
 			// 100 pixels, not the bar height.
@@ -425,11 +428,14 @@ namespace PRINODOR
 							if (x.ToLower() == xp.ToLower())
 							{
 								dup = true;
-								break;
 							}
 							else if (x.Substring(0, xp.Length).ToLower() == xp.ToLower())
 							{
-								ar[ar.IndexOf(x)] = xp;
+								// Once xp is kept, each further entry under it is removed.
+								if (dup)
+									ar.Remove(x);
+								else
+									ar[ar.IndexOf(x)] = xp;
 								redo = true;
 								break;
 							}
@@ -450,6 +456,7 @@ namespace PRINODOR
 			frm.ShowDialog();
 			if (frm.DoScan)
 				DefineScanFoldersAndScan();
+			frm.Dispose();
 		}
 		private void openFolderToolStripMenuItem_Click(object sender, EventArgs e)
 		{
