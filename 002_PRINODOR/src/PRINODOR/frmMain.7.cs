@@ -292,10 +292,10 @@ namespace PRINODOR
                 saveFileDialog1.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
                 DialogResult res = saveFileDialog1.ShowDialog();
-                // Cancelling the save dialog returns before F.Dispose, so the dialog is not
-                // disposed on that path.
+                // Cancelling the save dialog disposes the selection dialog before returning.
                 if (res != DialogResult.OK)
                 {
+                    F.Dispose();
                     return;
                 }
 
@@ -383,12 +383,17 @@ namespace PRINODOR
 
                     this.Cursor = Cursors.WaitCursor;
 
+                    // Redraw hands back the waveform's own buffer, so the replaced image is
+                    // disposed only when it is a different bitmap.
+                    Bitmap old = _WaveFormImage;
                     _WaveFormImage = _WaveForm.Redraw(ColorSchemes[Settings.ColorSchemeIndex].SeekBarWaveFormA, ColorSchemes[Settings.ColorSchemeIndex].SeekBarWaveFormB, PosPanel.Width, PosPanel.Height, ColorSchemes[Settings.ColorSchemeIndex].SeekBarBackgroundColor, showWavePressureVisualizationToolStripMenuItem.Checked);
+                    if (old != _WaveFormImage) old.Dispose();
                     this.Cursor = Cursors.Default;
                 }
             }
             catch (Exception)
             {
+                this.Cursor = Cursors.Default;
             }
         }
 
@@ -486,7 +491,9 @@ namespace PRINODOR
                 // The progress bar width is Progress percent of the panel width. At 40 % of 300 px
                 // it is 120 px, drawn 8 px above the bottom edge.
                 int w = Convert.ToInt32((temp.Width / 100D) * Progress);
-                G.DrawLine(new Pen(Color.FromArgb(180, ColorSchemes[Settings.ColorSchemeIndex].SeekBarWaveFormB), 5F), 0, temp.Height - 8, w, temp.Height - 8);
+                Pen P = new Pen(Color.FromArgb(180, ColorSchemes[Settings.ColorSchemeIndex].SeekBarWaveFormB), 5F);
+                G.DrawLine(P, 0, temp.Height - 8, w, temp.Height - 8);
+                P.Dispose();
                 G.Dispose();
                 _WaveFormImage = temp;
             }
@@ -524,11 +531,12 @@ namespace PRINODOR
                     }
                 }
 
-                // The old waveform is disposed before the worker starts again. The field keeps
-                // pointing at the disposed object until GenerateWaveForm replaces it.
+                // The old waveform is disposed before the worker starts again, and the field is
+                // cleared so nothing keeps using the disposed object.
                 if (_WaveForm != null)
                 {
                     _WaveForm.Dispose();
+                    _WaveForm = null;
                 }
 
                 if (_WaveFormImage != null)
@@ -796,6 +804,8 @@ namespace PRINODOR
             Graphics G;
             Pen DotAct = new Pen(ColorSchemes[Settings.ColorSchemeIndex].VolumeActiveDotColor);
             Pen DotInact = new Pen(ColorSchemes[Settings.ColorSchemeIndex].VolumeInActiveDotColor);
+            Pen Border = new Pen(ColorSchemes[Settings.ColorSchemeIndex].VolumeBorderColor);
+            Image old;
 
             // Index 0 draws into picChannelA and every other index into picChannelB, so this
             // display assumes exactly two channels.
@@ -836,18 +846,24 @@ namespace PRINODOR
                     }
                 }
 
-                G.DrawRectangle(new Pen(ColorSchemes[Settings.ColorSchemeIndex].VolumeBorderColor), 0, 0, img.Width-1, img.Height-1);
+                G.DrawRectangle(Border, 0, 0, img.Width-1, img.Height-1);
                 G.Dispose();
 
                 if (i == 0)
                 {
+                    old = picChannelA.Image;
                     picChannelA.Image = img;
                 }
                 else
                 {
+                    old = picChannelB.Image;
                     picChannelB.Image = img;
                 }
+                if (old != null) old.Dispose();
             }
+            DotAct.Dispose();
+            DotInact.Dispose();
+            Border.Dispose();
         }
 
         private void cmdNext_MouseUp(object sender, MouseEventArgs e)

@@ -98,6 +98,7 @@ namespace PRINODOR
                 frmAP.PasswordToAsk = Settings.Password;
                 frmAP.Text = "Master Mode - Key:";
                 bool result = (frmAP.ShowDialog(this) == DialogResult.OK);
+                frmAP.Dispose();
                 if (result)
                 {
                     //switch masterMode
@@ -338,7 +339,7 @@ namespace PRINODOR
                 selPlayList = fs.GetPlaylist((int)lstPlayLists.SelectedItems[0].Tag, Con);
                 if (outFolder)
                 {
-                    oStream = System.IO.File.Open(System.IO.Path.Combine(LastExportFolder, "filelist.ujl"), System.IO.FileMode.OpenOrCreate);
+                    oStream = System.IO.File.Open(System.IO.Path.Combine(LastExportFolder, "filelist.ujl"), System.IO.FileMode.Create);
                     oBWriter = new System.IO.BinaryWriter(oStream);
                     oBWriter.Write(selPlayList.PlaylistName.Replace("[", "").Replace("]", ""));
                     oBWriter.Write(sFiles.Count);
@@ -351,7 +352,7 @@ namespace PRINODOR
                 }
                 else
                 {
-                    oStream = System.IO.File.Open(saveFile, System.IO.FileMode.OpenOrCreate);
+                    oStream = System.IO.File.Open(saveFile, System.IO.FileMode.Create);
                     oBWriter = new System.IO.BinaryWriter(oStream);
                     oBWriter.Write(selPlayList.PlaylistName.Replace("[", "").Replace("]", ""));
                     oBWriter.Write(files.Count);
@@ -366,6 +367,8 @@ namespace PRINODOR
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Cursor = Cursors.Default;
+                return;
             }
             finally
             {
@@ -378,7 +381,11 @@ namespace PRINODOR
                     oStream.Close();
                 }
             }
-            MessageBox.Show("Playlist successfully exported.", "Export successfully", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            // A copy that was aborted or stopped leaves files out of sFiles: no success is shown.
+            if (!outFolder || sFiles.Count == files.Count)
+            {
+                MessageBox.Show("Playlist successfully exported.", "Export successfully", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
             Cursor = Cursors.Default;
         }
 
@@ -557,6 +564,7 @@ namespace PRINODOR
             SysTray.BalloonTipIcon = System.Windows.Forms.ToolTipIcon.Info;
             SysTray.BalloonTipTitle = "Universal JukeBox Now Playing:";
             SysTray.BalloonTipText = TrackInfo;
+            SysTray.BalloonTipClicked -= new System.EventHandler(SysTray_BalloonTipClicked);
             SysTray.BalloonTipClicked += new System.EventHandler(SysTray_BalloonTipClicked);
             SysTray.ShowBalloonTip(1000);
         }
