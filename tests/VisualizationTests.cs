@@ -61,14 +61,7 @@ namespace PRINODOR.Tests
             new VuMeter();
 
             string wav = TestAudio.MakeWav(Path.Combine(TestAudio.NewTempDir(), "tone.wav"), 44100, (20.0, 440, 0.8));
-            FMOD.System system = null;
-            FMOD.Sound sound = null;
-            FMOD.Channel channel = null;
-            FMOD.Factory.System_Create(ref system);
-            system.init(2, FMOD.INITFLAGS.NORMAL, IntPtr.Zero);
-            system.createStream(wav, FMOD.MODE.DEFAULT, ref sound);
-            system.playSound(FMOD.CHANNELINDEX.FREE, sound, false, ref channel);
-            Thread.Sleep(300);
+            FMOD.System system = Play(wav);
             PictureBox box = new PictureBox();
             box.Size = new Size(10, 100);
             VuMeter vu = new VuMeter(ref system, ref box, VuMeter.VuMeterTypes.Left, VuMeter.VuMeterDirections.DownUp, false);
@@ -106,11 +99,9 @@ namespace PRINODOR.Tests
             return display;
         }
 
-        static Bitmap DrawWhilePlaying(string file, cFMODDisplay display, cFMODDisplay.VisType type)
+        /// <summary>Starts the file playing and gives its FMOD system 300 ms of play.</summary>
+        static FMOD.System Play(string file)
         {
-            PictureBox box = new PictureBox();
-            box.Size = new Size(156, 60);
-
             FMOD.System system = null;
             FMOD.Sound sound = null;
             FMOD.Channel channel = null;
@@ -119,6 +110,15 @@ namespace PRINODOR.Tests
             system.createStream(file, FMOD.MODE.DEFAULT, ref sound);
             system.playSound(FMOD.CHANNELINDEX.FREE, sound, false, ref channel);
             Thread.Sleep(300);
+            return system;
+        }
+
+        static Bitmap DrawWhilePlaying(string file, cFMODDisplay display, cFMODDisplay.VisType type)
+        {
+            PictureBox box = new PictureBox();
+            box.Size = new Size(156, 60);
+
+            FMOD.System system = Play(file);
             try
             {
                 display.DrawVisualization(system, box, type, false, 1f);
