@@ -90,34 +90,6 @@ namespace PRINODOR.Tests
         }
 
         [Fact]
-        public void HotkeyDefine_CancelKeepsTheSavedKeysRegistered()
-        {
-            using (frmMain main = new frmMain())
-            using (Timer t = new Timer())
-            {
-                vbAccelerator.Components.HotKey.HotKey key = new vbAccelerator.Components.HotKey.HotKey();
-                key.Name = "hkNextTrack";
-                key.KeyCode = Keys.F9;
-                main.Settings.HotKeys.Add(key);
-                t.Interval = 1;
-                t.Tick += delegate
-                {
-                    Form open = null;
-                    foreach (Form f in Application.OpenForms)
-                        if (f is frmHotkeyDefine)
-                            open = f;
-                    if (open != null)
-                        Ctl<Button>(open, "cmdCancel").PerformClick();
-                };
-                t.Start();
-                typeof(frmMain).GetMethod("defineHotkeysToolStripMenuItem_Click", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { null, EventArgs.Empty });
-                t.Stop();
-                // The key is registered again: the same combination is refused a second time.
-                Assert.Throws<InvalidOperationException>(() => main.HotKeys.Add(key));
-            }
-        }
-
-        [Fact]
         public void CopyFile_AbortStopsTheCopyAndRemovesThePartialFile()
         {
             string src = TestAudio.NewTempDir();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -136,7 +137,7 @@ namespace PRINODOR.Tests
             int kept = fs.AddPlaylist("Kept", f.Con);
             fs.RemovePlaylist(gone, f.Con);
             f.Settings.PlayingFromPlaylist = true;
-            System.Collections.Generic.HashSet<int> picks = new System.Collections.Generic.HashSet<int>();
+            HashSet<int> picks = new HashSet<int>();
             for (int i = 0; i < 40; i++)
             {
                 f.Settings.LastPlaylistID = 1;
@@ -187,7 +188,8 @@ namespace PRINODOR.Tests
             next.KeyCode = Keys.F9;
             f.Settings.HotKeys.Add(next);
             Call("RegisterHotkeys");
-            // Options > Edit Hotkeys... closed with Cancel keeps the saved keys acting.
+            // Options > Edit Hotkeys... and the define handler, closed with Cancel, keep the saved
+            // keys acting.
             using (System.Windows.Forms.Timer t = new System.Windows.Forms.Timer())
             {
                 t.Interval = 1;
@@ -199,6 +201,7 @@ namespace PRINODOR.Tests
                 };
                 t.Start();
                 Call("editHotkeysToolStripMenuItem_Click", null, EventArgs.Empty);
+                Call("defineHotkeysToolStripMenuItem_Click", null, EventArgs.Empty);
             }
             Message msg = new Message();
             object[] args = new object[] { msg, Keys.F9 };
