@@ -1,951 +1,1471 @@
-using System;
-using System.Collections.Generic;
-using System.Windows.Forms;
-using vbAccelerator.Components.HotKey;
-using System.Collections;
 namespace PRINODOR
 {
+    using FI_PlugIn;
+    using G15;
+    using Glass;
+    using lgLCDNETWrapper;
+    using LCDDotMatrix;
+    using System;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Drawing.Drawing2D;
+    using System.Drawing.Imaging;
+    using System.Drawing.Text;
+    using System.IO;
+    using System.Runtime.InteropServices;
+    using System.Text;
+    using System.Windows.Forms;
+    using UJ.Controls;
+    using UJ.Controls.Waveform;
+    using PRINODOR.Properties;
+    using vbAccelerator.Components.HotKey;
+
     public partial class frmMain : HotKeyForm
     {
-        private void UpdatePartyTimes()
+        #region Private Methods
+
+        /// <summary>
+        /// Builds every control with layout suspended until the end; KeyPreview lets
+        /// frmMain_KeyDown see keys before the focused list, and tmrlbVolumeRemove's 2000 ms
+        /// interval governs the volume label.
+        /// </summary>
+        private void InitializeComponent()
         {
-            string[] t;
-            DateTime s;
-
-            s = System.DateTime.Now;
-
-            lstPartyMode.BeginUpdate();
-            for (int i = 0; i < lstPartyMode.Items.Count; i++)
-            {
-                if (i > 0)
-                {
-                    t = lstPartyMode.Items[i].SubItems[5].Text.Split(':');
-                    // A file type no tag plug-in reads (e.g. WAV) has no duration text; it counts as 0.
-                    TimeSpan songLength = t.Length == 3 ? new TimeSpan(Convert.ToInt32(t[0]), Convert.ToInt32(t[1]), Convert.ToInt32(t[2])) : TimeSpan.Zero;
-
-                    lstPartyMode.Items[i].SubItems[6].Text = s.ToString("HH:mm:ss");
-
-                    TimeSpan deta = s - System.DateTime.Now;
-                    lstPartyMode.Items[i].SubItems[7].Text = deta.Hours.ToString("00") + ":" + deta.Minutes.ToString("00") + ":" + deta.Seconds.ToString("00");
-
-                    s = s.Add(songLength);
-                    if ((this._FadeMode == cFMODDisplayWaveForm.enCrossFade.SilenceFadeOutIn) || this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
-                    {
-                        s = s.Subtract(new TimeSpan(0, 0, GetFadeTime(true)));
-                    }
-                }
-                else
-                {
-                    t = lstPartyMode.Items[i].SubItems[5].Text.Split(':');
-                    TimeSpan len = GetSongLength();
-                    TimeSpan pos = GetSongPos();
-
-                    s = System.DateTime.Now.Add(len - pos);
-                    if ((this._FadeMode == cFMODDisplayWaveForm.enCrossFade.SilenceFadeOutIn) || this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
-                    {
-                        s = s.Subtract(new TimeSpan(0, 0, GetFadeTime(true)));
-                    }
-                    if (lstPartyMode.Items[i].SubItems[6].Text != "Playing")
-                    {
-                        lstPartyMode.Items[i].SubItems[6].Text = "Playing";
-                    }
-                }
-            }
-            lstPartyMode.EndUpdate();
+            this.components = new Container();
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(frmMain));
+            this.SplitH = new SplitContainer();
+            this.label1 = new Label();
+            this.lstPlayLists = new cListView();
+            this.ctxPlaylist = new ContextMenuStrip(this.components);
+            this.addNewPlaylistToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem3 = new ToolStripSeparator();
+            this.deletePlaylistToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem14 = new ToolStripSeparator();
+            this.copyToToolStripMenuItem2 = new ToolStripMenuItem();
+            this.mnuCopyPlaylistToFolder = new ToolStripMenuItem();
+            this.toolStripMenuItem15 = new ToolStripSeparator();
+            this.pickFolderToolStripMenuItem2 = new ToolStripMenuItem();
+            this.toolStripMenuItem20 = new ToolStripSeparator();
+            this.importPlaylistToolStripMenuItem = new ToolStripMenuItem();
+            this.mnuPlaylistGenerateImportFile = new ToolStripMenuItem();
+            this.toolStripMenuItem25 = new ToolStripSeparator();
+            this.writeToCDRomToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem36 = new ToolStripSeparator();
+            this.generateWaveformsToolStripMenuItem = new ToolStripMenuItem();
+            this.lstFileIconsSmall = new ImageList(this.components);
+            this.label2 = new Label();
+            this.lstSystemFolders = new cListView();
+            this.ctxSystemFolders = new ContextMenuStrip(this.components);
+            this.addToPlaylistSysteFolders = new ToolStripMenuItem();
+            this.toolStripMenuItem9 = new ToolStripSeparator();
+            this.openFolderToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem13 = new ToolStripSeparator();
+            this.rescanThisFolderToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem21 = new ToolStripSeparator();
+            this.copyToToolStripMenuItem1 = new ToolStripMenuItem();
+            this.mnuSystemCopyToFolder = new ToolStripMenuItem();
+            this.mnuSystemCopyToFolderOpen = new ToolStripMenuItem();
+            this.toolStripMenuItem12 = new ToolStripSeparator();
+            this.pickFolderToolStripMenuItem1 = new ToolStripMenuItem();
+            this.toolStripMenuItem28 = new ToolStripSeparator();
+            this.openWithMediaPlayerToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem37 = new ToolStripSeparator();
+            this.propertiesToolStripMenuItem1 = new ToolStripMenuItem();
+            this.cmdTrackMode = new GlassButton();
+            this.cmdListMode = new GlassButton();
+            this.SplitV = new SplitContainer();
+            this.label3 = new Label();
+            this.lstFiles = new cListView();
+            this.ctxFiles = new ContextMenuStrip(this.components);
+            this.addToPlaylistToolStripMenuItem = new ToolStripMenuItem();
+            this.menuContextPlaylists = new ToolStripMenuItem();
+            this.toolStripMenuItem2 = new ToolStripSeparator();
+            this.removeToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem10 = new ToolStripSeparator();
+            this.locateFileToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem11 = new ToolStripSeparator();
+            this.copyToToolStripMenuItem = new ToolStripMenuItem();
+            this.mnuCopyToFolder = new ToolStripMenuItem();
+            this.mnuCopyToFolderOpen = new ToolStripMenuItem();
+            this.mnuPickFolderSplitter = new ToolStripSeparator();
+            this.pickFolderToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem27 = new ToolStripSeparator();
+            this.openWithMediaPlayerToolStripMenuItem1 = new ToolStripMenuItem();
+            this.toolStripMenuItem35 = new ToolStripSeparator();
+            this.propertiesToolStripMenuItem = new ToolStripMenuItem();
+            this.StatusBar = new StatusStrip();
+            this.StatusBarStripA = new ToolStripStatusLabel();
+            this.StatusProgress = new ToolStripProgressBar();
+            this.tmrFMOD = new Timer(this.components);
+            this.tmrSpectrum = new Timer(this.components);
+            this.MainMenu = new MenuStrip();
+            this.mnuFile = new ToolStripMenuItem();
+            this.mnuScanFolders = new ToolStripMenuItem();
+            this.toolStripMenuItem1 = new ToolStripSeparator();
+            this.importRadioStationsToolStripMenuItem = new ToolStripMenuItem();
+            this.exportRadioStationsToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem17 = new ToolStripSeparator();
+            this.mnuExit = new ToolStripMenuItem();
+            this.mnuRadio = new ToolStripMenuItem();
+            this.mnuTools = new ToolStripMenuItem();
+            this.menuPlugins = new ToolStripMenuItem();
+            this.toolStripMenuItem4 = new ToolStripSeparator();
+            this.compactDatabaseToolStripMenuItem = new ToolStripMenuItem();
+            this.MenuClearDatabase = new ToolStripMenuItem();
+            this.mnuOptions = new ToolStripMenuItem();
+            this.menuOptionsMinimizeToTray = new ToolStripMenuItem();
+            this.mnuShowPopupWhenMinimized = new ToolStripMenuItem();
+            this.menuOptionsAllowOneInstanceOnly = new ToolStripMenuItem();
+            this.mnuAlwaysTrackPlaying = new ToolStripMenuItem();
+            this.mnuShowToolTips = new ToolStripMenuItem();
+            this.estimateFilesBeforeScanningToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem8 = new ToolStripSeparator();
+            this.mnuCrossFader = new ToolStripMenuItem();
+            this.mnuFadeOut = new ToolStripMenuItem();
+            this.mnuFadeIn = new ToolStripMenuItem();
+            this.mnuFadeOutIn = new ToolStripMenuItem();
+            this.mnuFadeDisabled = new ToolStripMenuItem();
+            this.toolStripMenuItem18 = new ToolStripSeparator();
+            this.mnuFadeSpeed = new ToolStripMenuItem();
+            this.mnuFadeSpeedFast = new ToolStripMenuItem();
+            this.mnuFadeSpeedNormal = new ToolStripMenuItem();
+            this.mnuFadeSpeedSlow = new ToolStripMenuItem();
+            this.toolStripMenuItem26 = new ToolStripSeparator();
+            this.mnuFadeFromSilense = new ToolStripMenuItem();
+            this.toolStripMenuItem5 = new ToolStripSeparator();
+            this.mnuChooseColorScheme = new ToolStripMenuItem();
+            this.toolStripMenuItem7 = new ToolStripSeparator();
+            this.enableSpectrumToolStripMenuItem = new ToolStripMenuItem();
+            this.enableVuMetersToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem22 = new ToolStripSeparator();
+            this.configureMusicVisualizationToolStripMenuItem1 = new ToolStripMenuItem();
+            this.colorSchemesToolStripMenuItem = new ToolStripMenuItem();
+            this.editHotkeysToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem19 = new ToolStripSeparator();
+            this.mnuChangePassword = new ToolStripMenuItem();
+            this.toolStripMenuItem23 = new ToolStripSeparator();
+            this.showWavePressureVisualizationToolStripMenuItem = new ToolStripMenuItem();
+            this.autoSaveWaveformsToolStripMenuItem = new ToolStripMenuItem();
+            this.autoGenerateWaveformToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem24 = new ToolStripSeparator();
+            this.mnuWaveFormQuality = new ToolStripMenuItem();
+            this.toolStripMenuItem29 = new ToolStripSeparator();
+            this.g15LCDToolStripMenuItem = new ToolStripMenuItem();
+            this.mnu_LCD_MV = new ToolStripMenuItem();
+            this.mnu_LCD_TI = new ToolStripMenuItem();
+            this.mnu_LCD_BL = new ToolStripMenuItem();
+            this.toolStripMenuItem34 = new ToolStripSeparator();
+            this.mnuLCD_TopMost = new ToolStripMenuItem();
+            this.toolStripMenuItem31 = new ToolStripSeparator();
+            this.effectsToolStripMenuItem = new ToolStripMenuItem();
+            this.mnuLCD_SCROLL_VERTICAL = new ToolStripMenuItem();
+            this.mnuLCD_SCROLL_HORISONTAL = new ToolStripMenuItem();
+            this.toolStripMenuItem33 = new ToolStripSeparator();
+            this.mnuLCD_SCROLL_TEXTS = new ToolStripMenuItem();
+            this.toolStripMenuItem32 = new ToolStripSeparator();
+            this.mnuLCD_SCROLL_OFF = new ToolStripMenuItem();
+            this.toolStripMenuItem30 = new ToolStripSeparator();
+            this.mnu_LCD_OFF = new ToolStripMenuItem();
+            this.helpToolStripMenuItem = new ToolStripMenuItem();
+            this.aboutToolStripMenuItem = new ToolStripMenuItem();
+            this.lstFileIconsLarge = new ImageList(this.components);
+            this.SysTray = new NotifyIcon(this.components);
+            this.ctxTray = new ContextMenuStrip(this.components);
+            this.menuShowJukeBox = new ToolStripMenuItem();
+            this.toolStripMenuItem6 = new ToolStripSeparator();
+            this.trayVisualizationToolStripMenuItem = new ToolStripMenuItem();
+            this.vuMetersToolStripMenuItem = new ToolStripMenuItem();
+            this.scopeToolStripMenuItem = new ToolStripMenuItem();
+            this.staticIconToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItem16 = new ToolStripSeparator();
+            this.exitToolStripMenuItem = new ToolStripMenuItem();
+            this.tmrFade = new Timer(this.components);
+            this.tipInfo = new ToolTip(this.components);
+            this.picSpectrum = new PictureBox();
+            this.cmdFind = new GlassButton();
+            this.cmdPlaying = new GlassButton();
+            this.cmdPartyMode = new GlassButton();
+            this.picVol = new PictureBox();
+            this.PosPanel = new PictureBox();
+            this.mnuPosBar = new ContextMenuStrip(this.components);
+            this.generateWaveFormToolStripMenuItem = new ToolStripMenuItem();
+            this.forceReGenerateWaveFormToolStripMenuItem = new ToolStripMenuItem();
+            this.clearToolStripMenuItem = new ToolStripMenuItem();
+            this.stopButton = new GlassButton();
+            this.cmdPrev = new GlassButton();
+            this.pauseButton = new GlassButton();
+            this.cmdNext = new GlassButton();
+            this.cmdSeekForward = new GlassButton();
+            this.cmdSeekBackward = new GlassButton();
+            this.lcd4 = new LCD();
+            this.picRadio = new PictureBox();
+            this.lcd1 = new LCD();
+            this.lcd2 = new LCD();
+            this.lcd3 = new LCD();
+            this.lcd5 = new LCD();
+            this.dispPanel = new Panel();
+            this.cmdPanel = new Panel();
+            this.picLogo = new PictureBox();
+            this.picLCD = new PictureBox();
+            this.lbVolumeInfo = new Label();
+            this.picVU_MiniR = new PictureBox();
+            this.picVU_MiniL = new PictureBox();
+            this.ex_vuPanel = new Panel();
+            this.picExVu = new PictureBox();
+            this.radioPanel = new Panel();
+            this.picChannelB = new PictureBox();
+            this.picChannelA = new PictureBox();
+            this.picVuL = new PictureBox();
+            this.picVuR = new PictureBox();
+            this.lstPartyMode = new cListView();
+            this.tmrSeekBackward = new Timer(this.components);
+            this.tmrSeekForward = new Timer(this.components);
+            this.openFileDialog1 = new OpenFileDialog();
+            this.saveFileDialog1 = new SaveFileDialog();
+            this.tmrAutoFadeOut = new Timer(this.components);
+            this.tmrAutoFadeIn = new Timer(this.components);
+            this.tmrPartyMode = new Timer(this.components);
+            this.tmrlbVolumeRemove = new Timer(this.components);
+            this.tmrG15draw = new Timer(this.components);
+            ((ISupportInitialize)this.SplitH).BeginInit();
+            this.SplitH.Panel1.SuspendLayout();
+            this.SplitH.Panel2.SuspendLayout();
+            this.SplitH.SuspendLayout();
+            this.ctxPlaylist.SuspendLayout();
+            this.ctxSystemFolders.SuspendLayout();
+            ((ISupportInitialize)this.SplitV).BeginInit();
+            this.SplitV.Panel1.SuspendLayout();
+            this.SplitV.Panel2.SuspendLayout();
+            this.SplitV.SuspendLayout();
+            this.ctxFiles.SuspendLayout();
+            this.StatusBar.SuspendLayout();
+            this.MainMenu.SuspendLayout();
+            this.ctxTray.SuspendLayout();
+            ((ISupportInitialize)this.picSpectrum).BeginInit();
+            ((ISupportInitialize)this.picVol).BeginInit();
+            ((ISupportInitialize)this.PosPanel).BeginInit();
+            this.mnuPosBar.SuspendLayout();
+            ((ISupportInitialize)this.picRadio).BeginInit();
+            this.dispPanel.SuspendLayout();
+            this.cmdPanel.SuspendLayout();
+            ((ISupportInitialize)this.picLogo).BeginInit();
+            ((ISupportInitialize)this.picLCD).BeginInit();
+            ((ISupportInitialize)this.picVU_MiniR).BeginInit();
+            ((ISupportInitialize)this.picVU_MiniL).BeginInit();
+            this.ex_vuPanel.SuspendLayout();
+            ((ISupportInitialize)this.picExVu).BeginInit();
+            this.radioPanel.SuspendLayout();
+            ((ISupportInitialize)this.picChannelB).BeginInit();
+            ((ISupportInitialize)this.picChannelA).BeginInit();
+            ((ISupportInitialize)this.picVuL).BeginInit();
+            ((ISupportInitialize)this.picVuR).BeginInit();
+            base.SuspendLayout();
+            this.SplitH.Dock = DockStyle.Fill;
+            this.SplitH.Location = new Point(0, 0);
+            this.SplitH.Name = "SplitH";
+            this.SplitH.Panel1.BackColor = Color.Black;
+            this.SplitH.Panel1.Controls.Add(this.label1);
+            this.SplitH.Panel1.Controls.Add(this.lstPlayLists);
+            this.SplitH.Panel2.BackColor = Color.Black;
+            this.SplitH.Panel2.Controls.Add(this.label2);
+            this.SplitH.Panel2.Controls.Add(this.lstSystemFolders);
+            this.SplitH.Size = new Size(780, 0x68);
+            this.SplitH.SplitterDistance = 400;
+            this.SplitH.TabIndex = 3;
+            this.label1.AutoSize = true;
+            this.label1.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.label1.ForeColor = Color.White;
+            this.label1.Location = new Point(4, 4);
+            this.label1.Name = "label1";
+            this.label1.Size = new Size(0x2f, 13);
+            this.label1.TabIndex = 0x2b;
+            this.label1.Text = "Playlists:";
+            this.lstPlayLists.Anchor = (AnchorStyles.Bottom | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.lstPlayLists.ContextMenuStrip = this.ctxPlaylist;
+            this.lstPlayLists.FullRowSelect = true;
+            this.lstPlayLists.GridLines = true;
+            this.lstPlayLists.HeaderStyle = ColumnHeaderStyle.Nonclickable;
+            this.lstPlayLists.HideSelection = false;
+            this.lstPlayLists.Location = new Point(0, 0x14);
+            this.lstPlayLists.MultiSelect = false;
+            this.lstPlayLists.Name = "lstPlayLists";
+            this.lstPlayLists.Size = new Size(0x1b6, 0x54);
+            this.lstPlayLists.SmallImageList = this.lstFileIconsSmall;
+            this.lstPlayLists.TabIndex = 0;
+            this.lstPlayLists.UseCompatibleStateImageBehavior = false;
+            this.lstPlayLists.View = View.Details;
+            this.lstPlayLists.SelectedIndexChanged += new EventHandler(this.lstPlayLists_SelectedIndexChanged);
+            this.lstPlayLists.KeyDown += new KeyEventHandler(this.lstPlayLists_KeyDown);
+            this.lstPlayLists.KeyUp += new KeyEventHandler(this.lstPlayLists_KeyUp);
+            this.lstPlayLists.MouseDoubleClick += new MouseEventHandler(this.lstPlayLists_MouseDoubleClick);
+            this.ctxPlaylist.Items.AddRange(new ToolStripItem[] { this.addNewPlaylistToolStripMenuItem, this.toolStripMenuItem3, this.deletePlaylistToolStripMenuItem, this.toolStripMenuItem14, this.copyToToolStripMenuItem2, this.toolStripMenuItem20, this.importPlaylistToolStripMenuItem, this.mnuPlaylistGenerateImportFile, this.toolStripMenuItem25, this.writeToCDRomToolStripMenuItem, this.toolStripMenuItem36, this.generateWaveformsToolStripMenuItem });
+            this.ctxPlaylist.Name = "ctxPlaylist";
+            this.ctxPlaylist.Size = new Size(210, 0xbc);
+            this.ctxPlaylist.Opening += new CancelEventHandler(this.ctxPlaylist_Opening);
+            this.addNewPlaylistToolStripMenuItem.Image = Resources.playlist_new;
+            this.addNewPlaylistToolStripMenuItem.Name = "addNewPlaylistToolStripMenuItem";
+            this.addNewPlaylistToolStripMenuItem.Size = new Size(0xd1, 0x16);
+            this.addNewPlaylistToolStripMenuItem.Text = "New Playlist...";
+            this.addNewPlaylistToolStripMenuItem.Click += new EventHandler(this.addNewPlaylistToolStripMenuItem_Click);
+            this.toolStripMenuItem3.Name = "toolStripMenuItem3";
+            this.toolStripMenuItem3.Size = new Size(0xce, 6);
+            this.deletePlaylistToolStripMenuItem.Image = Resources.clear;
+            this.deletePlaylistToolStripMenuItem.Name = "deletePlaylistToolStripMenuItem";
+            this.deletePlaylistToolStripMenuItem.Size = new Size(0xd1, 0x16);
+            this.deletePlaylistToolStripMenuItem.Text = "Delete Playlist...";
+            this.deletePlaylistToolStripMenuItem.Click += new EventHandler(this.deletePlaylistToolStripMenuItem_Click);
+            this.toolStripMenuItem14.Name = "toolStripMenuItem14";
+            this.toolStripMenuItem14.Size = new Size(0xce, 6);
+            this.copyToToolStripMenuItem2.DropDownItems.AddRange(new ToolStripItem[] { this.mnuCopyPlaylistToFolder, this.toolStripMenuItem15, this.pickFolderToolStripMenuItem2 });
+            this.copyToToolStripMenuItem2.Image = Resources.copy;
+            this.copyToToolStripMenuItem2.Name = "copyToToolStripMenuItem2";
+            this.copyToToolStripMenuItem2.Size = new Size(0xd1, 0x16);
+            this.copyToToolStripMenuItem2.Text = "Copy To";
+            this.copyToToolStripMenuItem2.DropDownOpening += new EventHandler(this.copyToToolStripMenuItem2_DropDownOpening);
+            this.mnuCopyPlaylistToFolder.Image = Resources.copy;
+            this.mnuCopyPlaylistToFolder.Name = "mnuCopyPlaylistToFolder";
+            this.mnuCopyPlaylistToFolder.ShortcutKeyDisplayString = "";
+            this.mnuCopyPlaylistToFolder.Size = new Size(0x8d, 0x16);
+            this.mnuCopyPlaylistToFolder.Text = "Pick Folder!";
+            this.mnuCopyPlaylistToFolder.Click += new EventHandler(this.mnuCopyPlaylistToFolder_Click);
+            this.toolStripMenuItem15.Name = "toolStripMenuItem15";
+            this.toolStripMenuItem15.Size = new Size(0x8a, 6);
+            this.pickFolderToolStripMenuItem2.Image = Resources.folder;
+            this.pickFolderToolStripMenuItem2.Name = "pickFolderToolStripMenuItem2";
+            this.pickFolderToolStripMenuItem2.Size = new Size(0x8d, 0x16);
+            this.pickFolderToolStripMenuItem2.Text = "Pick Folder...";
+            this.pickFolderToolStripMenuItem2.Click += new EventHandler(this.pickFolderToolStripMenuItem2_Click);
+            this.toolStripMenuItem20.Name = "toolStripMenuItem20";
+            this.toolStripMenuItem20.Size = new Size(0xce, 6);
+            this.importPlaylistToolStripMenuItem.Image = Resources.importExport;
+            this.importPlaylistToolStripMenuItem.Name = "importPlaylistToolStripMenuItem";
+            this.importPlaylistToolStripMenuItem.Size = new Size(0xd1, 0x16);
+            this.importPlaylistToolStripMenuItem.Text = "Import Playlist...";
+            this.importPlaylistToolStripMenuItem.Click += new EventHandler(this.importPlaylistToolStripMenuItem_Click);
+            this.mnuPlaylistGenerateImportFile.Image = Resources.importExport;
+            this.mnuPlaylistGenerateImportFile.Name = "mnuPlaylistGenerateImportFile";
+            this.mnuPlaylistGenerateImportFile.Size = new Size(0xd1, 0x16);
+            this.mnuPlaylistGenerateImportFile.Text = "Export Playlist...";
+            this.mnuPlaylistGenerateImportFile.Click += new EventHandler(this.mnuPlaylistGenerateImportFile_Click);
+            this.toolStripMenuItem25.Name = "toolStripMenuItem25";
+            this.toolStripMenuItem25.Size = new Size(0xce, 6);
+            this.writeToCDRomToolStripMenuItem.Image = Resources.play;
+            this.writeToCDRomToolStripMenuItem.Name = "writeToCDRomToolStripMenuItem";
+            this.writeToCDRomToolStripMenuItem.Size = new Size(0xd1, 0x16);
+            this.writeToCDRomToolStripMenuItem.Text = "Open with Media Player...";
+            this.writeToCDRomToolStripMenuItem.Click += new EventHandler(this.writeToCDRomToolStripMenuItem_Click);
+            this.toolStripMenuItem36.Name = "toolStripMenuItem36";
+            this.toolStripMenuItem36.Size = new Size(0xce, 6);
+            this.generateWaveformsToolStripMenuItem.Name = "generateWaveformsToolStripMenuItem";
+            this.generateWaveformsToolStripMenuItem.Size = new Size(0xd1, 0x16);
+            this.generateWaveformsToolStripMenuItem.Text = "Generate Waveforms...";
+            this.generateWaveformsToolStripMenuItem.Click += new EventHandler(this.generateWaveformsToolStripMenuItem_Click);
+            this.lstFileIconsSmall.ImageStream = (ImageListStreamer)resources.GetObject("lstFileIconsSmall.ImageStream");
+            this.lstFileIconsSmall.TransparentColor = Color.Transparent;
+            this.lstFileIconsSmall.Images.SetKeyName(0, "file.ico");
+            this.lstFileIconsSmall.Images.SetKeyName(1, "music_folder.ico");
+            this.lstFileIconsSmall.Images.SetKeyName(2, "playlist_2.ico");
+            this.lstFileIconsSmall.Images.SetKeyName(3, "played.ico");
+            this.lstFileIconsSmall.Images.SetKeyName(4, "cd.ico");
+            this.lstFileIconsSmall.Images.SetKeyName(5, "removeable.ico");
+            this.lstFileIconsSmall.Images.SetKeyName(6, "fixed.ico");
+            this.lstFileIconsSmall.Images.SetKeyName(7, "network.ico");
+            this.lstFileIconsSmall.Images.SetKeyName(8, "ARW07UP.ICO");
+            this.lstFileIconsSmall.Images.SetKeyName(9, "ARW07DN.ICO");
+            this.label2.AutoSize = true;
+            this.label2.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.label2.ForeColor = Color.White;
+            this.label2.Location = new Point(4, 4);
+            this.label2.Name = "label2";
+            this.label2.Size = new Size(0x2c, 13);
+            this.label2.TabIndex = 0x2b;
+            this.label2.Text = "Folders:";
+            this.lstSystemFolders.AllowDrop = true;
+            this.lstSystemFolders.Anchor = (AnchorStyles.Bottom | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.lstSystemFolders.ContextMenuStrip = this.ctxSystemFolders;
+            this.lstSystemFolders.FullRowSelect = true;
+            this.lstSystemFolders.GridLines = true;
+            this.lstSystemFolders.HeaderStyle = ColumnHeaderStyle.Nonclickable;
+            this.lstSystemFolders.HideSelection = false;
+            this.lstSystemFolders.Location = new Point(0, 0x14);
+            this.lstSystemFolders.MultiSelect = false;
+            this.lstSystemFolders.Name = "lstSystemFolders";
+            this.lstSystemFolders.ShowGroups = false;
+            this.lstSystemFolders.Size = new Size(0x178, 0x54);
+            this.lstSystemFolders.SmallImageList = this.lstFileIconsSmall;
+            this.lstSystemFolders.TabIndex = 0;
+            this.lstSystemFolders.UseCompatibleStateImageBehavior = false;
+            this.lstSystemFolders.View = View.Details;
+            this.lstSystemFolders.SelectedIndexChanged += new EventHandler(this.lstSystemFolders_SelectedIndexChanged);
+            this.lstSystemFolders.DragDrop += new DragEventHandler(this.lstSystemFolders_DragDrop);
+            this.lstSystemFolders.DragEnter += new DragEventHandler(this.lstSystemFolders_DragEnter);
+            this.lstSystemFolders.KeyDown += new KeyEventHandler(this.lstSystemFolders_KeyDown);
+            this.lstSystemFolders.KeyUp += new KeyEventHandler(this.lstSystemFolders_KeyUp);
+            this.lstSystemFolders.MouseDoubleClick += new MouseEventHandler(this.lstSystemFolders_MouseDoubleClick);
+            this.lstSystemFolders.MouseUp += new MouseEventHandler(this.lstSystemFolders_MouseUp);
+            this.ctxSystemFolders.Items.AddRange(new ToolStripItem[] { this.addToPlaylistSysteFolders, this.toolStripMenuItem9, this.openFolderToolStripMenuItem, this.toolStripMenuItem13, this.rescanThisFolderToolStripMenuItem, this.toolStripMenuItem21, this.copyToToolStripMenuItem1, this.toolStripMenuItem28, this.openWithMediaPlayerToolStripMenuItem, this.toolStripMenuItem37, this.propertiesToolStripMenuItem1 });
+            this.ctxSystemFolders.Name = "ctxSystemFolders";
+            this.ctxSystemFolders.Size = new Size(0xd5, 0xa6);
+            this.ctxSystemFolders.Opening += new CancelEventHandler(this.ctxSystemFolders_Opening);
+            this.addToPlaylistSysteFolders.Image = Resources.playlist_2;
+            this.addToPlaylistSysteFolders.Name = "addToPlaylistSysteFolders";
+            this.addToPlaylistSysteFolders.Size = new Size(0xd4, 0x16);
+            this.addToPlaylistSysteFolders.Text = "Add to playlist";
+            this.toolStripMenuItem9.Name = "toolStripMenuItem9";
+            this.toolStripMenuItem9.Size = new Size(0xd1, 6);
+            this.openFolderToolStripMenuItem.Image = (Image)resources.GetObject("openFolderToolStripMenuItem.Image");
+            this.openFolderToolStripMenuItem.Name = "openFolderToolStripMenuItem";
+            this.openFolderToolStripMenuItem.Size = new Size(0xd4, 0x16);
+            this.openFolderToolStripMenuItem.Text = "Locate Folder in Explorer...";
+            this.openFolderToolStripMenuItem.Click += new EventHandler(this.openFolderToolStripMenuItem_Click);
+            this.toolStripMenuItem13.Name = "toolStripMenuItem13";
+            this.toolStripMenuItem13.Size = new Size(0xd1, 6);
+            this.rescanThisFolderToolStripMenuItem.Image = Resources.scan_folder;
+            this.rescanThisFolderToolStripMenuItem.Name = "rescanThisFolderToolStripMenuItem";
+            this.rescanThisFolderToolStripMenuItem.Size = new Size(0xd4, 0x16);
+            this.rescanThisFolderToolStripMenuItem.Text = "Update";
+            this.rescanThisFolderToolStripMenuItem.Click += new EventHandler(this.rescanThisFolderToolStripMenuItem_Click);
+            this.toolStripMenuItem21.Name = "toolStripMenuItem21";
+            this.toolStripMenuItem21.Size = new Size(0xd1, 6);
+            this.copyToToolStripMenuItem1.DropDownItems.AddRange(new ToolStripItem[] { this.mnuSystemCopyToFolder, this.mnuSystemCopyToFolderOpen, this.toolStripMenuItem12, this.pickFolderToolStripMenuItem1 });
+            this.copyToToolStripMenuItem1.Image = Resources.copy;
+            this.copyToToolStripMenuItem1.Name = "copyToToolStripMenuItem1";
+            this.copyToToolStripMenuItem1.Size = new Size(0xd4, 0x16);
+            this.copyToToolStripMenuItem1.Text = "Copy To";
+            this.copyToToolStripMenuItem1.DropDownOpening += new EventHandler(this.copyToToolStripMenuItem1_DropDownOpening);
+            this.mnuSystemCopyToFolder.Image = Resources.copy;
+            this.mnuSystemCopyToFolder.Name = "mnuSystemCopyToFolder";
+            this.mnuSystemCopyToFolder.ShortcutKeyDisplayString = "";
+            this.mnuSystemCopyToFolder.Size = new Size(0x8d, 0x16);
+            this.mnuSystemCopyToFolder.Text = "Pick Folder!";
+            this.mnuSystemCopyToFolder.Click += new EventHandler(this.mnuSystemCopyToFolder_Click);
+            this.mnuSystemCopyToFolderOpen.Image = Resources.folder;
+            this.mnuSystemCopyToFolderOpen.Name = "mnuSystemCopyToFolderOpen";
+            this.mnuSystemCopyToFolderOpen.Size = new Size(0x8d, 0x16);
+            this.mnuSystemCopyToFolderOpen.Text = "Open...";
+            this.mnuSystemCopyToFolderOpen.Click += new EventHandler(this.mnuSystemCopyToFolderOpen_Click);
+            this.toolStripMenuItem12.Name = "toolStripMenuItem12";
+            this.toolStripMenuItem12.Size = new Size(0x8a, 6);
+            this.pickFolderToolStripMenuItem1.Image = Resources.folder;
+            this.pickFolderToolStripMenuItem1.Name = "pickFolderToolStripMenuItem1";
+            this.pickFolderToolStripMenuItem1.Size = new Size(0x8d, 0x16);
+            this.pickFolderToolStripMenuItem1.Text = "Pick Folder...";
+            this.pickFolderToolStripMenuItem1.Click += new EventHandler(this.pickFolderToolStripMenuItem1_Click);
+            this.toolStripMenuItem28.Name = "toolStripMenuItem28";
+            this.toolStripMenuItem28.Size = new Size(0xd1, 6);
+            this.openWithMediaPlayerToolStripMenuItem.Image = Resources.play;
+            this.openWithMediaPlayerToolStripMenuItem.Name = "openWithMediaPlayerToolStripMenuItem";
+            this.openWithMediaPlayerToolStripMenuItem.Size = new Size(0xd4, 0x16);
+            this.openWithMediaPlayerToolStripMenuItem.Text = "Open with Media Player...";
+            this.openWithMediaPlayerToolStripMenuItem.Click += new EventHandler(this.openWithMediaPlayerToolStripMenuItem_Click);
+            this.toolStripMenuItem37.Name = "toolStripMenuItem37";
+            this.toolStripMenuItem37.Size = new Size(0xd1, 6);
+            this.propertiesToolStripMenuItem1.Name = "propertiesToolStripMenuItem1";
+            this.propertiesToolStripMenuItem1.Size = new Size(0xd4, 0x16);
+            this.propertiesToolStripMenuItem1.Text = "Properties...";
+            this.propertiesToolStripMenuItem1.Click += new EventHandler(this.propertiesToolStripMenuItem1_Click);
+            this.cmdTrackMode.Font = new Font("Tahoma", 8.25f);
+            this.cmdTrackMode.GlowColor = Color.Yellow;
+            this.cmdTrackMode.Image = Resources.pmNext;
+            this.cmdTrackMode.ImageAlign = ContentAlignment.MiddleLeft;
+            this.cmdTrackMode.ImeMode = ImeMode.NoControl;
+            this.cmdTrackMode.InnerBorderColor = Color.Maroon;
+            this.cmdTrackMode.Location = new Point(0xf6, 3);
+            this.cmdTrackMode.Margin = new Padding(1);
+            this.cmdTrackMode.Name = "cmdTrackMode";
+            this.cmdTrackMode.OuterBorderColor = Color.Transparent;
+            this.cmdTrackMode.Size = new Size(110, 0x1c);
+            this.cmdTrackMode.TabIndex = 0x2a;
+            this.cmdTrackMode.Text = "Next";
+            this.cmdTrackMode.TextAlign = ContentAlignment.MiddleLeft;
+            this.cmdTrackMode.TextImageRelation = TextImageRelation.ImageBeforeText;
+            this.tipInfo.SetToolTip(this.cmdTrackMode, resources.GetString("cmdTrackMode.ToolTip"));
+            this.cmdTrackMode.Click += new EventHandler(this.cmdTrackMode_Click);
+            this.cmdListMode.Font = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.cmdListMode.GlowColor = Color.Yellow;
+            this.cmdListMode.Image = Resources.pmStop;
+            this.cmdListMode.ImageAlign = ContentAlignment.MiddleLeft;
+            this.cmdListMode.ImeMode = ImeMode.NoControl;
+            this.cmdListMode.InnerBorderColor = Color.Maroon;
+            this.cmdListMode.Location = new Point(0x166, 3);
+            this.cmdListMode.Margin = new Padding(1);
+            this.cmdListMode.Name = "cmdListMode";
+            this.cmdListMode.OuterBorderColor = Color.Transparent;
+            this.cmdListMode.Size = new Size(110, 0x1c);
+            this.cmdListMode.TabIndex = 0x2b;
+            this.cmdListMode.Text = "Next";
+            this.cmdListMode.TextAlign = ContentAlignment.MiddleLeft;
+            this.cmdListMode.TextImageRelation = TextImageRelation.ImageBeforeText;
+            this.tipInfo.SetToolTip(this.cmdListMode, resources.GetString("cmdListMode.ToolTip"));
+            this.cmdListMode.Click += new EventHandler(this.cmdListMode_Click);
+            this.SplitV.Anchor = (AnchorStyles.Bottom | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.SplitV.BorderStyle = BorderStyle.Fixed3D;
+            this.SplitV.Location = new Point(0, 0xd1);
+            this.SplitV.Name = "SplitV";
+            this.SplitV.Orientation = Orientation.Horizontal;
+            this.SplitV.Panel1.Controls.Add(this.SplitH);
+            this.SplitV.Panel2.BackColor = Color.Black;
+            this.SplitV.Panel2.Controls.Add(this.label3);
+            this.SplitV.Panel2.Controls.Add(this.lstFiles);
+            this.SplitV.Size = new Size(0x310, 0x113);
+            this.SplitV.SplitterDistance = 0x6c;
+            this.SplitV.TabIndex = 4;
+            this.label3.AutoSize = true;
+            this.label3.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.label3.ForeColor = Color.White;
+            this.label3.Location = new Point(3, 3);
+            this.label3.Name = "label3";
+            this.label3.Size = new Size(0x1f, 13);
+            this.label3.TabIndex = 0x2b;
+            this.label3.Text = "Files:";
+            this.lstFiles.AllowDrop = true;
+            this.lstFiles.Anchor = (AnchorStyles.Bottom | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.lstFiles.ContextMenuStrip = this.ctxFiles;
+            this.lstFiles.FullRowSelect = true;
+            this.lstFiles.GridLines = true;
+            this.lstFiles.HeaderStyle = ColumnHeaderStyle.Nonclickable;
+            this.lstFiles.HideSelection = false;
+            this.lstFiles.Location = new Point(0, 0x13);
+            this.lstFiles.Name = "lstFiles";
+            this.lstFiles.ShowGroups = false;
+            this.lstFiles.Size = new Size(780, 140);
+            this.lstFiles.SmallImageList = this.lstFileIconsSmall;
+            this.lstFiles.TabIndex = 0;
+            this.lstFiles.UseCompatibleStateImageBehavior = false;
+            this.lstFiles.View = View.Details;
+            this.lstFiles.ItemDrag += new ItemDragEventHandler(this.lstFiles_ItemDrag);
+            this.lstFiles.DragDrop += new DragEventHandler(this.lstFiles_DragDrop);
+            this.lstFiles.DragEnter += new DragEventHandler(this.lstFiles_DragEnter);
+            this.lstFiles.DoubleClick += new EventHandler(this.lstFiles_DoubleClick);
+            this.lstFiles.KeyDown += new KeyEventHandler(this.lstFiles_KeyDown);
+            this.lstFiles.KeyUp += new KeyEventHandler(this.lstFiles_KeyUp);
+            this.lstFiles.MouseUp += new MouseEventHandler(this.lstFiles_MouseUp);
+            this.ctxFiles.Items.AddRange(new ToolStripItem[] { this.addToPlaylistToolStripMenuItem, this.toolStripMenuItem2, this.removeToolStripMenuItem, this.toolStripMenuItem10, this.locateFileToolStripMenuItem, this.toolStripMenuItem11, this.copyToToolStripMenuItem, this.toolStripMenuItem27, this.openWithMediaPlayerToolStripMenuItem1, this.toolStripMenuItem35, this.propertiesToolStripMenuItem });
+            this.ctxFiles.Name = "contextMenuPlaylist";
+            this.ctxFiles.Size = new Size(210, 0xa6);
+            this.ctxFiles.Opening += new CancelEventHandler(this.ctxFiles_Opening);
+            this.addToPlaylistToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.menuContextPlaylists });
+            this.addToPlaylistToolStripMenuItem.Image = Resources.playlist_2;
+            this.addToPlaylistToolStripMenuItem.Name = "addToPlaylistToolStripMenuItem";
+            this.addToPlaylistToolStripMenuItem.Size = new Size(0xd1, 0x16);
+            this.addToPlaylistToolStripMenuItem.Text = "Add to playlist";
+            this.menuContextPlaylists.Name = "menuContextPlaylists";
+            this.menuContextPlaylists.Size = new Size(0x6f, 0x16);
+            this.menuContextPlaylists.Text = "Playlist";
+            this.toolStripMenuItem2.Name = "toolStripMenuItem2";
+            this.toolStripMenuItem2.Size = new Size(0xce, 6);
+            this.removeToolStripMenuItem.Image = Resources.clear;
+            this.removeToolStripMenuItem.Name = "removeToolStripMenuItem";
+            this.removeToolStripMenuItem.Size = new Size(0xd1, 0x16);
+            this.removeToolStripMenuItem.Text = "Remove";
+            this.removeToolStripMenuItem.Click += new EventHandler(this.removeToolStripMenuItem_Click);
+            this.toolStripMenuItem10.Name = "toolStripMenuItem10";
+            this.toolStripMenuItem10.Size = new Size(0xce, 6);
+            this.locateFileToolStripMenuItem.Image = (Image)resources.GetObject("locateFileToolStripMenuItem.Image");
+            this.locateFileToolStripMenuItem.Name = "locateFileToolStripMenuItem";
+            this.locateFileToolStripMenuItem.Size = new Size(0xd1, 0x16);
+            this.locateFileToolStripMenuItem.Text = "Locate File in Explorer...";
+            this.locateFileToolStripMenuItem.Click += new EventHandler(this.locateFileToolStripMenuItem_Click);
+            this.toolStripMenuItem11.Name = "toolStripMenuItem11";
+            this.toolStripMenuItem11.Size = new Size(0xce, 6);
+            this.copyToToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.mnuCopyToFolder, this.mnuCopyToFolderOpen, this.mnuPickFolderSplitter, this.pickFolderToolStripMenuItem });
+            this.copyToToolStripMenuItem.Image = Resources.copy;
+            this.copyToToolStripMenuItem.Name = "copyToToolStripMenuItem";
+            this.copyToToolStripMenuItem.Size = new Size(0xd1, 0x16);
+            this.copyToToolStripMenuItem.Text = "Copy to";
+            this.copyToToolStripMenuItem.DropDownOpening += new EventHandler(this.copyToToolStripMenuItem_DropDownOpening);
+            this.mnuCopyToFolder.Image = Resources.copy;
+            this.mnuCopyToFolder.Name = "mnuCopyToFolder";
+            this.mnuCopyToFolder.ShortcutKeyDisplayString = "";
+            this.mnuCopyToFolder.Size = new Size(0x8d, 0x16);
+            this.mnuCopyToFolder.Text = "Pick Folder!";
+            this.mnuCopyToFolder.Click += new EventHandler(this.mnuCopyToFolder_Click);
+            this.mnuCopyToFolderOpen.Image = Resources.folder;
+            this.mnuCopyToFolderOpen.Name = "mnuCopyToFolderOpen";
+            this.mnuCopyToFolderOpen.Size = new Size(0x8d, 0x16);
+            this.mnuCopyToFolderOpen.Text = "Open...";
+            this.mnuCopyToFolderOpen.Click += new EventHandler(this.mnuCopyToFolderOpen_Click);
+            this.mnuPickFolderSplitter.Name = "mnuPickFolderSplitter";
+            this.mnuPickFolderSplitter.Size = new Size(0x8a, 6);
+            this.pickFolderToolStripMenuItem.Image = Resources.folder;
+            this.pickFolderToolStripMenuItem.Name = "pickFolderToolStripMenuItem";
+            this.pickFolderToolStripMenuItem.Size = new Size(0x8d, 0x16);
+            this.pickFolderToolStripMenuItem.Text = "Pick Folder...";
+            this.pickFolderToolStripMenuItem.Click += new EventHandler(this.pickFolderToolStripMenuItem_Click);
+            this.toolStripMenuItem27.Name = "toolStripMenuItem27";
+            this.toolStripMenuItem27.Size = new Size(0xce, 6);
+            this.openWithMediaPlayerToolStripMenuItem1.Image = Resources.play;
+            this.openWithMediaPlayerToolStripMenuItem1.Name = "openWithMediaPlayerToolStripMenuItem1";
+            this.openWithMediaPlayerToolStripMenuItem1.Size = new Size(0xd1, 0x16);
+            this.openWithMediaPlayerToolStripMenuItem1.Text = "Open with Media Player...";
+            this.openWithMediaPlayerToolStripMenuItem1.Click += new EventHandler(this.openWithMediaPlayerToolStripMenuItem1_Click);
+            this.toolStripMenuItem35.Name = "toolStripMenuItem35";
+            this.toolStripMenuItem35.Size = new Size(0xce, 6);
+            this.propertiesToolStripMenuItem.Name = "propertiesToolStripMenuItem";
+            this.propertiesToolStripMenuItem.Size = new Size(0xd1, 0x16);
+            this.propertiesToolStripMenuItem.Text = "Properties...";
+            this.propertiesToolStripMenuItem.Click += new EventHandler(this.propertiesToolStripMenuItem_Click);
+            this.StatusBar.Items.AddRange(new ToolStripItem[] { this.StatusBarStripA, this.StatusProgress });
+            this.StatusBar.Location = new Point(0, 0x1e7);
+            this.StatusBar.Name = "StatusBar";
+            this.StatusBar.Size = new Size(0x310, 0x16);
+            this.StatusBar.TabIndex = 7;
+            this.StatusBar.Text = "statusStrip1";
+            this.StatusBarStripA.Name = "StatusBarStripA";
+            this.StatusBarStripA.Size = new Size(0x301, 0x11);
+            this.StatusBarStripA.Spring = true;
+            this.StatusBarStripA.Text = "Ready";
+            this.StatusBarStripA.TextAlign = ContentAlignment.MiddleLeft;
+            this.StatusBarStripA.Click += new EventHandler(this.StatusBarStripA_Click);
+            this.StatusProgress.Name = "StatusProgress";
+            this.StatusProgress.Size = new Size(200, 0x10);
+            this.StatusProgress.Step = 1;
+            this.StatusProgress.Visible = false;
+            this.StatusProgress.Click += new EventHandler(this.StatusProgress_Click);
+            this.tmrFMOD.Tick += new EventHandler(this.tmrFMOD_Tick);
+            this.tmrSpectrum.Interval = 10;
+            this.tmrSpectrum.Tick += new EventHandler(this.tmrSpectrum_Tick);
+            this.MainMenu.Items.AddRange(new ToolStripItem[] { this.mnuFile, this.mnuRadio, this.mnuTools, this.mnuOptions, this.helpToolStripMenuItem });
+            this.MainMenu.Location = new Point(0, 0);
+            this.MainMenu.Name = "MainMenu";
+            this.MainMenu.Size = new Size(0x310, 0x18);
+            this.MainMenu.TabIndex = 8;
+            this.MainMenu.Text = "menuStrip1";
+            this.mnuFile.DropDownItems.AddRange(new ToolStripItem[] { this.mnuScanFolders, this.toolStripMenuItem1, this.importRadioStationsToolStripMenuItem, this.exportRadioStationsToolStripMenuItem, this.toolStripMenuItem17, this.mnuExit });
+            this.mnuFile.Name = "mnuFile";
+            this.mnuFile.Size = new Size(0x25, 20);
+            this.mnuFile.Text = "File";
+            this.mnuScanFolders.Image = Resources.scan_folder;
+            this.mnuScanFolders.ImageScaling = ToolStripItemImageScaling.None;
+            this.mnuScanFolders.Name = "mnuScanFolders";
+            this.mnuScanFolders.Size = new Size(0xc5, 0x16);
+            this.mnuScanFolders.Text = "Scan Folders...";
+            this.mnuScanFolders.Click += new EventHandler(this.mnuScanFolders_Click);
+            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
+            this.toolStripMenuItem1.Size = new Size(0xc2, 6);
+            this.importRadioStationsToolStripMenuItem.Image = Resources.importExport;
+            this.importRadioStationsToolStripMenuItem.Name = "importRadioStationsToolStripMenuItem";
+            this.importRadioStationsToolStripMenuItem.Size = new Size(0xc5, 0x16);
+            this.importRadioStationsToolStripMenuItem.Text = "Import Radio Stations...";
+            this.importRadioStationsToolStripMenuItem.Click += new EventHandler(this.importRadioStationsToolStripMenuItem_Click);
+            this.exportRadioStationsToolStripMenuItem.Image = Resources.importExport;
+            this.exportRadioStationsToolStripMenuItem.Name = "exportRadioStationsToolStripMenuItem";
+            this.exportRadioStationsToolStripMenuItem.Size = new Size(0xc5, 0x16);
+            this.exportRadioStationsToolStripMenuItem.Text = "Export Radio Stations...";
+            this.exportRadioStationsToolStripMenuItem.Click += new EventHandler(this.exportRadioStationsToolStripMenuItem_Click);
+            this.toolStripMenuItem17.Name = "toolStripMenuItem17";
+            this.toolStripMenuItem17.Size = new Size(0xc2, 6);
+            this.mnuExit.Image = Resources.clear;
+            this.mnuExit.Name = "mnuExit";
+            this.mnuExit.Size = new Size(0xc5, 0x16);
+            this.mnuExit.Text = "Exit";
+            this.mnuExit.Click += new EventHandler(this.mnuExit_Click);
+            this.mnuRadio.Name = "mnuRadio";
+            this.mnuRadio.Size = new Size(0x53, 20);
+            this.mnuRadio.Text = "Radio Mode";
+            this.mnuRadio.DropDownOpening += new EventHandler(this.mnuRadio_DropDownOpening);
+            this.mnuTools.DropDownItems.AddRange(new ToolStripItem[] { this.menuPlugins, this.toolStripMenuItem4, this.compactDatabaseToolStripMenuItem, this.MenuClearDatabase });
+            this.mnuTools.Name = "mnuTools";
+            this.mnuTools.Size = new Size(0x30, 20);
+            this.mnuTools.Text = "Tools";
+            this.menuPlugins.Image = Resources.file_info;
+            this.menuPlugins.ImageScaling = ToolStripItemImageScaling.None;
+            this.menuPlugins.Name = "menuPlugins";
+            this.menuPlugins.Size = new Size(0xdf, 0x16);
+            this.menuPlugins.Text = "Plugins...";
+            this.menuPlugins.Click += new EventHandler(this.menuPlugins_Click);
+            this.toolStripMenuItem4.Name = "toolStripMenuItem4";
+            this.toolStripMenuItem4.Size = new Size(220, 6);
+            this.compactDatabaseToolStripMenuItem.Image = Resources.compact_db;
+            this.compactDatabaseToolStripMenuItem.Name = "compactDatabaseToolStripMenuItem";
+            this.compactDatabaseToolStripMenuItem.Size = new Size(0xdf, 0x16);
+            this.compactDatabaseToolStripMenuItem.Text = "Compact && Repair Database";
+            this.compactDatabaseToolStripMenuItem.Click += new EventHandler(this.compactDatabaseToolStripMenuItem_Click);
+            this.MenuClearDatabase.Image = Resources.clear;
+            this.MenuClearDatabase.Name = "MenuClearDatabase";
+            this.MenuClearDatabase.Size = new Size(0xdf, 0x16);
+            this.MenuClearDatabase.Text = "Clear Database...";
+            this.MenuClearDatabase.Click += new EventHandler(this.MenuClearDatabase_Click);
+            this.mnuOptions.DropDownItems.AddRange(new ToolStripItem[] { this.menuOptionsMinimizeToTray, this.mnuShowPopupWhenMinimized, this.menuOptionsAllowOneInstanceOnly, this.mnuAlwaysTrackPlaying, this.mnuShowToolTips, this.estimateFilesBeforeScanningToolStripMenuItem, this.toolStripMenuItem8, this.mnuCrossFader, this.toolStripMenuItem5, this.mnuChooseColorScheme, this.toolStripMenuItem7, this.enableSpectrumToolStripMenuItem, this.enableVuMetersToolStripMenuItem, this.toolStripMenuItem22, this.configureMusicVisualizationToolStripMenuItem1, this.colorSchemesToolStripMenuItem, this.editHotkeysToolStripMenuItem, this.toolStripMenuItem19, this.mnuChangePassword, this.toolStripMenuItem23, this.showWavePressureVisualizationToolStripMenuItem, this.autoSaveWaveformsToolStripMenuItem, this.autoGenerateWaveformToolStripMenuItem, this.toolStripMenuItem24, this.mnuWaveFormQuality, this.toolStripMenuItem29, this.g15LCDToolStripMenuItem });
+            this.mnuOptions.Name = "mnuOptions";
+            this.mnuOptions.Size = new Size(0x3d, 20);
+            this.mnuOptions.Text = "Options";
+            this.mnuOptions.DropDownOpening += new EventHandler(this.minimizeToTrayToolStripMenuItem_DropDownOpening);
+            this.menuOptionsMinimizeToTray.Name = "menuOptionsMinimizeToTray";
+            this.menuOptionsMinimizeToTray.Size = new Size(0x103, 0x16);
+            this.menuOptionsMinimizeToTray.Text = "Hide from taskbar while minimized";
+            this.menuOptionsMinimizeToTray.Click += new EventHandler(this.minimizeToTrayToolStripMenuItem1_Click);
+            this.mnuShowPopupWhenMinimized.Name = "mnuShowPopupWhenMinimized";
+            this.mnuShowPopupWhenMinimized.Size = new Size(0x103, 0x16);
+            this.mnuShowPopupWhenMinimized.Text = "Show pupup-info when minimized";
+            this.mnuShowPopupWhenMinimized.Click += new EventHandler(this.mnuShowPopupWhenMinimized_Click);
+            this.menuOptionsAllowOneInstanceOnly.Name = "menuOptionsAllowOneInstanceOnly";
+            this.menuOptionsAllowOneInstanceOnly.Size = new Size(0x103, 0x16);
+            this.menuOptionsAllowOneInstanceOnly.Text = "Allow one Instance Only";
+            this.menuOptionsAllowOneInstanceOnly.Visible = false;
+            this.menuOptionsAllowOneInstanceOnly.Click += new EventHandler(this.menuOptionsAllowOneInstanceOnly_Click);
+            this.mnuAlwaysTrackPlaying.Name = "mnuAlwaysTrackPlaying";
+            this.mnuAlwaysTrackPlaying.Size = new Size(0x103, 0x16);
+            this.mnuAlwaysTrackPlaying.Text = "Always track what's playing";
+            this.mnuAlwaysTrackPlaying.Click += new EventHandler(this.mnuAlwaysTrackPlaying_Click);
+            this.mnuShowToolTips.Name = "mnuShowToolTips";
+            this.mnuShowToolTips.Size = new Size(0x103, 0x16);
+            this.mnuShowToolTips.Text = "Show Tooltips";
+            this.mnuShowToolTips.Click += new EventHandler(this.mnuShowToolTips_Click);
+            this.estimateFilesBeforeScanningToolStripMenuItem.Name = "estimateFilesBeforeScanningToolStripMenuItem";
+            this.estimateFilesBeforeScanningToolStripMenuItem.Size = new Size(0x103, 0x16);
+            this.estimateFilesBeforeScanningToolStripMenuItem.Text = "Estimate files before scanning";
+            this.estimateFilesBeforeScanningToolStripMenuItem.Click += new EventHandler(this.estimateFilesBeforeScanningToolStripMenuItem_Click);
+            this.toolStripMenuItem8.Name = "toolStripMenuItem8";
+            this.toolStripMenuItem8.Size = new Size(0x100, 6);
+            this.mnuCrossFader.DropDownItems.AddRange(new ToolStripItem[] { this.mnuFadeOut, this.mnuFadeIn, this.mnuFadeOutIn, this.mnuFadeDisabled, this.toolStripMenuItem18, this.mnuFadeSpeed });
+            this.mnuCrossFader.Image = Resources.cross_fader;
+            this.mnuCrossFader.Name = "mnuCrossFader";
+            this.mnuCrossFader.Size = new Size(0x103, 0x16);
+            this.mnuCrossFader.Text = "Cross Fader";
+            this.mnuCrossFader.DropDownOpening += new EventHandler(this.mnuCrossFader_DropDownOpening);
+            this.mnuFadeOut.Image = Resources.fade_out;
+            this.mnuFadeOut.Name = "mnuFadeOut";
+            this.mnuFadeOut.Size = new Size(0x89, 0x16);
+            this.mnuFadeOut.Text = "Fade Out";
+            this.mnuFadeOut.Click += new EventHandler(this.mnuFadeOut_Click);
+            this.mnuFadeIn.Image = Resources.fade_in;
+            this.mnuFadeIn.Name = "mnuFadeIn";
+            this.mnuFadeIn.Size = new Size(0x89, 0x16);
+            this.mnuFadeIn.Text = "Fade In";
+            this.mnuFadeIn.Click += new EventHandler(this.mnuFadeIn_Click);
+            this.mnuFadeOutIn.Image = Resources.cross_fader;
+            this.mnuFadeOutIn.Name = "mnuFadeOutIn";
+            this.mnuFadeOutIn.Size = new Size(0x89, 0x16);
+            this.mnuFadeOutIn.Text = "Fade Out/In";
+            this.mnuFadeOutIn.Click += new EventHandler(this.mnuFadeOutIn_Click);
+            this.mnuFadeDisabled.Image = Resources.cross_fader_disabled;
+            this.mnuFadeDisabled.Name = "mnuFadeDisabled";
+            this.mnuFadeDisabled.Size = new Size(0x89, 0x16);
+            this.mnuFadeDisabled.Text = "Disabled";
+            this.mnuFadeDisabled.Click += new EventHandler(this.mnuFadeDisabled_Click);
+            this.toolStripMenuItem18.Name = "toolStripMenuItem18";
+            this.toolStripMenuItem18.Size = new Size(0x86, 6);
+            this.mnuFadeSpeed.DropDownItems.AddRange(new ToolStripItem[] { this.mnuFadeSpeedFast, this.mnuFadeSpeedNormal, this.mnuFadeSpeedSlow, this.toolStripMenuItem26, this.mnuFadeFromSilense });
+            this.mnuFadeSpeed.Image = Resources.fade_speed;
+            this.mnuFadeSpeed.Name = "mnuFadeSpeed";
+            this.mnuFadeSpeed.Size = new Size(0x89, 0x16);
+            this.mnuFadeSpeed.Text = "Fade Speed";
+            this.mnuFadeSpeed.DropDownOpening += new EventHandler(this.mnuFadeSpeed_DropDownOpening);
+            this.mnuFadeSpeedFast.Name = "mnuFadeSpeedFast";
+            this.mnuFadeSpeedFast.Size = new Size(0x129, 0x16);
+            this.mnuFadeSpeedFast.Text = "2 sec (Fast)";
+            this.mnuFadeSpeedFast.Click += new EventHandler(this.mnuFadeSpeedFast_Click);
+            this.mnuFadeSpeedNormal.Name = "mnuFadeSpeedNormal";
+            this.mnuFadeSpeedNormal.Size = new Size(0x129, 0x16);
+            this.mnuFadeSpeedNormal.Text = "4 sec (Normal)";
+            this.mnuFadeSpeedNormal.Click += new EventHandler(this.mnuFadeSpeedNormal_Click);
+            this.mnuFadeSpeedSlow.Name = "mnuFadeSpeedSlow";
+            this.mnuFadeSpeedSlow.Size = new Size(0x129, 0x16);
+            this.mnuFadeSpeedSlow.Text = "6 sec (Slow)";
+            this.mnuFadeSpeedSlow.Click += new EventHandler(this.mnuFadeSpeedSlow_Click);
+            this.toolStripMenuItem26.Name = "toolStripMenuItem26";
+            this.toolStripMenuItem26.Size = new Size(0x126, 6);
+            this.mnuFadeFromSilense.Name = "mnuFadeFromSilense";
+            this.mnuFadeFromSilense.Size = new Size(0x129, 0x16);
+            this.mnuFadeFromSilense.Text = "Detect Best Fade Out Position (Calculated)";
+            this.mnuFadeFromSilense.Click += new EventHandler(this.mnuFadeFromSilense_Click);
+            this.toolStripMenuItem5.Name = "toolStripMenuItem5";
+            this.toolStripMenuItem5.Size = new Size(0x100, 6);
+            this.mnuChooseColorScheme.Image = Resources.select_colors;
+            this.mnuChooseColorScheme.Name = "mnuChooseColorScheme";
+            this.mnuChooseColorScheme.Size = new Size(0x103, 0x16);
+            this.mnuChooseColorScheme.Text = "Color Scheme";
+            this.toolStripMenuItem7.Name = "toolStripMenuItem7";
+            this.toolStripMenuItem7.Size = new Size(0x100, 6);
+            this.enableSpectrumToolStripMenuItem.Image = Resources.wave;
+            this.enableSpectrumToolStripMenuItem.Name = "enableSpectrumToolStripMenuItem";
+            this.enableSpectrumToolStripMenuItem.Size = new Size(0x103, 0x16);
+            this.enableSpectrumToolStripMenuItem.Text = "Enable Spectrum / Osc.";
+            this.enableSpectrumToolStripMenuItem.Click += new EventHandler(this.enableSpectrumToolStripMenuItem_Click);
+            this.enableVuMetersToolStripMenuItem.Image = Resources.vu_icon;
+            this.enableVuMetersToolStripMenuItem.Name = "enableVuMetersToolStripMenuItem";
+            this.enableVuMetersToolStripMenuItem.Size = new Size(0x103, 0x16);
+            this.enableVuMetersToolStripMenuItem.Text = "Enable VuMeters";
+            this.enableVuMetersToolStripMenuItem.Click += new EventHandler(this.enableVuMetersToolStripMenuItem_Click);
+            this.toolStripMenuItem22.Name = "toolStripMenuItem22";
+            this.toolStripMenuItem22.Size = new Size(0x100, 6);
+            this.configureMusicVisualizationToolStripMenuItem1.Image = Resources.file;
+            this.configureMusicVisualizationToolStripMenuItem1.Name = "configureMusicVisualizationToolStripMenuItem1";
+            this.configureMusicVisualizationToolStripMenuItem1.Size = new Size(0x103, 0x16);
+            this.configureMusicVisualizationToolStripMenuItem1.Text = "Edit Music Visualization...";
+            this.configureMusicVisualizationToolStripMenuItem1.Click += new EventHandler(this.configureMusicVisualizationToolStripMenuItem1_Click);
+            this.colorSchemesToolStripMenuItem.Image = Resources.colors;
+            this.colorSchemesToolStripMenuItem.Name = "colorSchemesToolStripMenuItem";
+            this.colorSchemesToolStripMenuItem.Size = new Size(0x103, 0x16);
+            this.colorSchemesToolStripMenuItem.Text = "Edit Color Schemes...";
+            this.colorSchemesToolStripMenuItem.Click += new EventHandler(this.colorSchemesToolStripMenuItem_Click);
+            this.editHotkeysToolStripMenuItem.Image = Resources.hotkeys;
+            this.editHotkeysToolStripMenuItem.Name = "editHotkeysToolStripMenuItem";
+            this.editHotkeysToolStripMenuItem.Size = new Size(0x103, 0x16);
+            this.editHotkeysToolStripMenuItem.Text = "Edit Hotkeys...";
+            this.editHotkeysToolStripMenuItem.Click += new EventHandler(this.editHotkeysToolStripMenuItem_Click);
+            this.toolStripMenuItem19.Name = "toolStripMenuItem19";
+            this.toolStripMenuItem19.Size = new Size(0x100, 6);
+            this.mnuChangePassword.Image = Resources.key;
+            this.mnuChangePassword.Name = "mnuChangePassword";
+            this.mnuChangePassword.Size = new Size(0x103, 0x16);
+            this.mnuChangePassword.Text = "Change Party-Mode Password...";
+            this.mnuChangePassword.Click += new EventHandler(this.mnuChangePassword_Click);
+            this.toolStripMenuItem23.Name = "toolStripMenuItem23";
+            this.toolStripMenuItem23.Size = new Size(0x100, 6);
+            this.showWavePressureVisualizationToolStripMenuItem.Image = Resources.cross_fader_disabled;
+            this.showWavePressureVisualizationToolStripMenuItem.Name = "showWavePressureVisualizationToolStripMenuItem";
+            this.showWavePressureVisualizationToolStripMenuItem.Size = new Size(0x103, 0x16);
+            this.showWavePressureVisualizationToolStripMenuItem.Text = "Smooth Waveform";
+            this.showWavePressureVisualizationToolStripMenuItem.Click += new EventHandler(this.showWavePressureVisualizationToolStripMenuItem_Click);
+            this.autoSaveWaveformsToolStripMenuItem.Name = "autoSaveWaveformsToolStripMenuItem";
+            this.autoSaveWaveformsToolStripMenuItem.Size = new Size(0x103, 0x16);
+            this.autoSaveWaveformsToolStripMenuItem.Text = "Auto Save Waveforms";
+            this.autoSaveWaveformsToolStripMenuItem.Click += new EventHandler(this.autoSaveWaveformsToolStripMenuItem_Click);
+            this.autoGenerateWaveformToolStripMenuItem.Name = "autoGenerateWaveformToolStripMenuItem";
+            this.autoGenerateWaveformToolStripMenuItem.Size = new Size(0x103, 0x16);
+            this.autoGenerateWaveformToolStripMenuItem.Text = "Auto Generate Waveform";
+            this.autoGenerateWaveformToolStripMenuItem.Click += new EventHandler(this.autoGenerateWaveformToolStripMenuItem_Click);
+            this.toolStripMenuItem24.Name = "toolStripMenuItem24";
+            this.toolStripMenuItem24.Size = new Size(0x100, 6);
+            this.mnuWaveFormQuality.Name = "mnuWaveFormQuality";
+            this.mnuWaveFormQuality.Size = new Size(0x103, 0x16);
+            this.mnuWaveFormQuality.Text = "Waveform Quality...";
+            this.mnuWaveFormQuality.Click += new EventHandler(this.mnuWaveFormQuality_Click);
+            this.toolStripMenuItem29.Name = "toolStripMenuItem29";
+            this.toolStripMenuItem29.Size = new Size(0x100, 6);
+            this.g15LCDToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.mnu_LCD_MV, this.mnu_LCD_TI, this.mnu_LCD_BL, this.toolStripMenuItem34, this.mnuLCD_TopMost, this.toolStripMenuItem31, this.effectsToolStripMenuItem, this.toolStripMenuItem30, this.mnu_LCD_OFF });
+            this.g15LCDToolStripMenuItem.Name = "g15LCDToolStripMenuItem";
+            this.g15LCDToolStripMenuItem.Size = new Size(0x103, 0x16);
+            this.g15LCDToolStripMenuItem.Text = "Logitech G15 LCD Display";
+            this.mnu_LCD_MV.Name = "mnu_LCD_MV";
+            this.mnu_LCD_MV.Size = new Size(0x177, 0x16);
+            this.mnu_LCD_MV.Text = "Music Visualization";
+            this.mnu_LCD_MV.Click += new EventHandler(this.mnu_LCD_MV_Click);
+            this.mnu_LCD_TI.Name = "mnu_LCD_TI";
+            this.mnu_LCD_TI.Size = new Size(0x177, 0x16);
+            this.mnu_LCD_TI.Text = "Track Info";
+            this.mnu_LCD_TI.Click += new EventHandler(this.mnu_LCD_TI_Click);
+            this.mnu_LCD_BL.Name = "mnu_LCD_BL";
+            this.mnu_LCD_BL.Size = new Size(0x177, 0x16);
+            this.mnu_LCD_BL.Text = "Blend";
+            this.mnu_LCD_BL.Click += new EventHandler(this.mnu_LCD_BL_Click);
+            this.toolStripMenuItem34.Name = "toolStripMenuItem34";
+            this.toolStripMenuItem34.Size = new Size(0x174, 6);
+            this.mnuLCD_TopMost.Name = "mnuLCD_TopMost";
+            this.mnuLCD_TopMost.Size = new Size(0x177, 0x16);
+            this.mnuLCD_TopMost.Text = "Topmost - (Req. Alert-mode Enabled in G15 Game Panel)";
+            this.mnuLCD_TopMost.Click += new EventHandler(this.mnuLCD_TopMost_Click);
+            this.toolStripMenuItem31.Name = "toolStripMenuItem31";
+            this.toolStripMenuItem31.Size = new Size(0x174, 6);
+            this.effectsToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.mnuLCD_SCROLL_VERTICAL, this.mnuLCD_SCROLL_HORISONTAL, this.toolStripMenuItem33, this.mnuLCD_SCROLL_TEXTS, this.toolStripMenuItem32, this.mnuLCD_SCROLL_OFF });
+            this.effectsToolStripMenuItem.Name = "effectsToolStripMenuItem";
+            this.effectsToolStripMenuItem.Size = new Size(0x177, 0x16);
+            this.effectsToolStripMenuItem.Text = "Effects";
+            this.mnuLCD_SCROLL_VERTICAL.Name = "mnuLCD_SCROLL_VERTICAL";
+            this.mnuLCD_SCROLL_VERTICAL.Size = new Size(0xb7, 0x16);
+            this.mnuLCD_SCROLL_VERTICAL.Text = "Track Flip Vertical";
+            this.mnuLCD_SCROLL_VERTICAL.Click += new EventHandler(this.mnuLCD_SCROLL_VERTICAL_Click);
+            this.mnuLCD_SCROLL_HORISONTAL.Name = "mnuLCD_SCROLL_HORISONTAL";
+            this.mnuLCD_SCROLL_HORISONTAL.Size = new Size(0xb7, 0x16);
+            this.mnuLCD_SCROLL_HORISONTAL.Text = "Track Flip Horisontal";
+            this.mnuLCD_SCROLL_HORISONTAL.Click += new EventHandler(this.mnuLCD_SCROLL_HORISONTAL_Click);
+            this.toolStripMenuItem33.Name = "toolStripMenuItem33";
+            this.toolStripMenuItem33.Size = new Size(180, 6);
+            this.mnuLCD_SCROLL_TEXTS.Name = "mnuLCD_SCROLL_TEXTS";
+            this.mnuLCD_SCROLL_TEXTS.Size = new Size(0xb7, 0x16);
+            this.mnuLCD_SCROLL_TEXTS.Text = "Scroll Long Texts";
+            this.mnuLCD_SCROLL_TEXTS.Click += new EventHandler(this.mnuLCD_SCROLL_TEXTS_Click);
+            this.toolStripMenuItem32.Name = "toolStripMenuItem32";
+            this.toolStripMenuItem32.Size = new Size(180, 6);
+            this.mnuLCD_SCROLL_OFF.Name = "mnuLCD_SCROLL_OFF";
+            this.mnuLCD_SCROLL_OFF.Size = new Size(0xb7, 0x16);
+            this.mnuLCD_SCROLL_OFF.Text = "Off";
+            this.mnuLCD_SCROLL_OFF.Click += new EventHandler(this.mnuLCD_SCROLL_OFF_Click);
+            this.toolStripMenuItem30.Name = "toolStripMenuItem30";
+            this.toolStripMenuItem30.Size = new Size(0x174, 6);
+            this.mnu_LCD_OFF.Name = "mnu_LCD_OFF";
+            this.mnu_LCD_OFF.Size = new Size(0x177, 0x16);
+            this.mnu_LCD_OFF.Text = "Off";
+            this.mnu_LCD_OFF.Click += new EventHandler(this.mnu_LCD_OFF_Click);
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.aboutToolStripMenuItem });
+            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+            this.helpToolStripMenuItem.Size = new Size(0x2c, 20);
+            this.helpToolStripMenuItem.Text = "Help";
+            this.aboutToolStripMenuItem.Image = Resources.UJ;
+            this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
+            this.aboutToolStripMenuItem.Size = new Size(0x74, 0x16);
+            this.aboutToolStripMenuItem.Text = "About...";
+            this.aboutToolStripMenuItem.Click += new EventHandler(this.aboutToolStripMenuItem_Click);
+            this.lstFileIconsLarge.ImageStream = (ImageListStreamer)resources.GetObject("lstFileIconsLarge.ImageStream");
+            this.lstFileIconsLarge.TransparentColor = Color.Transparent;
+            this.lstFileIconsLarge.Images.SetKeyName(0, "mp.ico");
+            this.lstFileIconsLarge.Images.SetKeyName(1, "music_folder.ico");
+            this.SysTray.ContextMenuStrip = this.ctxTray;
+            this.SysTray.Icon = (Icon)resources.GetObject("SysTray.Icon");
+            this.SysTray.Text = "UJ";
+            this.SysTray.Visible = true;
+            this.SysTray.MouseUp += new MouseEventHandler(this.SysTray_MouseUp);
+            this.ctxTray.Items.AddRange(new ToolStripItem[] { this.menuShowJukeBox, this.toolStripMenuItem6, this.trayVisualizationToolStripMenuItem, this.toolStripMenuItem16, this.exitToolStripMenuItem });
+            this.ctxTray.Name = "ctxTray";
+            this.ctxTray.Size = new Size(0xa7, 0x52);
+            this.menuShowJukeBox.Image = Resources.UJ;
+            this.menuShowJukeBox.Name = "menuShowJukeBox";
+            this.menuShowJukeBox.Size = new Size(0xa6, 0x16);
+            this.menuShowJukeBox.Text = "Show";
+            this.menuShowJukeBox.Click += new EventHandler(this.menuShowJukeBox_Click);
+            this.toolStripMenuItem6.Name = "toolStripMenuItem6";
+            this.toolStripMenuItem6.Size = new Size(0xa3, 6);
+            this.trayVisualizationToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.vuMetersToolStripMenuItem, this.scopeToolStripMenuItem, this.staticIconToolStripMenuItem });
+            this.trayVisualizationToolStripMenuItem.Image = (Image)resources.GetObject("trayVisualizationToolStripMenuItem.Image");
+            this.trayVisualizationToolStripMenuItem.Name = "trayVisualizationToolStripMenuItem";
+            this.trayVisualizationToolStripMenuItem.Size = new Size(0xa6, 0x16);
+            this.trayVisualizationToolStripMenuItem.Text = "Tray Visualization";
+            this.trayVisualizationToolStripMenuItem.DropDownOpening += new EventHandler(this.trayVisualizationToolStripMenuItem_DropDownOpening);
+            this.vuMetersToolStripMenuItem.Name = "vuMetersToolStripMenuItem";
+            this.vuMetersToolStripMenuItem.Size = new Size(0x81, 0x16);
+            this.vuMetersToolStripMenuItem.Text = "Vu-Meters";
+            this.vuMetersToolStripMenuItem.Click += new EventHandler(this.vuMetersToolStripMenuItem_Click);
+            this.scopeToolStripMenuItem.Name = "scopeToolStripMenuItem";
+            this.scopeToolStripMenuItem.Size = new Size(0x81, 0x16);
+            this.scopeToolStripMenuItem.Text = "Scope";
+            this.scopeToolStripMenuItem.Click += new EventHandler(this.scopeToolStripMenuItem_Click);
+            this.staticIconToolStripMenuItem.Name = "staticIconToolStripMenuItem";
+            this.staticIconToolStripMenuItem.Size = new Size(0x81, 0x16);
+            this.staticIconToolStripMenuItem.Text = "Static Icon";
+            this.staticIconToolStripMenuItem.Click += new EventHandler(this.staticIconToolStripMenuItem_Click);
+            this.toolStripMenuItem16.Name = "toolStripMenuItem16";
+            this.toolStripMenuItem16.Size = new Size(0xa3, 6);
+            this.exitToolStripMenuItem.Image = Resources.clear;
+            this.exitToolStripMenuItem.Name = "exitToolStripMenuItem";
+            this.exitToolStripMenuItem.Size = new Size(0xa6, 0x16);
+            this.exitToolStripMenuItem.Text = "Exit";
+            this.exitToolStripMenuItem.Click += new EventHandler(this.exitToolStripMenuItem_Click);
+            this.tmrFade.Interval = 20;
+            this.tmrFade.Tick += new EventHandler(this.tmrFade_Tick);
+            this.tipInfo.AutoPopDelay = 0x4e20;
+            this.tipInfo.InitialDelay = 0x5dc;
+            this.tipInfo.IsBalloon = true;
+            this.tipInfo.ReshowDelay = 100;
+            this.tipInfo.ToolTipIcon = ToolTipIcon.Info;
+            this.tipInfo.ToolTipTitle = "Universal JukeBox";
+            this.picSpectrum.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
+            this.picSpectrum.BackColor = Color.FromArgb(0x40, 0x40, 0x40);
+            this.picSpectrum.ImeMode = ImeMode.NoControl;
+            this.picSpectrum.Location = new Point(0x24a, 3);
+            this.picSpectrum.Name = "picSpectrum";
+            this.picSpectrum.Size = new Size(0x9c, 0x58);
+            this.picSpectrum.TabIndex = 0x21;
+            this.picSpectrum.TabStop = false;
+            this.tipInfo.SetToolTip(this.picSpectrum, "Music Visualization.\r\nLeft-Click to toggle visualization type.\r\nRight-Click to toggle Anti-Alias.");
+            this.picSpectrum.MouseDoubleClick += new MouseEventHandler(this.picSpectrum_MouseDoubleClick);
+            this.picSpectrum.MouseDown += new MouseEventHandler(this.picSpectrum_MouseDown);
+            this.cmdFind.Font = new Font("Tahoma", 8.25f);
+            this.cmdFind.GlowColor = Color.Yellow;
+            this.cmdFind.Image = Resources.find;
+            this.cmdFind.ImageAlign = ContentAlignment.MiddleLeft;
+            this.cmdFind.ImeMode = ImeMode.NoControl;
+            this.cmdFind.InnerBorderColor = Color.Maroon;
+            this.cmdFind.Location = new Point(0x23b, 3);
+            this.cmdFind.Margin = new Padding(1);
+            this.cmdFind.Name = "cmdFind";
+            this.cmdFind.OuterBorderColor = Color.Transparent;
+            this.cmdFind.Size = new Size(0x63, 0x1c);
+            this.cmdFind.TabIndex = 0x2b;
+            this.cmdFind.Text = "Find [F4]...";
+            this.cmdFind.TextAlign = ContentAlignment.MiddleLeft;
+            this.cmdFind.TextImageRelation = TextImageRelation.ImageBeforeText;
+            this.tipInfo.SetToolTip(this.cmdFind, "Find track. Click to open the search window.\r\nUse F4 as shortcut to the same function.");
+            this.cmdFind.Click += new EventHandler(this.cmdFind_Click);
+            this.cmdPlaying.Font = new Font("Tahoma", 8.25f);
+            this.cmdPlaying.GlowColor = Color.Yellow;
+            this.cmdPlaying.Image = Resources.playing;
+            this.cmdPlaying.ImageAlign = ContentAlignment.MiddleLeft;
+            this.cmdPlaying.ImeMode = ImeMode.NoControl;
+            this.cmdPlaying.InnerBorderColor = Color.Maroon;
+            this.cmdPlaying.Location = new Point(470, 3);
+            this.cmdPlaying.Margin = new Padding(1);
+            this.cmdPlaying.Name = "cmdPlaying";
+            this.cmdPlaying.OuterBorderColor = Color.Transparent;
+            this.cmdPlaying.Size = new Size(0x63, 0x1c);
+            this.cmdPlaying.TabIndex = 0x2b;
+            this.cmdPlaying.Text = "Playing? [F1]";
+            this.cmdPlaying.TextAlign = ContentAlignment.MiddleLeft;
+            this.cmdPlaying.TextImageRelation = TextImageRelation.ImageBeforeText;
+            this.tipInfo.SetToolTip(this.cmdPlaying, "Finds and selects the currently playing file.\r\nUse F1 as shortcut to the same function.");
+            this.cmdPlaying.Click += new EventHandler(this.cmdPlaying_Click);
+            this.cmdPartyMode.Font = new Font("Tahoma", 8.25f);
+            this.cmdPartyMode.GlowColor = Color.Yellow;
+            this.cmdPartyMode.Image = Resources.partymode;
+            this.cmdPartyMode.ImageAlign = ContentAlignment.MiddleLeft;
+            this.cmdPartyMode.InnerBorderColor = Color.Maroon;
+            this.cmdPartyMode.Location = new Point(0x2a0, 3);
+            this.cmdPartyMode.Margin = new Padding(1);
+            this.cmdPartyMode.Name = "cmdPartyMode";
+            this.cmdPartyMode.OuterBorderColor = Color.Transparent;
+            this.cmdPartyMode.Size = new Size(0x63, 0x1c);
+            this.cmdPartyMode.TabIndex = 0x31;
+            this.cmdPartyMode.Text = "Party Mode";
+            this.cmdPartyMode.TextAlign = ContentAlignment.MiddleLeft;
+            this.cmdPartyMode.TextImageRelation = TextImageRelation.ImageBeforeText;
+            this.tipInfo.SetToolTip(this.cmdPartyMode, resources.GetString("cmdPartyMode.ToolTip"));
+            this.cmdPartyMode.Click += new EventHandler(this.cmdPartyMode_Click);
+            this.cmdPartyMode.MouseUp += new MouseEventHandler(this.cmdPartyMode_MouseUp);
+            this.picVol.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
+            this.picVol.ImeMode = ImeMode.NoControl;
+            this.picVol.Location = new Point(0x2f7, 3);
+            this.picVol.Name = "picVol";
+            this.picVol.Size = new Size(0x12, 0x58);
+            this.picVol.TabIndex = 0x2b;
+            this.picVol.TabStop = false;
+            this.tipInfo.SetToolTip(this.picVol, "Use this to adjust the volume.");
+            this.picVol.MouseDown += new MouseEventHandler(this.picVol_MouseDown);
+            this.picVol.MouseMove += new MouseEventHandler(this.picVol_MouseMove);
+            this.PosPanel.Anchor = (AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.PosPanel.ContextMenuStrip = this.mnuPosBar;
+            this.PosPanel.Cursor = Cursors.VSplit;
+            this.PosPanel.ImeMode = ImeMode.NoControl;
+            this.PosPanel.Location = new Point(3, 0x60);
+            this.PosPanel.Name = "PosPanel";
+            this.PosPanel.Size = new Size(0x306, 0x26);
+            this.PosPanel.TabIndex = 38;
+            this.PosPanel.TabStop = false;
+            this.tipInfo.SetToolTip(this.PosPanel, "Position bar.\r\nUse the mouse to change position.\r\n\r\nRight-Click for wave-form options.\r\n(You might want to enable waveform's in the option's menu)");
+            this.PosPanel.SizeChanged += new EventHandler(this.PosPanel_SizeChanged);
+            this.PosPanel.MouseDown += new MouseEventHandler(this.PosPanel_MouseDown);
+            this.PosPanel.MouseMove += new MouseEventHandler(this.PosPanel_MouseMove);
+            this.PosPanel.MouseUp += new MouseEventHandler(this.PosPanel_MouseUp);
+            this.mnuPosBar.Items.AddRange(new ToolStripItem[] { this.generateWaveFormToolStripMenuItem, this.forceReGenerateWaveFormToolStripMenuItem, this.clearToolStripMenuItem });
+            this.mnuPosBar.Name = "mnuPosBar";
+            this.mnuPosBar.Size = new Size(0xd6, 70);
+            this.generateWaveFormToolStripMenuItem.Image = Resources.wave;
+            this.generateWaveFormToolStripMenuItem.Name = "generateWaveFormToolStripMenuItem";
+            this.generateWaveFormToolStripMenuItem.Size = new Size(0xd5, 0x16);
+            this.generateWaveFormToolStripMenuItem.Text = "Generate WaveForm";
+            this.generateWaveFormToolStripMenuItem.Click += new EventHandler(this.generateWaveFormToolStripMenuItem_Click);
+            this.forceReGenerateWaveFormToolStripMenuItem.Name = "forceReGenerateWaveFormToolStripMenuItem";
+            this.forceReGenerateWaveFormToolStripMenuItem.Size = new Size(0xd5, 0x16);
+            this.forceReGenerateWaveFormToolStripMenuItem.Text = "Remove UWF (force Clear)";
+            this.forceReGenerateWaveFormToolStripMenuItem.Click += new EventHandler(this.forceReGenerateWaveFormToolStripMenuItem_Click);
+            this.clearToolStripMenuItem.Name = "clearToolStripMenuItem";
+            this.clearToolStripMenuItem.Size = new Size(0xd5, 0x16);
+            this.clearToolStripMenuItem.Text = "Clear";
+            this.clearToolStripMenuItem.Click += new EventHandler(this.clearToolStripMenuItem_Click);
+            this.stopButton.Font = new Font("Webdings", 12f, FontStyle.Regular, GraphicsUnit.Point, 2);
+            this.stopButton.GlowColor = Color.Yellow;
+            this.stopButton.ImeMode = ImeMode.NoControl;
+            this.stopButton.InnerBorderColor = Color.Maroon;
+            this.stopButton.Location = new Point(0x4f, 3);
+            this.stopButton.Margin = new Padding(1);
+            this.stopButton.Name = "stopButton";
+            this.stopButton.OuterBorderColor = Color.Transparent;
+            this.stopButton.Size = new Size(0x24, 0x1c);
+            this.stopButton.TabIndex = 6;
+            this.stopButton.Text = "<";
+            this.tipInfo.SetToolTip(this.stopButton, "Stop");
+            this.stopButton.Click += new EventHandler(this.stopButton_Click);
+            this.cmdPrev.Font = new Font("Webdings", 12f, FontStyle.Regular, GraphicsUnit.Point, 2);
+            this.cmdPrev.GlowColor = Color.Yellow;
+            this.cmdPrev.ImeMode = ImeMode.NoControl;
+            this.cmdPrev.InnerBorderColor = Color.Maroon;
+            this.cmdPrev.Location = new Point(3, 3);
+            this.cmdPrev.Margin = new Padding(1);
+            this.cmdPrev.Name = "cmdPrev";
+            this.cmdPrev.OuterBorderColor = Color.Transparent;
+            this.cmdPrev.Size = new Size(0x24, 0x1c);
+            this.cmdPrev.TabIndex = 0x26;
+            this.cmdPrev.Text = "9";
+            this.tipInfo.SetToolTip(this.cmdPrev, "Previous Track (Right-Click to skip cross-fade effects)");
+            this.cmdPrev.Click += new EventHandler(this.cmdPrev_Click);
+            this.cmdPrev.MouseUp += new MouseEventHandler(this.cmdPrev_MouseUp);
+            this.pauseButton.Font = new Font("Webdings", 12f, FontStyle.Regular, GraphicsUnit.Point, 2);
+            this.pauseButton.GlowColor = Color.Yellow;
+            this.pauseButton.ImeMode = ImeMode.NoControl;
+            this.pauseButton.InnerBorderColor = Color.Maroon;
+            this.pauseButton.Location = new Point(0x75, 3);
+            this.pauseButton.Margin = new Padding(1);
+            this.pauseButton.Name = "pauseButton";
+            this.pauseButton.OuterBorderColor = Color.Transparent;
+            this.pauseButton.Size = new Size(0x24, 0x1c);
+            this.pauseButton.TabIndex = 0x22;
+            this.pauseButton.Text = "4";
+            this.tipInfo.SetToolTip(this.pauseButton, "Play/Pause/Resume");
+            this.pauseButton.Click += new EventHandler(this.pauseButton_Click);
+            this.cmdNext.Font = new Font("Webdings", 12f, FontStyle.Regular, GraphicsUnit.Point, 2);
+            this.cmdNext.GlowColor = Color.Yellow;
+            this.cmdNext.ImeMode = ImeMode.NoControl;
+            this.cmdNext.InnerBorderColor = Color.Maroon;
+            this.cmdNext.Location = new Point(0xc1, 3);
+            this.cmdNext.Margin = new Padding(1);
+            this.cmdNext.Name = "cmdNext";
+            this.cmdNext.OuterBorderColor = Color.Transparent;
+            this.cmdNext.Size = new Size(0x24, 0x1c);
+            this.cmdNext.TabIndex = 0x27;
+            this.cmdNext.Text = ":";
+            this.tipInfo.SetToolTip(this.cmdNext, "Next Track (Right-Click to skip cross-fade effects)");
+            this.cmdNext.Click += new EventHandler(this.cmdNext_Click);
+            this.cmdNext.MouseUp += new MouseEventHandler(this.cmdNext_MouseUp);
+            this.cmdSeekForward.Font = new Font("Webdings", 12f, FontStyle.Regular, GraphicsUnit.Point, 2);
+            this.cmdSeekForward.GlowColor = Color.Yellow;
+            this.cmdSeekForward.ImeMode = ImeMode.NoControl;
+            this.cmdSeekForward.InnerBorderColor = Color.Maroon;
+            this.cmdSeekForward.Location = new Point(0x9b, 3);
+            this.cmdSeekForward.Margin = new Padding(1);
+            this.cmdSeekForward.Name = "cmdSeekForward";
+            this.cmdSeekForward.OuterBorderColor = Color.Transparent;
+            this.cmdSeekForward.Size = new Size(0x24, 0x1c);
+            this.cmdSeekForward.TabIndex = 0x2c;
+            this.cmdSeekForward.Text = "8";
+            this.tipInfo.SetToolTip(this.cmdSeekForward, "Seek forward");
+            this.cmdSeekForward.MouseDown += new MouseEventHandler(this.cmdSeekForward_MouseDown);
+            this.cmdSeekForward.MouseUp += new MouseEventHandler(this.cmdSeekForward_MouseUp);
+            this.cmdSeekBackward.Font = new Font("Webdings", 12f, FontStyle.Regular, GraphicsUnit.Point, 2);
+            this.cmdSeekBackward.GlowColor = Color.Yellow;
+            this.cmdSeekBackward.ImeMode = ImeMode.NoControl;
+            this.cmdSeekBackward.InnerBorderColor = Color.Maroon;
+            this.cmdSeekBackward.Location = new Point(0x29, 3);
+            this.cmdSeekBackward.Margin = new Padding(1);
+            this.cmdSeekBackward.Name = "cmdSeekBackward";
+            this.cmdSeekBackward.OuterBorderColor = Color.Transparent;
+            this.cmdSeekBackward.Size = new Size(0x24, 0x1c);
+            this.cmdSeekBackward.TabIndex = 0x2d;
+            this.cmdSeekBackward.Text = "7";
+            this.tipInfo.SetToolTip(this.cmdSeekBackward, "Seek backward");
+            this.cmdSeekBackward.MouseDown += new MouseEventHandler(this.cmdSeekBackward_MouseDown);
+            this.cmdSeekBackward.MouseUp += new MouseEventHandler(this.cmdSeekBackward_MouseUp);
+            this.lcd4.ActiveDot = Color.Red;
+            this.lcd4.Anchor = (AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.lcd4.AutoSizeDisplay = false;
+            this.lcd4.BackColor = SystemColors.Control;
+            this.lcd4.BackgroundColor = Color.Maroon;
+            this.lcd4.BouncePause = 2;
+            this.lcd4.DisplayColCount = 0x24;
+            this.lcd4.DisplayRowCount = 1;
+            this.lcd4.DisplayText = "";
+            this.lcd4.DotSpacing = true;
+            this.lcd4.InactiveDot = Color.FromArgb(0x40, 0, 0);
+            this.lcd4.LineScrolling = true;
+            this.lcd4.Location = new Point(3, 0x39);
+            this.lcd4.Name = "lcd4";
+            this.lcd4.PixelSize = new Size(1, 1);
+            this.lcd4.ScrollInterval = 50;
+            this.lcd4.Size = new Size(0x1e4, 0x10);
+            this.lcd4.Spacing = new Size(1, 1);
+            this.lcd4.TabIndex = 0x2d;
+            this.lcd4.UseCustomCharacters = false;
+            this.picRadio.BackColor = Color.Black;
+            this.picRadio.Image = Resources.radio_logo;
+            this.picRadio.Location = new Point(1, 1);
+            this.picRadio.Name = "picRadio";
+            this.picRadio.Size = new Size(0x3a, 0x30);
+            this.picRadio.SizeMode = PictureBoxSizeMode.CenterImage;
+            this.picRadio.TabIndex = 0x2e;
+            this.picRadio.TabStop = false;
+            this.lcd1.ActiveDot = Color.Red;
+            this.lcd1.Anchor = (AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.lcd1.AutoSizeDisplay = false;
+            this.lcd1.BackColor = SystemColors.Control;
+            this.lcd1.BackgroundColor = Color.Maroon;
+            this.lcd1.BouncePause = 2;
+            this.lcd1.DisplayColCount = 0x24;
+            this.lcd1.DisplayRowCount = 1;
+            this.lcd1.DisplayText = "";
+            this.lcd1.DotSpacing = true;
+            this.lcd1.InactiveDot = Color.FromArgb(0x40, 0, 0);
+            this.lcd1.LineScrolling = true;
+            this.lcd1.Location = new Point(3, 3);
+            this.lcd1.Name = "lcd1";
+            this.lcd1.PixelSize = new Size(1, 1);
+            this.lcd1.ScrollInterval = 50;
+            this.lcd1.Size = new Size(0x1e4, 0x10);
+            this.lcd1.Spacing = new Size(1, 1);
+            this.lcd1.TabIndex = 0x2d;
+            this.lcd1.UseCustomCharacters = false;
+            this.lcd2.ActiveDot = Color.Red;
+            this.lcd2.Anchor = (AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.lcd2.AutoSizeDisplay = false;
+            this.lcd2.BackColor = SystemColors.Control;
+            this.lcd2.BackgroundColor = Color.Maroon;
+            this.lcd2.BouncePause = 2;
+            this.lcd2.DisplayColCount = 0x24;
+            this.lcd2.DisplayRowCount = 1;
+            this.lcd2.DisplayText = "";
+            this.lcd2.DotSpacing = true;
+            this.lcd2.InactiveDot = Color.FromArgb(0x40, 0, 0);
+            this.lcd2.LineScrolling = true;
+            this.lcd2.Location = new Point(3, 0x15);
+            this.lcd2.Name = "lcd2";
+            this.lcd2.PixelSize = new Size(1, 1);
+            this.lcd2.ScrollInterval = 50;
+            this.lcd2.Size = new Size(0x1e4, 0x10);
+            this.lcd2.Spacing = new Size(1, 1);
+            this.lcd2.TabIndex = 0x2d;
+            this.lcd2.UseCustomCharacters = false;
+            this.lcd3.ActiveDot = Color.Red;
+            this.lcd3.Anchor = (AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.lcd3.AutoSizeDisplay = false;
+            this.lcd3.BackColor = SystemColors.Control;
+            this.lcd3.BackgroundColor = Color.Maroon;
+            this.lcd3.BouncePause = 2;
+            this.lcd3.DisplayColCount = 0x24;
+            this.lcd3.DisplayRowCount = 1;
+            this.lcd3.DisplayText = "";
+            this.lcd3.DotSpacing = true;
+            this.lcd3.InactiveDot = Color.FromArgb(0x40, 0, 0);
+            this.lcd3.LineScrolling = true;
+            this.lcd3.Location = new Point(3, 0x27);
+            this.lcd3.Name = "lcd3";
+            this.lcd3.PixelSize = new Size(1, 1);
+            this.lcd3.ScrollInterval = 50;
+            this.lcd3.Size = new Size(0x1e4, 0x10);
+            this.lcd3.Spacing = new Size(1, 1);
+            this.lcd3.TabIndex = 0x2d;
+            this.lcd3.UseCustomCharacters = false;
+            this.lcd5.ActiveDot = Color.Red;
+            this.lcd5.Anchor = (AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.lcd5.AutoSizeDisplay = false;
+            this.lcd5.BackColor = SystemColors.Control;
+            this.lcd5.BackgroundColor = Color.Maroon;
+            this.lcd5.BouncePause = 2;
+            this.lcd5.DisplayColCount = 0x24;
+            this.lcd5.DisplayRowCount = 1;
+            this.lcd5.DisplayText = "";
+            this.lcd5.DotSpacing = true;
+            this.lcd5.InactiveDot = Color.FromArgb(0x40, 0, 0);
+            this.lcd5.LineScrolling = true;
+            this.lcd5.Location = new Point(3, 0x4b);
+            this.lcd5.Name = "lcd5";
+            this.lcd5.PixelSize = new Size(1, 1);
+            this.lcd5.ScrollInterval = 50;
+            this.lcd5.Size = new Size(0x1e4, 0x10);
+            this.lcd5.Spacing = new Size(1, 1);
+            this.lcd5.TabIndex = 0x2d;
+            this.lcd5.UseCustomCharacters = false;
+            this.dispPanel.Anchor = (AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.dispPanel.BackColor = Color.Black;
+            this.dispPanel.BackgroundImageLayout = ImageLayout.None;
+            this.dispPanel.BorderStyle = BorderStyle.Fixed3D;
+            this.dispPanel.Controls.Add(this.cmdPanel);
+            this.dispPanel.Controls.Add(this.picLogo);
+            this.dispPanel.Controls.Add(this.picLCD);
+            this.dispPanel.Controls.Add(this.lbVolumeInfo);
+            this.dispPanel.Controls.Add(this.picVU_MiniR);
+            this.dispPanel.Controls.Add(this.picVU_MiniL);
+            this.dispPanel.Controls.Add(this.PosPanel);
+            this.dispPanel.Controls.Add(this.picSpectrum);
+            this.dispPanel.Controls.Add(this.ex_vuPanel);
+            this.dispPanel.Controls.Add(this.radioPanel);
+            this.dispPanel.Controls.Add(this.picChannelB);
+            this.dispPanel.Controls.Add(this.picChannelA);
+            this.dispPanel.Controls.Add(this.lcd1);
+            this.dispPanel.Controls.Add(this.picVol);
+            this.dispPanel.Controls.Add(this.lcd3);
+            this.dispPanel.Controls.Add(this.picVuL);
+            this.dispPanel.Controls.Add(this.lcd2);
+            this.dispPanel.Controls.Add(this.picVuR);
+            this.dispPanel.Controls.Add(this.lcd4);
+            this.dispPanel.Controls.Add(this.lcd5);
+            this.dispPanel.Location = new Point(0, 0x1b);
+            this.dispPanel.Name = "dispPanel";
+            this.dispPanel.Size = new Size(0x310, 0xb2);
+            this.dispPanel.TabIndex = 0x30;
+            this.dispPanel.SizeChanged += new EventHandler(this.dispPanel_SizeChanged);
+            this.cmdPanel.Anchor = (AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Left);
+            this.cmdPanel.BackColor = Color.Transparent;
+            this.cmdPanel.Controls.Add(this.cmdPrev);
+            this.cmdPanel.Controls.Add(this.cmdFind);
+            this.cmdPanel.Controls.Add(this.cmdPlaying);
+            this.cmdPanel.Controls.Add(this.cmdListMode);
+            this.cmdPanel.Controls.Add(this.cmdTrackMode);
+            this.cmdPanel.Controls.Add(this.stopButton);
+            this.cmdPanel.Controls.Add(this.cmdSeekBackward);
+            this.cmdPanel.Controls.Add(this.cmdSeekForward);
+            this.cmdPanel.Controls.Add(this.pauseButton);
+            this.cmdPanel.Controls.Add(this.cmdNext);
+            this.cmdPanel.Controls.Add(this.cmdPartyMode);
+            this.cmdPanel.Location = new Point(3, 0x89);
+            this.cmdPanel.Name = "cmdPanel";
+            this.cmdPanel.Size = new Size(0x306, 0x22);
+            this.cmdPanel.TabIndex = 0x30;
+            this.picLogo.Image = Resources.logo;
+            this.picLogo.Location = new Point(10, 14);
+            this.picLogo.Name = "picLogo";
+            this.picLogo.Size = new Size(0x1dc, 0x37);
+            this.picLogo.SizeMode = PictureBoxSizeMode.CenterImage;
+            this.picLogo.TabIndex = 50;
+            this.picLogo.TabStop = false;
+            this.picLogo.Visible = false;
+            this.picLCD.BackColor = Color.Blue;
+            this.picLCD.Location = new Point(0x201, 0x5e);
+            this.picLCD.Name = "picLCD";
+            this.picLCD.Size = new Size(0x31, 40);
+            this.picLCD.TabIndex = 0x36;
+            this.picLCD.TabStop = false;
+            this.picLCD.Visible = false;
+            this.lbVolumeInfo.BackColor = SystemColors.Info;
+            this.lbVolumeInfo.BorderStyle = BorderStyle.FixedSingle;
+            this.lbVolumeInfo.Font = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.lbVolumeInfo.ForeColor = SystemColors.WindowText;
+            this.lbVolumeInfo.Location = new Point(0x195, 0x70);
+            this.lbVolumeInfo.Name = "lbVolumeInfo";
+            this.lbVolumeInfo.Size = new Size(0x4b, 0x13);
+            this.lbVolumeInfo.TabIndex = 0x34;
+            this.lbVolumeInfo.Text = "Volume 100%";
+            this.lbVolumeInfo.TextAlign = ContentAlignment.MiddleCenter;
+            this.lbVolumeInfo.Visible = false;
+            this.picVU_MiniR.BackColor = Color.FromArgb(0xc0, 0xc0, 0);
+            this.picVU_MiniR.Location = new Point(0x238, 0x60);
+            this.picVU_MiniR.Name = "picVU_MiniR";
+            this.picVU_MiniR.Size = new Size(0x1b, 0x23);
+            this.picVU_MiniR.TabIndex = 0x37;
+            this.picVU_MiniR.TabStop = false;
+            this.picVU_MiniR.Visible = false;
+            this.picVU_MiniL.BackColor = Color.FromArgb(0xc0, 0xc0, 0);
+            this.picVU_MiniL.Location = new Point(0x259, 0x60);
+            this.picVU_MiniL.Name = "picVU_MiniL";
+            this.picVU_MiniL.Size = new Size(0x1b, 0x23);
+            this.picVU_MiniL.TabIndex = 0x37;
+            this.picVU_MiniL.TabStop = false;
+            this.picVU_MiniL.Visible = false;
+            this.ex_vuPanel.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
+            this.ex_vuPanel.BackColor = Color.FromArgb(0xff, 0x80, 0);
+            this.ex_vuPanel.Controls.Add(this.picExVu);
+            this.ex_vuPanel.Location = new Point(0x1ed, 0x3b);
+            this.ex_vuPanel.Name = "ex_vuPanel";
+            this.ex_vuPanel.Size = new Size(60, 0x20);
+            this.ex_vuPanel.TabIndex = 0x32;
+            this.picExVu.BackColor = Color.Black;
+            this.picExVu.Location = new Point(1, 1);
+            this.picExVu.Name = "picExVu";
+            this.picExVu.Size = new Size(0x3a, 0x1e);
+            this.picExVu.TabIndex = 0x31;
+            this.picExVu.TabStop = false;
+            this.radioPanel.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
+            this.radioPanel.BackColor = Color.FromArgb(0xff, 0x80, 0);
+            this.radioPanel.Controls.Add(this.picRadio);
+            this.radioPanel.Location = new Point(0x1ed, 3);
+            this.radioPanel.Name = "radioPanel";
+            this.radioPanel.Size = new Size(60, 50);
+            this.radioPanel.TabIndex = 0x30;
+            this.picChannelB.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
+            this.picChannelB.Location = new Point(0x2f1, 3);
+            this.picChannelB.Name = "picChannelB";
+            this.picChannelB.Size = new Size(4, 0x58);
+            this.picChannelB.TabIndex = 0x2f;
+            this.picChannelB.TabStop = false;
+            this.picChannelA.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
+            this.picChannelA.Location = new Point(0x2ec, 3);
+            this.picChannelA.Name = "picChannelA";
+            this.picChannelA.Size = new Size(4, 0x58);
+            this.picChannelA.TabIndex = 0x2f;
+            this.picChannelA.TabStop = false;
+            this.picVuL.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
+            this.picVuL.BackColor = Color.Lime;
+            this.picVuL.ImeMode = ImeMode.NoControl;
+            this.picVuL.Location = new Point(0x22f, 3);
+            this.picVuL.Name = "picVuL";
+            this.picVuL.Size = new Size(10, 0x58);
+            this.picVuL.TabIndex = 40;
+            this.picVuL.TabStop = false;
+            this.picVuR.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
+            this.picVuR.BackColor = Color.Red;
+            this.picVuR.ImeMode = ImeMode.NoControl;
+            this.picVuR.Location = new Point(570, 3);
+            this.picVuR.Name = "picVuR";
+            this.picVuR.Size = new Size(10, 0x58);
+            this.picVuR.TabIndex = 0x29;
+            this.picVuR.TabStop = false;
+            this.lstPartyMode.AllowDrop = true;
+            this.lstPartyMode.ContextMenuStrip = this.ctxFiles;
+            this.lstPartyMode.FullRowSelect = true;
+            this.lstPartyMode.GridLines = true;
+            this.lstPartyMode.HeaderStyle = ColumnHeaderStyle.Nonclickable;
+            this.lstPartyMode.HideSelection = false;
+            this.lstPartyMode.Location = new Point(0x279, 0);
+            this.lstPartyMode.Name = "lstPartyMode";
+            this.lstPartyMode.ShowGroups = false;
+            this.lstPartyMode.Size = new Size(0x2d, 0x42);
+            this.lstPartyMode.SmallImageList = this.lstFileIconsSmall;
+            this.lstPartyMode.TabIndex = 0x31;
+            this.lstPartyMode.UseCompatibleStateImageBehavior = false;
+            this.lstPartyMode.View = View.Details;
+            this.lstPartyMode.Visible = false;
+            this.tmrSeekBackward.Tick += new EventHandler(this.tmrSeekBackward_Tick);
+            this.tmrSeekForward.Tick += new EventHandler(this.tmrSeekForward_Tick);
+            this.openFileDialog1.FileName = "openFileDialog1";
+            this.tmrAutoFadeOut.Interval = 50;
+            this.tmrAutoFadeOut.Tick += new EventHandler(this.tmrAutoFadeOut_Tick);
+            this.tmrAutoFadeIn.Interval = 50;
+            this.tmrAutoFadeIn.Tick += new EventHandler(this.tmrAutoFadeIn_Tick);
+            this.tmrPartyMode.Interval = 0x3e8;
+            this.tmrPartyMode.Tick += new EventHandler(this.tmrPartyMode_Tick);
+            this.tmrlbVolumeRemove.Interval = 0x7d0;
+            this.tmrlbVolumeRemove.Tick += new EventHandler(this.tmrlbVolumeRemove_Tick);
+            this.tmrG15draw.Tick += new EventHandler(this.tmrG15draw_Tick);
+            base.AutoScaleDimensions = new SizeF(6f, 13f);
+            base.AutoScaleMode = AutoScaleMode.Font;
+            this.BackColor = SystemColors.Control;
+            base.ClientSize = new Size(0x310, 0x1fd);
+            base.Controls.Add(this.lstPartyMode);
+            base.Controls.Add(this.StatusBar);
+            base.Controls.Add(this.MainMenu);
+            base.Controls.Add(this.SplitV);
+            base.Controls.Add(this.dispPanel);
+            base.Icon = (Icon)resources.GetObject("$this.Icon");
+            base.KeyPreview = true;
+            base.MainMenuStrip = this.MainMenu;
+            base.MinimumSize = new Size(800, 500);
+            base.Name = "frmMain";
+            base.StartPosition = FormStartPosition.Manual;
+            this.Text = "Universal JukeBox";
+            base.FormClosed += new FormClosedEventHandler(this.frmMain_FormClosed);
+            base.Load += new EventHandler(this.frmMain_Load);
+            base.SizeChanged += new EventHandler(this.frmMain_SizeChanged);
+            base.Paint += new PaintEventHandler(this.frmMain_Paint);
+            base.KeyDown += new KeyEventHandler(this.frmMain_KeyDown);
+            base.Resize += new EventHandler(this.frmMain_Resize);
+            this.SplitH.Panel1.ResumeLayout(false);
+            this.SplitH.Panel1.PerformLayout();
+            this.SplitH.Panel2.ResumeLayout(false);
+            this.SplitH.Panel2.PerformLayout();
+            ((ISupportInitialize)this.SplitH).EndInit();
+            this.SplitH.ResumeLayout(false);
+            this.ctxPlaylist.ResumeLayout(false);
+            this.ctxSystemFolders.ResumeLayout(false);
+            this.SplitV.Panel1.ResumeLayout(false);
+            this.SplitV.Panel2.ResumeLayout(false);
+            this.SplitV.Panel2.PerformLayout();
+            ((ISupportInitialize)this.SplitV).EndInit();
+            this.SplitV.ResumeLayout(false);
+            this.ctxFiles.ResumeLayout(false);
+            this.StatusBar.ResumeLayout(false);
+            this.StatusBar.PerformLayout();
+            this.MainMenu.ResumeLayout(false);
+            this.MainMenu.PerformLayout();
+            this.ctxTray.ResumeLayout(false);
+            ((ISupportInitialize)this.picSpectrum).EndInit();
+            ((ISupportInitialize)this.picVol).EndInit();
+            ((ISupportInitialize)this.PosPanel).EndInit();
+            this.mnuPosBar.ResumeLayout(false);
+            ((ISupportInitialize)this.picRadio).EndInit();
+            this.dispPanel.ResumeLayout(false);
+            this.cmdPanel.ResumeLayout(false);
+            ((ISupportInitialize)this.picLogo).EndInit();
+            ((ISupportInitialize)this.picLCD).EndInit();
+            ((ISupportInitialize)this.picVU_MiniR).EndInit();
+            ((ISupportInitialize)this.picVU_MiniL).EndInit();
+            this.ex_vuPanel.ResumeLayout(false);
+            ((ISupportInitialize)this.picExVu).EndInit();
+            this.radioPanel.ResumeLayout(false);
+            ((ISupportInitialize)this.picChannelB).EndInit();
+            ((ISupportInitialize)this.picChannelA).EndInit();
+            ((ISupportInitialize)this.picVuL).EndInit();
+            ((ISupportInitialize)this.picVuR).EndInit();
+            base.ResumeLayout(false);
+            base.PerformLayout();
         }
 
-        private void tmrPartyMode_Tick(object sender, EventArgs e)
-        {
-            UpdatePartyTimes();
-        }
-
-        private void mnuChangePassword_Click(object sender, EventArgs e)
-        {
-            frmPassword f = new frmPassword();
-            f.ShowDialog(this);
-            f.Dispose(); f = null;
-        }
-
-        private void cmdPartyMode_Click(object sender, EventArgs e)
-        {
-            this.TopMost = false;
-            bool toggle = false;
-            if (Settings.Password.Length > 0)
-            {
-                frmAskPassword frmAP = new frmAskPassword();
-                frmAP.PasswordToAsk = Settings.Password;
-                frmAP.ShowDialog(this);
-                toggle = (frmAP.DialogResult == DialogResult.OK);
-                frmAP.Dispose();
-                if (!toggle)
-                {
-                    return;
-                }
-            }
-            Settings.PartyMode = !Settings.PartyMode;
-            SetPartymodeStyle();
-        }
-
-        private void cmdPartyMode_MouseUp(object sender, MouseEventArgs e)
-        {
-            if (!Settings.PartyMode) //do not allow actions if no partymode active!
-            {
-                return;
-            }
-            if (e.Button == MouseButtons.Right)
-            {
-                frmAskPassword frmAP = new frmAskPassword();
-                frmAP.PasswordToAsk = Settings.Password;
-                frmAP.Text = "Master Mode - Key:";
-                bool result = (frmAP.ShowDialog(this) == DialogResult.OK);
-                frmAP.Dispose();
-                if (result)
-                {
-                    //switch masterMode
-                    Settings.MasterMode = !Settings.MasterMode;
-                    if (Settings.MasterMode)
-                    {
-                        this.cmdNext.Enabled = true;
-                        this.cmdSeekBackward.Enabled = true;
-                        this.cmdSeekForward.Enabled = true;
-                    }
-                    else
-                    {
-                        this.cmdNext.Enabled = false;
-                        this.cmdSeekBackward.Enabled = false;
-                        this.cmdSeekForward.Enabled = false;
-                    }
-                }
-            }
-        }
-
-        private void lstSystemFolders_DragEnter(System.Object sender, System.Windows.Forms.DragEventArgs e)
-        {
-            string[] folder = new string[] { };
-
-            if (e.Data.GetDataPresent(DataFormats.FileDrop, false))
-            {
-                folder = (string[])e.Data.GetData(DataFormats.FileDrop);
-            }
-
-            if (folder.Length == 1)
-            {
-                e.Effect = DragDropEffects.All;
-            }
-            else
-                e.Effect = DragDropEffects.None;
-        }
-
-        private void lstSystemFolders_DragDrop(object sender, DragEventArgs e)
-        {
-            string Dir = "";
-            string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
-            ArrayList paths;
-            paths = new ArrayList();
-
-            foreach (string path in files)
-            {
-                var fileInfo = new System.IO.FileInfo(path);
-
-                if (fileInfo.Exists)
-                { Dir = fileInfo.DirectoryName; }
-                else { Dir = fileInfo.FullName; }
-
-                if (paths.IndexOf(Dir) < 0)
-                {
-                    paths.Add(Dir);
-                }
-
-                if (Settings.ScanPaths.IndexOf(Dir) < 0) //do not add existing path agian, don't want doubles.
-                {
-                    Settings.ScanPaths.Add(Dir);
-                    Settings.ScanPathsEnabled.Add(true);
-                }
-                else
-                {
-                    Settings.ScanPathsEnabled[Settings.ScanPaths.IndexOf(Dir)] = true;
-                }
-            }
-
-            DragDropScan(paths, true);
-        }
-
-        private void DragDropScan(ArrayList Paths, Boolean Recursive)
-        {
-            foreach (Control ctl in this.cmdPanel.Controls)//disable buttons while during scan
-            {
-                if (ctl is Button)
-                {
-                    ctl.Enabled = false;
-                }
-            }
-            foreach (ToolStripMenuItem itm in this.MainMenu.Items)
-            {
-                itm.Enabled = false;
-            }
-            ScanFolders(cFileSystem.ScanModes.smFilesDifferential, Paths, Recursive, false);
-
-            foreach (Control ctl in this.cmdPanel.Controls) //re enable buttons while during scan
-            {
-                if (ctl is Button)
-                {
-                    ctl.Enabled = true;
-                }
-            }            
-            foreach (ToolStripMenuItem itm in this.MainMenu.Items)
-            {
-                itm.Enabled = true;
-            }
-            StartUpdateRadioStationTrackCount(true);
-            ShowPlayMode();
-            if (Settings.PlayingFromPlaylist)
-            {
-                LoadSelectedPlaylist(Settings.LastPlaylistID);
-            }
-            else
-            {
-                LoadSelectedFolder(Settings.LastFolderID);
-            }
-            FindPlaying();
-        }
-
-        private void GenerateImportFileForSelectedPlaylist()
-        {
-            if (lstPlayLists.SelectedItems.Count != 1)
-            {
-                return;
-            }
-
-            cFileSystem fs;
-            ArrayList sFiles;
-            cPlaylist selPlayList;
-            int curfile = 0; //for progress
-            int plId = -1;
-            string destFile = "";
-            int fileSize = 0;
-            DialogResult dlgRes;
-            string saveFile = "";
-            bool outFolder = false;
-
-            dlgRes = MessageBox.Show("Export files as well?", "Export Playlist Files?", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
-            if (dlgRes == DialogResult.Cancel)
-            {
-                return;
-            }
-            else if (dlgRes == DialogResult.Yes)
-            { outFolder = true; }
-
-            if (outFolder)
-            {
-                FolderBrowserDialog f = new FolderBrowserDialog();
-                f.SelectedPath = LastExportFolder;
-                dlgRes = f.ShowDialog();
-                if (dlgRes == DialogResult.OK)
-                {
-                    LastExportFolder = f.SelectedPath;
-                }
-                else { return; }
-            }
-            else
-            {
-                SaveFileDialog saveFD = new SaveFileDialog();
-                saveFD.OverwritePrompt = true;
-                saveFD.CheckPathExists = true;
-                saveFD.Filter = "UJ Playlist (*.ujl)|*.ujl";
-                saveFD.InitialDirectory = LastExportFolder;
-                dlgRes = saveFD.ShowDialog();
-                if (dlgRes == DialogResult.OK)
-                {
-                    saveFile = saveFD.FileName;
-                }
-                else { return; }
-            }
-
-
-            if (outFolder)
-            {
-                var outFItStuff = new System.IO.DirectoryInfo(LastExportFolder);
-                try
-                {
-                    var outFiles = outFItStuff.GetFiles();
-                    if (outFiles.Length > 0)
-                    {
-                        if (MessageBox.Show("The selected folder '" + outFItStuff.FullName + "' is not empty!\n\nExisting files will be overwritten!\n\nContinue?", "Overwrite?", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) != DialogResult.OK)
-                        { return; }
-                        else
-                        {
-                            foreach (System.IO.FileInfo fi in outFiles)
-                            {
-                                fi.Delete();
-                            }
-                        }
-                    }
-                }
-                catch (Exception ex)
-                {
-                    MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return;
-                }
-            }
-
-            sFiles = new ArrayList();
-            fs = new cFileSystem(false);
-            Cursor = Cursors.WaitCursor;
-            Application.DoEvents();
-
-            plId = (int)lstPlayLists.SelectedItems[0].Tag;
-
-            cFolder folder = new cFolder("", 0, 0, 0, "");
-
-            List<cFile> files = folder.GetDBPlaylistFiles(plId, "SortID", Con);
-            frmCopyFile f2;
-            if (outFolder)
-            {
-                f2 = new frmCopyFile();
-                f2.lbCaption.Text = "Copying files...";
-                f2.lbCurProgress.Text = "...";
-                f2.lbOverallProgress.Text = "...";
-                f2.Show(this);
-                foreach (cFile f in files)
-                {
-                    curfile += 1;
-                    f2.lbOverallProgress.Text = curfile.ToString() + " / " + files.Count.ToString();
-                    f2.ProgressBar2(curfile, files.Count);
-                    Application.DoEvents();
-                    if (sFiles.IndexOf(f.FileName) < 0)
-                    {
-                        if (!CopyFileTo(System.IO.Path.Combine(f.FolderPath, f.FileName), LastExportFolder, m_FileCopy_BufferSize, ref f2, true, ref destFile))
-                            break;
-
-                        if (f2.Aborted)
-                        {
-                            break;
-                        }
-                        sFiles.Add(System.IO.Path.GetFileName(destFile));
-                    }
-                    else
-                        sFiles.Add(f.FileName);
-                }
-                f2.Close();
-                f2.Dispose();
-                f2 = null;
-            }
-
-            System.IO.Stream oStream = null;
-            System.IO.BinaryWriter oBWriter = null;
-
-            try
-            {
-                selPlayList = fs.GetPlaylist((int)lstPlayLists.SelectedItems[0].Tag, Con);
-                if (outFolder)
-                {
-                    oStream = System.IO.File.Open(System.IO.Path.Combine(LastExportFolder, "filelist.ujl"), System.IO.FileMode.Create);
-                    oBWriter = new System.IO.BinaryWriter(oStream);
-                    oBWriter.Write(selPlayList.PlaylistName.Replace("[", "").Replace("]", ""));
-                    oBWriter.Write(sFiles.Count);
-                    for (int i = 0; i < sFiles.Count; i++)
-                    {
-                        oBWriter.Write(sFiles[i].ToString());
-                        fileSize = (int)new System.IO.FileInfo(System.IO.Path.Combine(LastExportFolder, (string)sFiles[i])).Length;
-                        oBWriter.Write(fileSize);
-                    }
-                }
-                else
-                {
-                    oStream = System.IO.File.Open(saveFile, System.IO.FileMode.Create);
-                    oBWriter = new System.IO.BinaryWriter(oStream);
-                    oBWriter.Write(selPlayList.PlaylistName.Replace("[", "").Replace("]", ""));
-                    oBWriter.Write(files.Count);
-                    for (int i = 0; i < files.Count; i++)
-                    {
-                        oBWriter.Write(files[i].FileName);
-                        oBWriter.Write((int)files[i].Attributes.DataSize);
-                    }
-                }
-                
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                Cursor = Cursors.Default;
-                return;
-            }
-            finally
-            {
-                if (oBWriter!=null)
-                {
-                    oBWriter.Close();
-                }
-                if (oStream != null)
-                {
-                    oStream.Close();
-                }
-            }
-            // A copy that was aborted or stopped leaves files out of sFiles: no success is shown.
-            if (!outFolder || sFiles.Count == files.Count)
-            {
-                MessageBox.Show("Playlist successfully exported.", "Export successfully", MessageBoxButtons.OK, MessageBoxIcon.Information);
-            }
-            Cursor = Cursors.Default;
-        }
-
-        private void mnuPlaylistGenerateImportFile_Click(object sender, EventArgs e)
-        {
-            GenerateImportFileForSelectedPlaylist();
-        }
-
-        private void ImportPlaylist()
-        {
-            System.IO.Stream oStream = null;
-            System.IO.BinaryReader oBReader = null;
-            ArrayList files, Exists, sizes;
-            string plName = "";
-            int nofiles = 0;
-            string fName = "";
-            int fSize = 0;
-            DialogResult dlgRes;
-            OpenFileDialog openFD = new OpenFileDialog();
-            openFD.InitialDirectory = LastImportFolder;
-            openFD.CheckPathExists = true;
-            openFD.Filter = "UJ Playlist (*.ujl)|*.ujl";
-            dlgRes = openFD.ShowDialog();
-            if (dlgRes != DialogResult.OK)
-            {
-                return;
-            }
-
-            LastImportFolder = System.IO.Path.GetDirectoryName(openFD.FileName);
-
-            files = new System.Collections.ArrayList();
-            Exists = new System.Collections.ArrayList();
-            sizes = new System.Collections.ArrayList();
-
-            try
-            {
-                oStream = System.IO.File.Open(openFD.FileName, System.IO.FileMode.Open);
-                oBReader = new System.IO.BinaryReader(oStream);
-                plName = oBReader.ReadString();
-                nofiles = oBReader.ReadInt32();
-                for (int i = 0; i < nofiles; i++)
-                {
-                    fName = oBReader.ReadString();
-                    files.Add(System.IO.Path.Combine(LastImportFolder, fName));
-                    fSize = oBReader.ReadInt32();
-                    sizes.Add(fSize);
-                    Exists.Add(false);
-                }
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return;
-            }
-            finally
-            {
-                if (oBReader != null)
-                {
-                    oBReader.Close();
-                }
-                if (oStream != null)
-                {
-                    oStream.Close();
-                }
-            }
-
-
-            cFileSystem fs = new cFileSystem();
-                        for (int i = 0; i < files.Count; i++)
-            {
-                if (fs.FileExistsInDB(System.IO.Path.GetFileName((string)files[i]), (int)sizes[i], Con))
-                {
-                    Exists[i] = true;
-                }
-            }
-            bool isRemap = false;
-            int existCount = 0;
-            for (int i = 0; i < Exists.Count; i++)
-            {
-                if ((bool)Exists[i])
-                {
-                    isRemap = true;
-                    existCount += 1;
-                }
-            }
-
-            if (isRemap)
-            {
-                if (MessageBox.Show(existCount.ToString() + " of " + nofiles.ToString() + " files was fond in your database. Do you want to remap these tracks to the existing files for this playlist? If not, files may not be shown in the playlist.", "Remap files in playlist?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
-                {
-                    isRemap = false;
-                }
-            }
-
-            if (isRemap)
-            {
-                for (int i = 0; i < files.Count; i++)
-                {
-                    if ((bool)Exists[i])
-                    {
-                        string fId = fs.GetDBFile(System.IO.Path.GetFileName((string)files[i]), (int)sizes[i], Con);
-                        if (fId.Length == 0)
-                        {
-                            dlgRes = MessageBox.Show("An error has occoured in the remapping - Do you want to import the folder and map to it instead?", "Error in re-map", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
-                            if (dlgRes == DialogResult.Yes)
-                            {
-                                isRemap = false;
-                                break;
-                            }
-                            else if (dlgRes == DialogResult.Cancel)
-                            {
-                                return;
-                            }
-                        }
-                        else
-                        {
-                            files[i] = fId;
-                        }
-                    }
-                }
-            }
-
-            if (!isRemap)
-            {
-                ArrayList paths;
-                paths = new ArrayList();
-
-                paths.Add(LastImportFolder);
-
-                DragDropScan(paths, false);
-            }
-            AddTracksToNewPlaylist(plName, files, true);
-
-            MessageBox.Show("Playlist '" + plName + "' successfully imported.", "Import Playlist", MessageBoxButtons.OK, MessageBoxIcon.Information);
-        }
-
-        private void importPlaylistToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            ImportPlaylist();
-        }
-
-        private void frmMain_Paint(object sender, PaintEventArgs e)
-        {
-            if (Settings.PartyMode)
-            {
-            }
-        }
-
-        private void editHotkeysToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-
-            frmHotkeyDefine frmHD = null;
-            try
-            {
-                frmHD = new frmHotkeyDefine();
-                HotKeys.Clear();
-                frmHD.ShowDialog(this);
-                this.RegisterHotkeys();
-            }
-            catch (Exception ex)
-            {
-                cErrorHandler.ShowError(ex, "UJ.frmMain::defineHotkeysToolStripMenuItem_Click()");
-            }
-            finally
-            {
-                frmHD.Dispose();
-            }
-        }
-
-        private void SysTray_BalloonTipClicked(object sender, System.EventArgs e)
-        {
-            this.RestoreFromTray();
-        }
-        private void ShowTrayTrackInfo(string TrackInfo)
-        {
-            SysTray.BalloonTipIcon = System.Windows.Forms.ToolTipIcon.Info;
-            SysTray.BalloonTipTitle = "Universal JukeBox Now Playing:";
-            SysTray.BalloonTipText = TrackInfo;
-            SysTray.BalloonTipClicked -= new System.EventHandler(SysTray_BalloonTipClicked);
-            SysTray.BalloonTipClicked += new System.EventHandler(SysTray_BalloonTipClicked);
-            SysTray.ShowBalloonTip(1000);
-        }
-
-        private void ShowLotusWaveformDone()
-        {
-            MethodInvoker mi = null;
-            try
-            {
-                if (this.PosPanel.InvokeRequired)
-                {
-                    if (mi == null)
-                    {
-                        mi = delegate() { ShowLotusWaveformDone(); };
-                    }
-                    this.Invoke(mi);
-                    return;
-                }
-                else
-                {
-                    System.Drawing.Point sp = this.PosPanel.PointToScreen(new System.Drawing.Point((int)this.PosPanel.Width / 2, (int)this.PosPanel.Height / 2));
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }
-
-        private void mnuShowPopupWhenMinimized_Click(object sender, EventArgs e)
-        {
-            mnuShowPopupWhenMinimized.Checked = !mnuShowPopupWhenMinimized.Checked;
-        }
-
-        private void rescanThisFolderToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            try
-            {
-                if (this.lstSystemFolders.SelectedItems.Count == 1)
-                {
-                    string tmpDir = this.lstSystemFolders.SelectedItems[0].SubItems[3].Text;
-                    ArrayList paths;
-                    paths = new ArrayList();
-                    paths.Add(tmpDir);
-
-                    DragDropScan(paths, false);
-                }
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message);
-            }
-        }
-
-        private void AdjustVuAndSpectrumPositions()
-        {
-            this.picSpectrum.Visible = Settings.EnableSpectrum;
-            this.picVuL.Visible = Settings.EnableVuMeters;
-            this.picVuR.Visible = Settings.EnableVuMeters;
-            int posDiv = 6; //horz space between items
-            int curPosX = this.picChannelA.Left - posDiv;
-            if (Settings.EnableSpectrum)
-            {
-                this.picSpectrum.Left = curPosX - this.picSpectrum.Width;
-                curPosX = this.picSpectrum.Left - posDiv;
-            }
-
-            if (Settings.EnableVuMeters)
-            {
-                this.picVuR.Left = curPosX - this.picVuR.Width;
-                this.picVuL.Left = this.picVuR.Left - this.picVuL.Width - 1;
-                curPosX = this.picVuL.Left - posDiv;
-            }
-            this.ex_vuPanel.Left = curPosX - this.ex_vuPanel.Width;
-            this.radioPanel.Left = curPosX - this.radioPanel.Width;
-            this.lcd1.Width = this.ex_vuPanel.Left - posDiv - this.lcd1.Left;
-            this.lcd2.Width = this.ex_vuPanel.Left - posDiv - this.lcd2.Left;
-            this.lcd3.Width = this.ex_vuPanel.Left - posDiv - this.lcd3.Left;
-            this.lcd4.Width = this.ex_vuPanel.Left - posDiv - this.lcd4.Left;
-            this.lcd5.Width = this.ex_vuPanel.Left - posDiv - this.lcd5.Left;
-        }
-
-        private void enableSpectrumToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            this.enableSpectrumToolStripMenuItem.Checked = !this.enableSpectrumToolStripMenuItem.Checked;
-            Settings.EnableSpectrum = this.enableSpectrumToolStripMenuItem.Checked;
-            AdjustVuAndSpectrumPositions();
-        }
-
-        private void enableVuMetersToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            this.enableVuMetersToolStripMenuItem.Checked = !this.enableVuMetersToolStripMenuItem.Checked;
-            Settings.EnableVuMeters = this.enableVuMetersToolStripMenuItem.Checked;
-            AdjustVuAndSpectrumPositions();
-        }
-
-        private void showWavePressureVisualizationToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            this.showWavePressureVisualizationToolStripMenuItem.Checked = !this.showWavePressureVisualizationToolStripMenuItem.Checked;
-            Settings.CustomProperties["showWavePressure", true, true.ToString()].Value = this.showWavePressureVisualizationToolStripMenuItem.Checked.ToString();
-            CheckAndUpdateWaveForm();
-        }
-
-        private void autoSaveWaveformsToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            this.autoSaveWaveformsToolStripMenuItem.Checked = !this.autoSaveWaveformsToolStripMenuItem.Checked;
-            Settings.CustomProperties["AutoSaveWaveforms", true, true.ToString()].Value = this.autoSaveWaveformsToolStripMenuItem.Checked.ToString();
-            if ((this.autoSaveWaveformsToolStripMenuItem.Checked) && (_WaveFormImage != null))
-            {
-                this._WaveForm.SaveWaveForm(Settings.LastFilePath, false);
-            }
-        }
-
-        private void autoGenerateWaveformToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            this.autoGenerateWaveformToolStripMenuItem.Checked = !this.autoGenerateWaveformToolStripMenuItem.Checked;
-            Settings.CustomProperties["AutoGenerateWaveform", true, true.ToString()].Value = this.autoGenerateWaveformToolStripMenuItem.Checked.ToString();
-            if (this.autoGenerateWaveformToolStripMenuItem.Checked)
-            {
-                LoadWaveForm(false);
-            }
-            else
-            {
-                this._TrackEndSilense = 0;
-            }
-        }
-
-        private void forceReGenerateWaveFormToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            cWaveFormTools w = new cWaveFormTools();
-            string fileMsg = "";
-            if (!w.RemoveUWF(Settings.LastFilePath, ref fileMsg))
-            {
-                MessageBox.Show("Unable to remove UWF file.\n\n" + fileMsg, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
-            ClearWaveForm();
-        }
-
-        private void mnuWaveFormQuality_Click(object sender, EventArgs e)
-        {
-            frmWaveFormQuality f = new frmWaveFormQuality();
-            f.wfQ.Value = (Decimal)Settings.WaveFormQuality;
-            bool reScan = false;
-
-            f.ShowDialog();
-
-            if (f.DialogResult == DialogResult.OK)
-            {
-                reScan = !(Settings.WaveFormQuality == (double)f.wfQ.Value);
-                Settings.WaveFormQuality = (double)f.wfQ.Value;
-
-                if (reScan)
-                {
-                    LoadWaveForm(false);
-                }
-            }
-        }
-
-        private void generateWaveformsToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            if (lstPlayLists.SelectedItems.Count != 1)
-            {
-                return;
-            }
-
-            int plId = (int)lstPlayLists.SelectedItems[0].Tag;
-            cFolder folder = new cFolder("", 0, 0, 0, "");
-            List<cFile> files = folder.GetDBPlaylistFiles(plId, "SortID", Con);
-            if (files.Count == 0)
-            {
-                MessageBox.Show("No files in list!", "No files", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
-
-            frmWaveformGenerator f = new frmWaveformGenerator(files, ref this.Settings, ColorSchemes[Settings.ColorSchemeIndex]);
-            f.ShowDialog();
-        }
-
-        private void propertiesToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            try
-            {
-                for (int i = 0; i < lstFiles.SelectedItems.Count; i++)
-                {
-                    ShowFileProperties(lstFiles.SelectedItems[i].SubItems[12].Text);
-                }
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message);
-            }
-        }
-
-        private void ShowFileProperties(string File)
-        {
-            XtractPro.Files.SHELLEXECUTEINFO info = new XtractPro.Files.SHELLEXECUTEINFO();
-            info.cbSize = System.Runtime.InteropServices.Marshal.SizeOf(info);
-            info.lpVerb = "properties";
-            info.fMask = (int)XtractPro.Files.SEE_MASK.INVOKEIDLIST;
-            info.nShow = (int)XtractPro.Files.SW.SHOWNORMAL;
-            info.lpFile = File;
-            XtractPro.Files.Win32.ShellExecuteEx(info);
-        }
-
-        private void propertiesToolStripMenuItem1_Click(object sender, EventArgs e)
-        {
-            try
-            {
-                if (this.lstSystemFolders.SelectedItems.Count == 1)
-                {
-                    ShowFileProperties(this.lstSystemFolders.SelectedItems[0].SubItems[3].Text);
-                }
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message);
-            }
-        }
-
-        private void mnuSystemCopyToFolderOpen_Click(object sender, EventArgs e)
-        {
-            this.OpenFileInExplorer(Settings.CopyToFolder, true);
-        }
-
-        private void mnuCopyToFolderOpen_Click(object sender, EventArgs e)
-        {
-            this.OpenFileInExplorer(Settings.CopyToFolder, true);
-        }
-
-        private void tmrlbVolumeRemove_Tick(object sender, EventArgs e)
-        {
-            tmrlbVolumeRemove.Enabled = false;
-            lbVolumeInfo.Visible = false;
-        }
-        private void LCD_BUTTON_UP_DELAY(int bit)
-        {
-            tmrSeekBackward.Enabled = false;
-            tmrSeekForward.Enabled = false;
-        }
-        private void LCD_BUTTON_DOWN_DELAY(int bit)
-        {
-            switch (bit)
-            {
-                case 8:    // MIDDLE
-                    {
-                        // activate seek_forward
-                        tmrSeekForward.Enabled = true;
-                        break;
-                    }
-                case 4:    // ALLTOP
-                    {
-                        tmrSeekBackward.Enabled = true;
-                        break;
-                    }
-                case 1:    // LEFT
-                    {
-                        AddPlayingTrackToDefaultPlaylist();
-                        break;
-                    }
-            }
-        }
-        private void LCD_BUTTON_DOWN(int bit)
-        {
-        }
-        private void LCD_BUTTON_UP(int bit)
-        {
-            switch (bit)
-            {
-                case 1:    // LEFT
-                    {
-                        // Stop
-                        this.stopButton_Click(null, null);
-                        DrawLCD();
-                        break;
-                    }
-                case 2:    // RIGHT
-                    {
-                        // PAUSE/PLAY
-                        this.pauseButton_Click(null, null);
-                        DrawLCD();
-                        break;
-                    }
-                case 4:    // ALLTOP
-                    {
-                        // BACK
-                        this.cmdPrev_Click(null, null);
-                        DrawLCD();
-                        break;
-                    }
-                case 8:    // MIDDLE
-                    {
-                        // FORWARD
-                        this.cmdNext_Click(null, null);
-                        DrawLCD();
-                        break;
-                    }
-                case 12:   // MIDDLE + ALLTOP
-                    {
-                        NextList();
-                        PlayNextTrack();
-                        break;
-                    }
-                case 3:    // LEFT + RIGHT
-                    {
-                        PreviousList();
-                        PlayNextTrack();
-                        break;
-                    }
-                case 5:  // ALLTOP + LEFT
-                case 6:  // ALLTOP + RIGHT
-                case 7:  // ALLTOP + MIDDLE + RIGHT
-                    {
-                        break;
-                    }
-            }
-        }
-        private void tmrG15draw_Tick(object sender, System.EventArgs e)
-        {
-            if (LCD != null)
-            {
-                this.DrawLCD();
-
-                // New LCD BUTTON TREAMENT
-                int bit;
-                bit = LCD.GetSoftButtons();
-                if (bit != 0 & LCD_BUTTON_IsDOUBLE)
-                {
-                    return;
-                }
-                switch (bit)
-                {
-                    case 0:
-                    case 1:
-                    case 2:
-                    case 4:
-                    case 8:
-                        {
-                            LCD_BUTTON_IsDOUBLE = false;
-                            break;
-                        }
-                    default:
-                        {
-                            LCD_BUTTON_IsDOUBLE = true;
-                            break;
-                        }
-                }
-                if (bit != 0)
-                {
-                    if (LCD_BUTTON_LAST != bit)
-                    {
-                        LCD_BUTTON_LAST = bit;
-                        LCD_BUTTON_IsDOWN = true;
-                        LCD_BUTTON_DOWN_TIMER = System.DateTime.Now;
-                        LCD_BUTTON_DOWN(bit);
-                    }
-                }
-                else if (LCD_BUTTON_LAST != 0)
-                {
-                    int BUTTON = LCD_BUTTON_LAST;
-                    LCD_BUTTON_LAST = 0;
-                    LCD_BUTTON_DOWN_TIMER = System.DateTime.Now;
-                    LCD_BUTTON_IsDOWN = false;
-                    if (LCD_BUTTON_DOWN_IN_DELAY)
-                    {
-                        LCD_BUTTON_DOWN_IN_DELAY = false;
-                        LCD_BUTTON_UP_DELAY(BUTTON);
-                    }
-                    else
-                    {
-                        LCD_BUTTON_UP(BUTTON);
-                    }
-                }
-                if ((LCD_BUTTON_IsDOWN))
-                {
-                    if ((System.DateTime.Now - LCD_BUTTON_DOWN_TIMER).TotalSeconds >= LCD_BUTTON_DOWN_DELAY_SEC & !LCD_BUTTON_DOWN_IN_DELAY)
-                    {
-                        LCD_BUTTON_DOWN_IN_DELAY = true;
-                        LCD_BUTTON_DOWN_DELAY(bit);
-                    }
-                }
-            }
-        }
+        #endregion
     }
 }
