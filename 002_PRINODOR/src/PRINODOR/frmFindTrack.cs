@@ -83,9 +83,9 @@ namespace PRINODOR {
 				cFileSystem objFileSystem = new cFileSystem();
 				// The filter is read from textBox1.Text, not the TrackName argument; both callers
 				// pass textBox1.Text, so they match.
-				List<PRINODOR.cFile> lstFiles = objFileSystem.GetDBFilesWithFilter(textBox1.Text, "attTrackNumber,attAlbum,attTitle", true, Con);
+				List<PRINODOR.cFile> files = objFileSystem.GetDBFilesWithFilter(textBox1.Text, "attTrackNumber,attAlbum,attTitle", true, Con);
 				int idx = 0;
-				foreach (cFile objFile in lstFiles) {
+				foreach (cFile objFile in files) {
 					idx++;
 					// The running number is padded to four digits, e.g. 7 becomes "0007", so the
 					// text sort on this column stays numeric up to 9999 rows.
@@ -139,8 +139,8 @@ namespace PRINODOR {
 			if (this.lstFiles.SelectedItems.Count == 1) {
 
 				string[] s = this.lstFiles.SelectedItems[0].Tag.ToString().Split(';');
-				string FileName = (string)s[1];
-				string FolderPath = (string)s[0];
+				string FileName = s[1];
+				string FolderPath = s[0];
 				if (Locate) {
 
 					bool blnFound = ((frmMain)this.Owner).FindFile(FileName, FolderPath);
@@ -322,12 +322,11 @@ namespace PRINODOR {
 		private void AddTrackToNewPlaylist(object Sender, EventArgs e) {
 			frmPlaylists objfrmPlaylists = new frmPlaylists();
 			cFileSystem objFileSystem = new cFileSystem();
-			DialogResult dlgResult;
-			int newListIndex = -1;
+			int newPlaylistID = -1;
 			int trackNo = 0;
-			dlgResult = objfrmPlaylists.ShowDialog(this.Owner);
+			DialogResult dlgResult = objfrmPlaylists.ShowDialog(this.Owner);
 			if (dlgResult == DialogResult.OK) {
-				newListIndex = objfrmPlaylists.NewPlaylistID;
+				newPlaylistID = objfrmPlaylists.NewPlaylistID;
 			} else {
 				objfrmPlaylists.Dispose();
 				return;
@@ -341,7 +340,7 @@ namespace PRINODOR {
 					string folderPath = this.lstFiles.SelectedItems[i].Tag.ToString().Split(';')[0];
 					string fileName = this.lstFiles.SelectedItems[i].Tag.ToString().Split(';')[1];
 
-					objFileSystem.AddTrackToPlayList(newListIndex, fileName, folderPath, trackNo, Con);
+					objFileSystem.AddTrackToPlayList(newPlaylistID, fileName, folderPath, trackNo, Con);
 				}
 				((frmMain)this.Owner).LoadPlaylists();
 			}
@@ -349,16 +348,16 @@ namespace PRINODOR {
 		private void AddTrackToPlaylist(object Sender, EventArgs e) {
 
 			if (this.lstFiles.SelectedItems.Count > 0) {
-				ToolStripItem this_ = (ToolStripItem)Sender;
+				ToolStripItem menuItem = (ToolStripItem)Sender;
 				cFileSystem objFileSystem = new cFileSystem();
 				for (int i = 0; i < this.lstFiles.SelectedItems.Count; i++) {
 					string folderPath = this.lstFiles.SelectedItems[i].Tag.ToString().Split(';')[0];
 					string fileName = this.lstFiles.SelectedItems[i].Tag.ToString().Split(';')[1];
 
 					// Track number -1 is passed when adding to an existing playlist.
-					objFileSystem.AddTrackToPlayList((int)this_.Tag, fileName, folderPath, -1, Con);
+					objFileSystem.AddTrackToPlayList((int)menuItem.Tag, fileName, folderPath, -1, Con);
 				}
-				((frmMain)this.Owner).LoadPlaylists((int)this_.Tag);
+				((frmMain)this.Owner).LoadPlaylists((int)menuItem.Tag);
 
 			}
 		}
@@ -396,18 +395,15 @@ namespace PRINODOR {
 			if (this.lstFiles.SelectedItems.Count == 0) {
 				return;
 			}
-			string[] paths = new string[this.lstFiles.SelectedItems.Count];
 			string[] fileNames = new string[this.lstFiles.SelectedItems.Count];
+			string[] folderPaths = new string[this.lstFiles.SelectedItems.Count];
 			for (int i = 0; i < this.lstFiles.SelectedItems.Count; i++) {
 				string[] s = ((string)this.lstFiles.SelectedItems[i].Tag).Split(';');
-				// Here paths gets s[1] (the file name) and fileNames gets s[0] (the folder), the
-				// reverse of the naming used elsewhere; CopySelectedFileToFolder receives them in
-				// this order.
-				paths[i] = s[1];
-				fileNames[i] = s[0];
+				fileNames[i] = s[1];
+				folderPaths[i] = s[0];
 
 			}
-			((frmMain)this.Owner).CopySelectedFileToFolder(paths, fileNames);
+			((frmMain)this.Owner).CopySelectedFileToFolder(fileNames, folderPaths);
 		}
 
 		private void pickFolderToolStripMenuItem_Click(object sender, EventArgs e) {
