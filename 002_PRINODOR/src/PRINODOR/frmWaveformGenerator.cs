@@ -9,7 +9,7 @@ using UJ.Controls;
 namespace PRINODOR
 {
     /// <summary>
-    /// Generates large waveform forms for a list of songs.
+    /// Generates large waveform caches for a list of songs.
     /// </summary>
     public partial class frmWaveformGenerator : Form
     {
@@ -48,7 +48,7 @@ namespace PRINODOR
         {
             cFMODDisplayWaveForm Wave = new cFMODDisplayWaveForm();
             WT.ReadingAudioData += new cWaveFormTools.ReadingAudioDataHandler(WT_ReadingAudioData);
-            Bitmap BG = null;
+            Bitmap Preview = null;
 
             if (pgsAll.InvokeRequired)
                 pgsAll.Invoke(new MethodInvoker(delegate { pgsAll.Maximum = Files.Count; }));
@@ -75,16 +75,16 @@ namespace PRINODOR
                         {
                             Wave._WFData = data;
                             // The preview is sized to the picture box on the dialog.
-                            BG = Wave.Redraw(ColorScheme.SeekBarWaveFormA, ColorScheme.SeekBarWaveFormB, picW.Width, picW.Height, ColorScheme.SeekBarBackgroundColor, false);
+                            Preview = Wave.Redraw(ColorScheme.SeekBarWaveFormA, ColorScheme.SeekBarWaveFormB, picW.Width, picW.Height, ColorScheme.SeekBarBackgroundColor, false);
 
                             if (!WT.SaveWaveFormData(System.IO.Path.Combine(Files[i].FolderPath, Files[i].FileName), data, true))
                                 Failed++;
                         }
                         else if (!BW.CancellationPending)
                             Failed++;
-                        // Reports the file as finished even when no data was produced; BG then
+                        // Reports the file as finished even when no data was produced; Preview then
                         // still holds the previous file's image, or null for the first one.
-                        UpdateOverallProgress(null, Win32Native.CompactPath(System.IO.Path.Combine(Files[i].FolderPath, Files[i].FileName), 75), BG, i, true);
+                        UpdateOverallProgress(null, Win32Native.CompactPath(System.IO.Path.Combine(Files[i].FolderPath, Files[i].FileName), 75), Preview, i, true);
 
 
                     }
@@ -118,7 +118,7 @@ namespace PRINODOR
             }
             else //We're about to process the next item
             {
-                label3.Text = overall; ;
+                label3.Text = overall;
                 label2.Text = current;
                 pgsAll.Value = progress;
             }
