@@ -8,34 +8,34 @@ using System.Runtime.InteropServices;
 public class PortAddress
 {
     static int m_Bits = 0;
-    static int m_Adress = 888;
+    static int m_Address = 888;
 
     [DllImport("inpout32.dll", EntryPoint = "Out32")]
-    static extern void Output(int adress, int value);
+    static extern void Output(int address, int value);
     public static void ResetBits()
     {
         m_Bits = 0;
-        Output(m_Adress, 0);
+        Output(m_Address, 0);
     }
 
 
     public static bool SetBit(int Bit, bool On)
     {
         // Bit n gives mask 2^n, e.g. bit 3 gives 8; bits 31 and above do not fit an int.
-        int i = (int)Math.Pow(2, Convert.ToDouble(Bit));
+        int mask = (int)Math.Pow(2, Convert.ToDouble(Bit));
 
         if (On == true)
         {
-            m_Bits |= i;
+            m_Bits |= mask;
         }
         else
         {
-            m_Bits &= ~i;
+            m_Bits &= ~mask;
         }
 
         try
         {
-            Output(m_Adress, m_Bits);
+            Output(m_Address, m_Bits);
             return true;
         }
         catch
@@ -50,6 +50,6 @@ public class PortAddress
     /// </summary>
     public static void SetValue(int Value)
     {
-        Output(m_Adress, Value);
+        Output(m_Address, Value);
     }
 }
