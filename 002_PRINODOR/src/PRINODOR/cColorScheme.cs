@@ -42,8 +42,7 @@ namespace PRINODOR
                 _SeekBarElapsedColor = Color.FromArgb(192, 0, 0);
                 _SeekBarBorderColor = Color.FromArgb(128, 0, 0);
                 // Waveform A is the colour shown as "WaveForm Weak" and B as "WaveForm Peak" in
-                // the grid. Their default order, yellow then red, matches those labels rather than
-                // the summaries on the properties.
+                // the grid. Their default order, yellow then red, matches those labels.
                 _SeekBarWaveFormColorA = Color.Yellow;
                 _SeekBarWaveFormColorB = Color.Red;
                 _SeekLine = Color.White;
@@ -353,7 +352,7 @@ namespace PRINODOR
                 set { _SeekBarBorderColor = value; }
             }
             /// <summary>
-            /// Gets or sets the peak-color of the waveform of the seek-bar.
+            /// Gets or sets the weak color of the waveform of the seek-bar.
             /// </summary>
             [ReadOnly(false),
             Category("Seek Bar"),
@@ -366,7 +365,7 @@ namespace PRINODOR
             }
 
             /// <summary>
-            /// Gets or sets the average-color of the waveform of the seek-bar.
+            /// Gets or sets the peak color of the waveform of the seek-bar.
             /// </summary>
             [ReadOnly(false),
             Category("Seek Bar"),
@@ -531,8 +530,7 @@ namespace PRINODOR
                 // schemes only look shared until one is assigned a new name. The BuildIn flag is
                 // copied too, so a clone of a built-in scheme stays built-in until the caller
                 // clears it.
-                object obj = this.MemberwiseClone();
-                return obj;
+                return this.MemberwiseClone();
             }
 
             #endregion

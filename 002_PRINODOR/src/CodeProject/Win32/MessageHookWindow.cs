@@ -42,9 +42,7 @@ namespace CodeProject.Win32
     {
         public DummyWindowWithEvent()
         {
-            CreateParams cp;
-
-            cp = new CreateParams();
+            CreateParams cp = new CreateParams();
 
             CreateHandle(cp);
         }
