@@ -122,8 +122,8 @@ namespace PRINODOR
 			}
 			finally
 			{
-				// frm is assigned before anything in the try block can fail, so it is set by the
-				// time finally runs.
+				// frm is assigned first in the try block, so it is set here unless the
+				// frmHotkeyDefine constructor itself throws.
 				frm.Dispose();
 			}
 		}
@@ -189,12 +189,12 @@ namespace PRINODOR
 			G.Clear(ColorSchemes[Settings.ColorSchemeIndex].VolumeBackground);
 			// Dots are every second row, counted from the bottom. A row is active while its
 			// distance from the bottom is below t.
-			for (int g = picVol.Height; g > 0; g-=2)
+			for (int y = picVol.Height; y > 0; y-=2)
 			{
-				if (picVol.Height - g >= t)
-					G.DrawLine(inactpen, 0, g, picVol.Width, g);
+				if (picVol.Height - y >= t)
+					G.DrawLine(inactpen, 0, y, picVol.Width, y);
 				else
-					G.DrawLine(actpen, 0, g, picVol.Width, g);
+					G.DrawLine(actpen, 0, y, picVol.Width, y);
 			}
 			using (Pen borderpen = new Pen(ColorSchemes[Settings.ColorSchemeIndex].VolumeBorderColor))
 				G.DrawRectangle(borderpen, 0, 0, picVol.Width - 1, picVol.Height - 1);
@@ -247,10 +247,9 @@ namespace PRINODOR
 		}
 		private void SetVolumeFromMousePoint(int Y)
 		{
-			float vol = 0;
 			// The top of the bar is full volume and the bottom is silence. With height 100, Y = 25
 			// gives 1 − 0.25 = 0.75. Y can fall outside the bar while dragging, hence the clamps.
-			vol = 1f - ((1f / picVol.Height) * Y);
+			float vol = 1f - ((1f / picVol.Height) * Y);
 			if (vol > 1)
 				vol = 1;
 			if (vol < 0)
@@ -325,15 +324,13 @@ namespace PRINODOR
 			if (channel[_PrimaryChannelIndex] != null)
 			{
 				uint pos = 0;
-				int posi = 0;
-				int new_pos = 0;
 
 				// FMOD positions are in milliseconds. The unsigned value is moved to int so that
 				// subtracting can go below zero and be clamped to 0.
 				channel[_PrimaryChannelIndex].getPosition(ref pos, FMOD.TIMEUNIT.MS);
-				posi = (int)pos;
+				int position = (int)pos;
 				// Seconds are converted to milliseconds: 2 seconds is 2000 ms.
-				new_pos = posi - (Seconds * 1000);
+				int new_pos = position - (Seconds * 1000);
 				if (new_pos >= 0)
 					channel[_PrimaryChannelIndex].setPosition((uint)new_pos, FMOD.TIMEUNIT.MS);
 				else
@@ -346,20 +343,17 @@ namespace PRINODOR
 		{
 			if (channel[_PrimaryChannelIndex] != null)
 			{
-				int posi = 0;
-				int new_pos = 0;
-				int l = 0;
 				uint len = 0;
 
 				// The length is read from the sound and the position from the channel, both for
 				// the primary index. len is reused to hold the position.
 				sound[_PrimaryChannelIndex].getLength(ref len, FMOD.TIMEUNIT.MS);
-				l = (int)len;
+				int length = (int)len;
 				channel[_PrimaryChannelIndex].getPosition(ref len, FMOD.TIMEUNIT.MS);
-				posi = (int)len;
-				new_pos = posi + (Seconds * 1000);
+				int position = (int)len;
+				int new_pos = position + (Seconds * 1000);
 				// A forward seek past the end is treated as the end of the track, not clamped.
-				if (new_pos <= l)
+				if (new_pos <= length)
 					channel[_PrimaryChannelIndex].setPosition((uint)new_pos, FMOD.TIMEUNIT.MS);
 				else
 					EndOfTrack(false, false);
@@ -498,8 +492,7 @@ namespace PRINODOR
 			try
 			{
 				string fld = System.IO.Path.GetDirectoryName(FilePath);
-				string fp = string.Empty;
-				fp = FilePath;
+				string fp = FilePath;
 
 				string param = string.Empty;
 				// /select opens the containing folder with the file highlighted. /open opens the
@@ -745,9 +738,9 @@ namespace PRINODOR
 				fp = new string[lstFiles.SelectedItems.Count];
 				for (int i = 0; i < lstFiles.SelectedItems.Count; i++)
 				{
-					string[] bla = ((string)lstFiles.SelectedItems[i].Tag).Split(new char[] { ';' });
-					fn[i] = bla[1];
-					fp[i] = bla[0];
+					string[] tagParts = ((string)lstFiles.SelectedItems[i].Tag).Split(new char[] { ';' });
+					fn[i] = tagParts[1];
+					fp[i] = tagParts[0];
 				}
 			}
 
@@ -786,15 +779,14 @@ namespace PRINODOR
 		{
 			int n = 0;
 			cFileSystem Sys = new cFileSystem(false);
-			string fld = "";
 			if (lstSystemFolders.SelectedItems.Count != 1)
 				return;
 
 			this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
 			Application.DoEvents();
 
-			fld = (string)lstSystemFolders.SelectedItems[0].Tag;
-			cFolder dbFld = Sys.GetDBFolder(fld, Con);
+			string folderPath = (string)lstSystemFolders.SelectedItems[0].Tag;
+			cFolder dbFld = Sys.GetDBFolder(folderPath, Con);
 			if (dbFld != null)
 			{
 				System.Collections.Generic.List<cFile> dbFiles = dbFld.GetDBFiles("", false, Con);
@@ -825,7 +817,6 @@ namespace PRINODOR
 		{
 			int n = 0;
 			cFileSystem Sys = new cFileSystem(false);
-			int pl = -1;
 
 			if (lstPlayLists.SelectedItems.Count != 1)
 				return;
@@ -833,13 +824,13 @@ namespace PRINODOR
 			this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
 			Application.DoEvents();
 
-			pl = (int)lstPlayLists.SelectedItems[0].Tag;
+			int playlistId = (int)lstPlayLists.SelectedItems[0].Tag;
 			// The playlist's files are fetched through an empty folder object that only serves to
 			// run the query.
 			cFolder plDBFld = new cFolder("", 0, 0, 0, "");
 			if (plDBFld != null)
 			{
-				System.Collections.Generic.List<cFile> dbFiles = plDBFld.GetDBPlaylistFiles(pl, "", Con);
+				System.Collections.Generic.List<cFile> dbFiles = plDBFld.GetDBPlaylistFiles(playlistId, "", Con);
 
 				frmCopyFile frm = new frmCopyFile();
 				frm.lbCaption.Text = "Copying files...";
@@ -878,21 +869,20 @@ namespace PRINODOR
 		/// exists and AutoRename is off, or when the user declines to continue after an error.
 		/// AutoRename tries "name (1).ext", "name (2).ext" and so on until the name is free.
 		/// </summary>
-		private bool CopyFileTo(string SourceFile, string DestinationFolder, int BufferSize, ref frmCopyFile fm, bool AutoRename, ref string NewDistination)
+		private bool CopyFileTo(string SourceFile, string DestinationFolder, int BufferSize, ref frmCopyFile fm, bool AutoRename, ref string NewDestination)
 		{
 			System.IO.FileStream fin = null;
 			System.IO.FileStream fout = null;
 			string target = System.IO.Path.Combine(DestinationFolder, System.IO.Path.GetFileName(SourceFile));
 			int i = 0;
-			string bla = "";
 
 			if (AutoRename)
 			{
 				while (System.IO.File.Exists(target))
 				{
 					i++;
-					bla = System.IO.Path.GetFileNameWithoutExtension(System.IO.Path.GetFileName(SourceFile)) + " (" + i.ToString() + ")" + System.IO.Path.GetExtension(System.IO.Path.GetFileName(SourceFile));
-					target = System.IO.Path.Combine(DestinationFolder, bla);
+					string numberedName = System.IO.Path.GetFileNameWithoutExtension(System.IO.Path.GetFileName(SourceFile)) + " (" + i.ToString() + ")" + System.IO.Path.GetExtension(System.IO.Path.GetFileName(SourceFile));
+					target = System.IO.Path.Combine(DestinationFolder, numberedName);
 				}
 			}
 			else if (System.IO.File.Exists(target))
@@ -904,11 +894,10 @@ namespace PRINODOR
 				fout = new System.IO.FileStream(target, System.IO.FileMode.Create, System.IO.FileAccess.Write);
 
 				int count = -1;
-				int rnint = (int)fin.Length;
+				int remaining = (int)fin.Length;
 				int read = 0;
 				double percent = 0;
 				DateTime lastupdate = DateTime.Now;
-				TimeSpan buffer;
 				byte[] iobuffer = new byte[BufferSize];
 
 				fm.lbCurProgress.Text = "...";
@@ -919,14 +908,14 @@ namespace PRINODOR
 				{
 					count = fin.Read(iobuffer, 0, BufferSize);
 					read += count;
-					rnint -= count;
+					remaining -= count;
 					fout.Write(iobuffer, 0, count);
 					// progress reporting
-					percent = ((double)fin.Length - (double)rnint) / ((double)fin.Length / 100d);
-					buffer = DateTime.Now - lastupdate;
+					percent = ((double)fin.Length - (double)remaining) / ((double)fin.Length / 100d);
+					TimeSpan sinceUpdate = DateTime.Now - lastupdate;
 					// The UI and the abort check are refreshed at most every 500 ms, so an abort
 					// takes effect only on one of these updates.
-					if (buffer.TotalMilliseconds >= 500)
+					if (sinceUpdate.TotalMilliseconds >= 500)
 					{
 						lastupdate = DateTime.Now;
 						fm.lbCurProgress.Text = System.IO.Path.GetFileName(SourceFile) + " (" + percent.ToString("00") + "%)";
@@ -947,14 +936,14 @@ namespace PRINODOR
 				fm.ProgressBar1((int)percent, 100);
 				Application.DoEvents();
 
-				// An aborted copy deletes the partial target and leaves NewDistination unchanged.
+				// An aborted copy deletes the partial target and leaves NewDestination unchanged.
 				if (fm.Aborted)
 				{
 					if (System.IO.File.Exists(target))
 						System.IO.File.Delete(target);
 				}
 				else
-					NewDistination = target;
+					NewDestination = target;
 
 				return true;
 			}
