@@ -278,13 +278,13 @@ namespace PRINODOR
 
             if (F.DialogResult == DialogResult.OK)
             {
-                List<cRadioStation> rsl = new List<cRadioStation>();
+                List<cRadioStation> selectedStations = new List<cRadioStation>();
 
                 // Checked is taken to run parallel to RadioStations, so that index i refers to the
                 // same station in both.
                 for (int i = 0; i < F.Checked.Length; i++)
                 {
-                    if (F.Checked[i]) rsl.Add(F.RadioStations[i]);
+                    if (F.Checked[i]) selectedStations.Add(F.RadioStations[i]);
                 }
 
                 saveFileDialog1.OverwritePrompt = true;
@@ -299,7 +299,7 @@ namespace PRINODOR
                     return;
                 }
 
-                cRadioHelper.SaveRadioStations(rsl, saveFileDialog1.FileName);
+                cRadioHelper.SaveRadioStations(selectedStations, saveFileDialog1.FileName);
             }
             F.Dispose();
         }
@@ -398,8 +398,8 @@ namespace PRINODOR
         }
 
         /// <summary>
-        /// When Only_UWF is true, only a saved waveform file is used and nothing is computed from
-        /// audio. If no saved file exists, _WaveForm ends as null.
+        /// When Only_UWF is true, nothing is computed from audio. With auto-save on, a saved
+        /// waveform file is loaded, and if none exists _WaveForm ends as null.
         /// </summary>
         private void GenerateWaveForm(bool Only_UWF)
         {
@@ -576,7 +576,7 @@ namespace PRINODOR
 // Color Schemes
 // ==============================================================================================
 
-        private void TI_Click(object sender, EventArgs e)
+        private void ColorSchemeMenuItem_Click(object sender, EventArgs e)
         {
             // The tag holds the scheme's position in ColorSchemes, set when the menu was built.
             Settings.ColorSchemeIndex = (int)((ToolStripItem)sender).Tag;
@@ -589,7 +589,7 @@ namespace PRINODOR
             ToolStripMenuItem TI;
 
             TI = (ToolStripMenuItem)mnuChooseColorScheme.DropDownItems.Add("Reset Color Schemes...");
-            TI.Click += new EventHandler(TI_Click_Reset);
+            TI.Click += new EventHandler(ResetColorSchemesMenuItem_Click);
             mnuChooseColorScheme.DropDownItems.Add("-");
 
             for (int i = 0; i < ColorSchemes.Count; i++)
@@ -600,11 +600,11 @@ namespace PRINODOR
                     TI.Checked = true;
                 }
                 TI.Tag = i;
-                TI.Click += new EventHandler(TI_Click);
+                TI.Click += new EventHandler(ColorSchemeMenuItem_Click);
             }
         }
 
-        private void TI_Click_Reset(object sender, EventArgs e)
+        private void ResetColorSchemesMenuItem_Click(object sender, EventArgs e)
         {
             if (MessageBox.Show("Load default color-schemes?", "Load default?", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
             {
@@ -626,7 +626,7 @@ namespace PRINODOR
         private void tmrAutoFadeIn_Tick(object sender, EventArgs e)
         {
             float v = 0;
-            bool p = false;
+            bool playing = false;
             bool pause = false;
             // Volume steps by Interval/(1000*fade seconds) per tick, so it rises from 0 to 1 in
             // about the fade time. With an interval of 50 ms and Normal speed (4 s), each tick
@@ -648,12 +648,12 @@ namespace PRINODOR
             // resumes when playback resumes.
             if (pause) return;
 
-            channel[Idx].isPlaying(ref p);
+            channel[Idx].isPlaying(ref playing);
             channel[Idx].getVolume(ref v);
 
             // The fade stops once volume reaches Settings.Volume or the channel stops playing. The
             // last step can overshoot the target by up to one Fade_Speed.
-            if (v < Settings.Volume && p != false)
+            if (v < Settings.Volume && playing != false)
             {
                 v += Fade_Speed;
                 channel[Idx].setVolume(v);
@@ -669,7 +669,7 @@ namespace PRINODOR
         private void tmrAutoFadeOut_Tick(object sender, EventArgs e)
         {
             float v = 0;
-            bool p = false;
+            bool playing = false;
             bool pause = false;
             // Fade-out also derives its step from tmrAutoFadeIn.Interval, so both timers only stay
             // in step while their intervals match.
@@ -689,13 +689,13 @@ namespace PRINODOR
 
             if (pause) return;
 
-            channel[Idx].isPlaying(ref p);
+            channel[Idx].isPlaying(ref playing);
             channel[Idx].getVolume(ref v);
 
             // Once the outgoing channel is silent or has ended, its channel is stopped and its
             // sound released. Both are nulled so the fade-in timer and UpdateChannelVis see it as
             // empty.
-            if (v > 0 && p != false)
+            if (v > 0 && playing != false)
             {
                 v -= Fade_Speed;
                 channel[Idx].setVolume(v);
@@ -828,20 +828,20 @@ namespace PRINODOR
                     channel[i].getVolume(ref v);
                     // Lit height is the channel volume times the picture height. At volume 0.5 on
                     // a 40 px box, 20 px from the bottom are drawn in the active colour.
-                    int vs = ((int)(img.Height / 1F * v));
+                    int litHeight = ((int)(img.Height / 1F * v));
 
                     // Lines are drawn on every second row from the bottom up, which gives the
                     // dotted meter look. A row is lit only while its distance from the bottom is
                     // below the lit height.
-                    for (int l = img.Height; l > 0; l-=2)
+                    for (int y = img.Height; y > 0; y-=2)
                     {
-                        if (img.Height - l >= vs)
+                        if (img.Height - y >= litHeight)
                         {
-                            G.DrawLine(DotInact, 0, l, img.Width, l);
+                            G.DrawLine(DotInact, 0, y, img.Width, y);
                         }
                         else
                         {
-                            G.DrawLine(DotAct, 0, l, img.Width, l);
+                            G.DrawLine(DotAct, 0, y, img.Width, y);
                         }
                     }
                 }
@@ -922,7 +922,7 @@ namespace PRINODOR
         /// included and mnuFadeFromSilense checked, trailing silence of 1.2 s raises Normal from 4
         /// to 4 + 2 = 6, because the silence is rounded up.
         /// </summary>
-        private int GetFadeTime(bool IncludeSilenseCalculation)
+        private int GetFadeTime(bool IncludeSilenceCalculation)
         {
             int Time = 0;
 
@@ -939,7 +939,7 @@ namespace PRINODOR
                     break;
             }
 
-            if (IncludeSilenseCalculation && mnuFadeFromSilense.Checked)
+            if (IncludeSilenceCalculation && mnuFadeFromSilense.Checked)
             {
                 Time += (int)(Math.Ceiling(_TrackEndSilense));
             }
@@ -966,21 +966,21 @@ namespace PRINODOR
                 // Party mode always plays from playlist ID 2, the shared queue. The matching list
                 // entry is selected so the UI agrees with that.
                 Settings.LastPlaylistID = 2;
-                ((ListView)lstPlayLists).SelectedItems.Clear();
+                lstPlayLists.SelectedItems.Clear();
 
-                for (int i = 0; i < ((ListView)lstPlayLists).Items.Count; i++)
+                for (int i = 0; i < lstPlayLists.Items.Count; i++)
                 {
-                    if ((int)((ListView)lstPlayLists).Items[i].Tag == 2)
+                    if ((int)lstPlayLists.Items[i].Tag == 2)
                     {
-                        ((ListView)lstPlayLists).Items[i].Selected = true;
-                        ((ListView)lstPlayLists).Items[i].EnsureVisible();
+                        lstPlayLists.Items[i].Selected = true;
+                        lstPlayLists.Items[i].EnsureVisible();
                         break;
                     }
                 }
 
                 // The party queue is filled from playlist "2" only when it is empty and the file
                 // list has entries.
-                if (((ListView)lstPartyMode).Items.Count == 0 && ((ListView)lstFiles).Items.Count != 0)
+                if (lstPartyMode.Items.Count == 0 && lstFiles.Items.Count != 0)
                 {
                     LoadFiles("2", true);
                 }
@@ -988,10 +988,10 @@ namespace PRINODOR
                 // On entering party mode, play starts from the head of the queue, except at app
                 // start. Each Tag has the form "a;b;n", and its first two fields are passed to
                 // HandleFilePick in swapped order.
-                if (((ListView)lstPartyMode).Items.Count > 0 && !AppInitial)
+                if (lstPartyMode.Items.Count > 0 && !AppInitial)
                 {
-                    string[] FIDTab = ((string)((ListView)lstPartyMode).Items[0].Tag).Split(';');
-                    HandleFilePick(FIDTab[1], FIDTab[0], Convert.ToInt32(FIDTab[2]), false, true);
+                    string[] tagParts = ((string)lstPartyMode.Items[0].Tag).Split(';');
+                    HandleFilePick(tagParts[1], tagParts[0], Convert.ToInt32(tagParts[2]), false, true);
                 }
 
                 lstPartyMode.Visible = true;
@@ -1034,7 +1034,7 @@ namespace PRINODOR
                 lstPartyMode.Anchor = AnchorStyles.None;
                 lstPartyMode.Visible = false;
                 SplitV.Visible = true;
-                ((ListView)lstPartyMode).Items.Clear();
+                lstPartyMode.Items.Clear();
                 FormBorderStyle = FormBorderStyle.Sizable;
                 ControlBox = true;
                 Size = _oldSize;
