@@ -13,17 +13,17 @@ namespace PRINODOR
 {
     public partial class frmMain : HotKeyForm
     {
-        #region Private Memebers
+        #region Private Members
         private void FS_NewFile(string FilePath, string FileName, long FileSize, ref bool StopScan)
         {
             // Copying m_StopScan into the ref flag on every file lets a click on the progress bar
             // abort the scan at the next file.
             StopScan = m_StopScan;
 
-            TimeSpan SofarX = (DateTime.Now - StartTime);
-            // Despite the name, this is files per second: 300 files in 60 s gives "5.00".
-            double SecondsPerFileX = m_FilesProgress / SofarX.TotalSeconds;
-            string SecondsPerFile = SecondsPerFileX.ToString("0.00");
+            TimeSpan Elapsed = (DateTime.Now - StartTime);
+            // Files per second: 300 files in 60 s gives "5.00".
+            double FilesPerSecond = m_FilesProgress / Elapsed.TotalSeconds;
+            string FilesPerSecondText = FilesPerSecond.ToString("0.00");
             string TimeToGo;
             if (this.estimateFilesBeforeScanningToolStripMenuItem.Checked)
             {
@@ -32,13 +32,13 @@ namespace PRINODOR
                 // 900 = 180 s. That shows as 00h, 03m, 00s, with the finish clock time 3 minutes
                 // from now.
                 // Before the first file is counted there is no average yet, so nothing is left to show.
-                TimeSpan EOS = new TimeSpan(0, 0, m_FilesProgress == 0 ? 0 : (int)((SofarX.TotalSeconds / m_FilesProgress) * (m_TotalFiles - m_FilesProgress)));
+                TimeSpan EOS = new TimeSpan(0, 0, m_FilesProgress == 0 ? 0 : (int)((Elapsed.TotalSeconds / m_FilesProgress) * (m_TotalFiles - m_FilesProgress)));
                 TimeToGo = ((DateTime.Now).AddSeconds(EOS.TotalSeconds)).ToLongTimeString() + " - " + EOS.Hours.ToString("00") + "h, " + EOS.Minutes.ToString("00") + "m, " + EOS.Seconds.ToString("00") + "s";
 
                 // The percentage is 100 / total × done, so 300 of 1200 shows "25.00 %". The
                 // counter is raised below, after the text, so the text shows the count before this
                 // file.
-                this.StatusBarStripA.Text = "PGS[" + m_FilesProgress.ToString() + "/" + m_TotalFiles.ToString() + " (" + ((100d / m_TotalFiles) * m_FilesProgress).ToString("0.00") + " %)] FS[" + SecondsPerFile + "] EOS[" + TimeToGo + "] " + FilePath;
+                this.StatusBarStripA.Text = "PGS[" + m_FilesProgress.ToString() + "/" + m_TotalFiles.ToString() + " (" + ((100d / m_TotalFiles) * m_FilesProgress).ToString("0.00") + " %)] FS[" + FilesPerSecondText + "] EOS[" + TimeToGo + "] " + FilePath;
 
                 // Setting ProgressBar.Value above its Maximum throws. Swallowing that keeps the
                 // scan running when more files turn up than were counted beforehand.
@@ -58,7 +58,7 @@ namespace PRINODOR
                 // time are shown.
                 m_FilesProgress++;
 
-                this.StatusBarStripA.Text = "(" + m_FilesProgress.ToString() + " files found) FS[" + SecondsPerFile + "] " + SofarX.Hours.ToString("00") + "h, " + SofarX.Minutes.ToString("00") + "m, " + SofarX.Seconds.ToString("00") + "s. " + FilePath;
+                this.StatusBarStripA.Text = "(" + m_FilesProgress.ToString() + " files found) FS[" + FilesPerSecondText + "] " + Elapsed.Hours.ToString("00") + "h, " + Elapsed.Minutes.ToString("00") + "m, " + Elapsed.Seconds.ToString("00") + "s. " + FilePath;
             }
             // DoEvents lets the status bar repaint and lets the StatusProgress click be handled
             // during the scan. Without it m_StopScan could not change until the scan had finished.
@@ -107,7 +107,6 @@ namespace PRINODOR
             #region Columns
             // The width lists are emptied and refilled in column order. LoadSettings applies them
             // back by index, so the order has to match the column order of each list.
-            Settings.SystemFolderColumnWidths.Clear();
             Settings.SystemFolderColumnWidths.Clear();
             Settings.FileColumnWidths.Clear();
             Settings.PlaylistColumnWidths.Clear();
@@ -754,8 +753,9 @@ namespace PRINODOR
 
         private void SwitchVisualization()
         {
-            // This assumes the VisType values run from 0 to 5. Past 5 it wraps back to Spectrum.
-            if ((int)this.Visualization < 5)
+            // The VisType values are stepped through in order. Past the last one,
+            // SpectrumLinearGradient, it wraps back to Spectrum.
+            if (this.Visualization < cFMODDisplay.VisType.SpectrumLinearGradient)
             {
                 this.Visualization = (cFMODDisplay.VisType)((int)this.Visualization + 1);
             }
