@@ -22,17 +22,17 @@ namespace PRINODOR
 
         private void Find(string SearchFor)
         {
-            // e is true when the caller passed a search text. The search then continues after the
-            // selected row. When the text comes from the dialog, e is false and the search
-            // restarts at the top.
-            bool e = true;
+            // continueAfterSelection is true when the caller passed a search text. The search then
+            // continues after the selected row. When the text comes from the dialog, it is false
+            // and the search restarts at the top.
+            bool continueAfterSelection = true;
             frmSearchString ss;
 
             // An empty search text opens the dialog, prefilled with the previous text. Cancel
             // leaves the list unchanged.
             if (SearchFor.Length == 0)
             {
-                e = false;
+                continueAfterSelection = false;
 
                 ss = new frmSearchString();
 
@@ -60,28 +60,28 @@ namespace PRINODOR
                     return;
                 }
 
-                int f;
+                int startIndex;
 
-                if (e)
+                if (continueAfterSelection)
                 {
                     // With exactly one row selected, the search starts at the next row, so
                     // repeated searches step through the matches. It never wraps around to the
                     // top.
                     if (lstPartyMode.SelectedItems.Count == 1)
                     {
-                        f = lstPartyMode.SelectedItems[0].Index + 1;
+                        startIndex = lstPartyMode.SelectedItems[0].Index + 1;
                     }
                     else
                     {
-                        f = lstPartyMode.Items[0].Index;
+                        startIndex = lstPartyMode.Items[0].Index;
                     }
                 }
                 else
                 {
-                    f = 0;
+                    startIndex = 0;
                 }
 
-                for (int i = f; i < lstPartyMode.Items.Count; i++)
+                for (int i = startIndex; i < lstPartyMode.Items.Count; i++)
                 {
                     // The match is a case-insensitive substring test against column 1 only.
                     if (lstPartyMode.Items[i].SubItems[1].Text.ToLower().IndexOf(SearchFor.ToLower()) > -1)
@@ -109,27 +109,27 @@ namespace PRINODOR
                 }
 
 
-                int f;
+                int startIndex;
 
-                if (e)
+                if (continueAfterSelection)
                 {
                     // Same rule as party mode: continue after a single selected row, otherwise
                     // start at the first row.
                     if (lstFiles.SelectedItems.Count == 1)
                     {
-                        f = lstFiles.SelectedItems[0].Index + 1;
+                        startIndex = lstFiles.SelectedItems[0].Index + 1;
                     }
                     else
                     {
-                        f = lstFiles.Items[0].Index;
+                        startIndex = lstFiles.Items[0].Index;
                     }
                 }
                 else
                 {
-                    f = 0;
+                    startIndex = 0;
                 }
 
-                for (int i = f; i < lstFiles.Items.Count; i++)
+                for (int i = startIndex; i < lstFiles.Items.Count; i++)
                 {
                     // Case-insensitive substring match on the title, which is column 0 here
                     // (column 1 holds the row number; party mode has the title in column 1).
@@ -201,9 +201,8 @@ namespace PRINODOR
         {
             frmPlaylists frmPlaylists1 = new frmPlaylists();
             cFileSystem myFunctions = new cFileSystem();
-            DialogResult r;
             int newID = -1;
-            r = frmPlaylists1.ShowDialog(this);
+            DialogResult r = frmPlaylists1.ShowDialog(this);
             if (r == DialogResult.OK)
             {
                 newID = frmPlaylists1.NewPlaylistID;
@@ -285,10 +284,9 @@ namespace PRINODOR
         {
             frmPlaylists frmPlaylists1 = new frmPlaylists();
             cFileSystem myFunctions = new cFileSystem();
-            DialogResult r;
             int trackNo = 0;
             int newID = -1;
-            r = frmPlaylists1.ShowDialog(this);
+            DialogResult r = frmPlaylists1.ShowDialog(this);
             if (r == DialogResult.OK)
             {
                 newID = frmPlaylists1.NewPlaylistID;
@@ -325,11 +323,9 @@ namespace PRINODOR
             cFileSystem myFunctions = new cFileSystem();
             int trackNo = 0;
 
-            int newID = -1;
-
             // The new playlist is created before any tracks are added. AutoRenameConflict is
             // passed through for name clashes.
-            newID = myFunctions.AddPlaylist(PlaylistName, AutoRenameConflict, this.Con);
+            int newID = myFunctions.AddPlaylist(PlaylistName, AutoRenameConflict, this.Con);
 
 
             // With an empty Paths list, the playlist is still created, but the playlist view is
@@ -383,9 +379,7 @@ namespace PRINODOR
                 // As with the other cues, a sound failure is swallowed.
                 try
                 {
-                    SoundPlayer player;
-
-                    player = new SoundPlayer(Path.Combine("sounds", "wav_tudtud.wav"));
+                    SoundPlayer player = new SoundPlayer(Path.Combine("sounds", "wav_tudtud.wav"));
                     player.Play();
                 }
                 catch 
@@ -407,9 +401,7 @@ namespace PRINODOR
                 // playlist change above.
                 try
                 {
-                    SoundPlayer player;
-
-                    player = new SoundPlayer(Path.Combine("sounds", "wav_beep.wav"));
+                    SoundPlayer player = new SoundPlayer(Path.Combine("sounds", "wav_beep.wav"));
                     player.Play();
                 }
                 catch 
@@ -420,9 +412,7 @@ namespace PRINODOR
             {
                 try
                 {
-                    SoundPlayer player;
-
-                    player = new SoundPlayer(Path.Combine("sounds", "wav_buzzer.wav"));
+                    SoundPlayer player = new SoundPlayer(Path.Combine("sounds", "wav_buzzer.wav"));
                     player.Play();
                 }
                 catch 
@@ -462,8 +452,7 @@ namespace PRINODOR
             // Check if the key is the enter key.
             if (e.KeyCode == Keys.Return && !(m_EnterIsDown))
             {
-                // Assign a value to KeyPressed to prevent
-                // any further key-presses.
+                // m_EnterIsDown ignores key repeat until KeyUp.
                 m_EnterIsDown = true;
                 this.HandlePlaylistPick();
             }
@@ -527,7 +516,6 @@ namespace PRINODOR
         #region "File list Event Handlers"
         private void lstFiles_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
         {
-            // The mouse locations are relative to the screen, so they must be convertedto client coordinates.
             if (this.lstFiles.SelectedItems.Count == 0)
             {
                 return;
@@ -580,7 +568,7 @@ namespace PRINODOR
                 // Insert a copy of the dragged item at the target index..
                 // A copy must be inserted before the original item is removed to preserve item index values.
                 this.lstFiles.Items.Insert(itemIndex, insertItem);
-                // Remove the origilal copy of the dragged item.
+                // Remove the original copy of the dragged item.
                 this.lstFiles.Items.Remove(dragItem);
             }
 
@@ -604,8 +592,6 @@ namespace PRINODOR
 
         private void lstFiles_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
         {
-            // Determine whether string data exists in the drop data. If not, then
-            // the drop effect reflects that the drop cannot occur.
             for (int i = e.Data.GetFormats().Length - 1; i >= 0; i--)
             {
                 // Only an in-process drag of this ListView's selected items is accepted as a move.
@@ -856,12 +842,12 @@ namespace PRINODOR
 
         public cSettings.TrackModes GetNextTrackMode()
         {
-            // Track modes cycle from 0 to 4, and 4 wraps to 0. This relies on the enum values
-            // being contiguous.
+            // Track modes cycle in enum order, and Stop, the last, wraps to NextTrack. This relies
+            // on the enum values being contiguous.
             int Idx = (int)Settings.TrackMode;
             Idx += 1;
 
-            if (Idx > 4)
+            if (Idx > (int)cSettings.TrackModes.Stop)
             {
                 Idx = 0;
             }
@@ -880,8 +866,8 @@ namespace PRINODOR
             int Idx = (int)Settings.ListMode;
             Idx += 1;
 
-            // List modes cycle from 0 to 3, and 3 wraps to 0.
-            if (Idx > 3)
+            // List modes cycle in enum order, and Stop, the last, wraps to NextList.
+            if (Idx > (int)cSettings.ListModes.Stop)
             {
                 Idx = 0;
             }
@@ -898,7 +884,6 @@ namespace PRINODOR
             // fails, nothing is done.
             if(CloseCon() == false)
             {
-                // Close old connection
                 return;
             }
 
