@@ -9,41 +9,39 @@ namespace PRINODOR
     {
         private void UpdatePartyTimes()
         {
-            string[] t;
-            DateTime s;
-
-            s = System.DateTime.Now;
+            string[] lengthParts;
+            DateTime startTime = System.DateTime.Now;
 
             lstPartyMode.BeginUpdate();
             for (int i = 0; i < lstPartyMode.Items.Count; i++)
             {
                 if (i > 0)
                 {
-                    t = lstPartyMode.Items[i].SubItems[5].Text.Split(':');
+                    lengthParts = lstPartyMode.Items[i].SubItems[5].Text.Split(':');
                     // A file type no tag plug-in reads (e.g. WAV) has no duration text; it counts as 0.
-                    TimeSpan songLength = t.Length == 3 ? new TimeSpan(Convert.ToInt32(t[0]), Convert.ToInt32(t[1]), Convert.ToInt32(t[2])) : TimeSpan.Zero;
+                    TimeSpan songLength = lengthParts.Length == 3 ? new TimeSpan(Convert.ToInt32(lengthParts[0]), Convert.ToInt32(lengthParts[1]), Convert.ToInt32(lengthParts[2])) : TimeSpan.Zero;
 
-                    lstPartyMode.Items[i].SubItems[6].Text = s.ToString("HH:mm:ss");
+                    lstPartyMode.Items[i].SubItems[6].Text = startTime.ToString("HH:mm:ss");
 
-                    TimeSpan deta = s - System.DateTime.Now;
-                    lstPartyMode.Items[i].SubItems[7].Text = deta.Hours.ToString("00") + ":" + deta.Minutes.ToString("00") + ":" + deta.Seconds.ToString("00");
+                    TimeSpan timeToStart = startTime - System.DateTime.Now;
+                    lstPartyMode.Items[i].SubItems[7].Text = timeToStart.Hours.ToString("00") + ":" + timeToStart.Minutes.ToString("00") + ":" + timeToStart.Seconds.ToString("00");
 
-                    s = s.Add(songLength);
+                    startTime = startTime.Add(songLength);
                     if ((this._FadeMode == cFMODDisplayWaveForm.enCrossFade.SilenceFadeOutIn) || this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
                     {
-                        s = s.Subtract(new TimeSpan(0, 0, GetFadeTime(true)));
+                        startTime = startTime.Subtract(new TimeSpan(0, 0, GetFadeTime(true)));
                     }
                 }
                 else
                 {
-                    t = lstPartyMode.Items[i].SubItems[5].Text.Split(':');
+                    lengthParts = lstPartyMode.Items[i].SubItems[5].Text.Split(':');
                     TimeSpan len = GetSongLength();
                     TimeSpan pos = GetSongPos();
 
-                    s = System.DateTime.Now.Add(len - pos);
+                    startTime = System.DateTime.Now.Add(len - pos);
                     if ((this._FadeMode == cFMODDisplayWaveForm.enCrossFade.SilenceFadeOutIn) || this._FadeMode == cFMODDisplayWaveForm.enCrossFade.FadeOutIn)
                     {
-                        s = s.Subtract(new TimeSpan(0, 0, GetFadeTime(true)));
+                        startTime = startTime.Subtract(new TimeSpan(0, 0, GetFadeTime(true)));
                     }
                     if (lstPartyMode.Items[i].SubItems[6].Text != "Playing")
                     {
@@ -140,8 +138,7 @@ namespace PRINODOR
         {
             string Dir = "";
             string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
-            ArrayList paths;
-            paths = new ArrayList();
+            ArrayList paths = new ArrayList();
 
             foreach (string path in files)
             {
@@ -172,7 +169,7 @@ namespace PRINODOR
 
         private void DragDropScan(ArrayList Paths, Boolean Recursive)
         {
-            foreach (Control ctl in this.cmdPanel.Controls)//disable buttons while during scan
+            foreach (Control ctl in this.cmdPanel.Controls)//disable buttons during scan
             {
                 if (ctl is Button)
                 {
@@ -185,7 +182,7 @@ namespace PRINODOR
             }
             ScanFolders(cFileSystem.ScanModes.smFilesDifferential, Paths, Recursive, false);
 
-            foreach (Control ctl in this.cmdPanel.Controls) //re enable buttons while during scan
+            foreach (Control ctl in this.cmdPanel.Controls) //re-enable buttons after the scan
             {
                 if (ctl is Button)
                 {
@@ -264,13 +261,13 @@ namespace PRINODOR
 
             if (outFolder)
             {
-                var outFItStuff = new System.IO.DirectoryInfo(LastExportFolder);
+                var exportDir = new System.IO.DirectoryInfo(LastExportFolder);
                 try
                 {
-                    var outFiles = outFItStuff.GetFiles();
+                    var outFiles = exportDir.GetFiles();
                     if (outFiles.Length > 0)
                     {
-                        if (MessageBox.Show("The selected folder '" + outFItStuff.FullName + "' is not empty!\n\nExisting files will be overwritten!\n\nContinue?", "Overwrite?", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) != DialogResult.OK)
+                        if (MessageBox.Show("The selected folder '" + exportDir.FullName + "' is not empty!\n\nExisting files will be overwritten!\n\nContinue?", "Overwrite?", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) != DialogResult.OK)
                         { return; }
                         else
                         {
@@ -510,8 +507,7 @@ namespace PRINODOR
 
             if (!isRemap)
             {
-                ArrayList paths;
-                paths = new ArrayList();
+                ArrayList paths = new ArrayList();
 
                 paths.Add(LastImportFolder);
 
@@ -571,21 +567,17 @@ namespace PRINODOR
 
         private void ShowLotusWaveformDone()
         {
-            MethodInvoker mi = null;
             try
             {
                 if (this.PosPanel.InvokeRequired)
                 {
-                    if (mi == null)
-                    {
-                        mi = delegate() { ShowLotusWaveformDone(); };
-                    }
+                    MethodInvoker mi = delegate() { ShowLotusWaveformDone(); };
                     this.Invoke(mi);
                     return;
                 }
                 else
                 {
-                    System.Drawing.Point sp = this.PosPanel.PointToScreen(new System.Drawing.Point((int)this.PosPanel.Width / 2, (int)this.PosPanel.Height / 2));
+                    System.Drawing.Point sp = this.PosPanel.PointToScreen(new System.Drawing.Point(this.PosPanel.Width / 2, this.PosPanel.Height / 2));
                 }
             }
             catch (Exception)
@@ -605,8 +597,7 @@ namespace PRINODOR
                 if (this.lstSystemFolders.SelectedItems.Count == 1)
                 {
                     string tmpDir = this.lstSystemFolders.SelectedItems[0].SubItems[3].Text;
-                    ArrayList paths;
-                    paths = new ArrayList();
+                    ArrayList paths = new ArrayList();
                     paths.Add(tmpDir);
 
                     DragDropScan(paths, false);
@@ -758,14 +749,14 @@ namespace PRINODOR
             }
         }
 
-        private void ShowFileProperties(string File)
+        private void ShowFileProperties(string FilePath)
         {
             XtractPro.Files.SHELLEXECUTEINFO info = new XtractPro.Files.SHELLEXECUTEINFO();
             info.cbSize = System.Runtime.InteropServices.Marshal.SizeOf(info);
             info.lpVerb = "properties";
             info.fMask = (int)XtractPro.Files.SEE_MASK.INVOKEIDLIST;
             info.nShow = (int)XtractPro.Files.SW.SHOWNORMAL;
-            info.lpFile = File;
+            info.lpFile = FilePath;
             XtractPro.Files.Win32.ShellExecuteEx(info);
         }
 
@@ -887,9 +878,7 @@ namespace PRINODOR
             {
                 this.DrawLCD();
 
-                // New LCD BUTTON TREAMENT
-                int bit;
-                bit = LCD.GetSoftButtons();
+                int bit = LCD.GetSoftButtons();
                 if (bit != 0 & LCD_BUTTON_IsDOUBLE)
                 {
                     return;
