@@ -53,7 +53,7 @@ namespace PRINODOR
         Pen _DrawPenGrid = new Pen(Color.Black);
         Pen _OscilliscopeCenterLine = new Pen(Color.Black);
         Pen _ControlBorder = new Pen(Color.Black);
-        Pen _OscilliscopeSeparatorColor = new Pen(Color.Black);
+        Pen _OscilliscopeSeparator = new Pen(Color.Black);
         SolidBrush _ControlBackground = new SolidBrush(Color.Black);
         SolidBrush _VuMeterBackground = new SolidBrush(Color.Black);
         #endregion
@@ -61,7 +61,7 @@ namespace PRINODOR
         #region Drawing Storage Variables
         private Font _Font = new Font("Tahoma", 8);
         private bool _ShowCompressorInfo = true;
-        private bool _DrawPeeak = true;
+        private bool _DrawPeak = true;
         private bool _DrawGrid = true;
         private float _VuDrawSpeed = 15;
         private float _VuPeakFallBackSpeed = 10;
@@ -245,7 +245,7 @@ namespace PRINODOR
                 system.getSpectrum(spectrumR, SPECTRUMSIZE, 1, FMODAPI.DSP_FFT_WINDOW.TRIANGLE);
 
                 // resetting peak value
-                if (_DrawPeeak) {
+                if (_DrawPeak) {
                     // peak_max only ever grows within a one-second window, so the peak outline
                     // keeps a stable scale. Zeroing it here lets the scale shrink again after loud
                     // passages.
@@ -263,7 +263,7 @@ namespace PRINODOR
                     spectrum[x] = (spectrumL[x] + spectrumR[x]) / 2;
                     if (max < spectrum[x])
                         max = spectrum[x];
-                    if (_DrawPeeak)
+                    if (_DrawPeak)
                     {
                         // A held peak decays 0.1 per frame while the live value is lower. Once it
                         // falls to or below the live value it snaps up to it.
@@ -290,7 +290,7 @@ namespace PRINODOR
                     height1 = TargetPictureBox.Height - height1;
                     
                         // Peak Value
-                    if (_DrawPeeak)
+                    if (_DrawPeak)
                     {
                         // Getting Peak Max
                         for (int c = 0; c < TargetPictureBox.Width; c += m_SpectrumSeparation)
@@ -338,7 +338,7 @@ namespace PRINODOR
                         {
                             dg += "-";
                         }
-                        dg += ((float)((factor * noDashes) / 2f)).ToString("0.0");
+                        dg += ((factor * noDashes) / 2f).ToString("0.0");
                         for (int c = 0; c < (factor * noDashes) / 2f; c++)
                         {
                             dg += "-";
@@ -352,7 +352,7 @@ namespace PRINODOR
                 #endregion
 
                 // Peaks
-                if (_DrawPeeak)
+                if (_DrawPeak)
                 {
                     // Lowers the pen alpha to 100 for the peak outline. CheckPensAndBrushes
                     // restores the full colour on the next frame, because it compares the pen
@@ -393,7 +393,7 @@ namespace PRINODOR
         /// Fills each given box with the VU background and a border. A null box is skipped. Both
         /// orientations produce the same empty meter.
         /// </summary>
-        public void ClearVu(ref PictureBox picVuL, ref PictureBox picVuR, bool Horisontal)
+        public void ClearVu(ref PictureBox picVuL, ref PictureBox picVuR, bool Horizontal)
         {
             Bitmap BmpL = null;
             Bitmap BmpR = null;
@@ -405,7 +405,7 @@ namespace PRINODOR
                 BmpR = new Bitmap(picVuR.Width, picVuR.Height);
 
             System.Drawing.Graphics g;
-            if (!Horisontal)
+            if (!Horizontal)
             {
                 if (BmpL != null)
                 {
@@ -494,7 +494,7 @@ namespace PRINODOR
         }
 
         /// <summary>
-        /// Dot spectrum whose held peaks are pixel heights. Every second, all bins are marked to
+        /// Line spectrum whose held peaks are pixel heights. Every second, all bins are marked to
         /// fall by 2 px per frame until they are beaten again. A cross marks the highest held bin.
         /// </summary>
         private void drawSpectrumX(FMODAPI.System system, PictureBox TargetPictureBox, bool ShowInfo)
@@ -546,7 +546,7 @@ namespace PRINODOR
                 system.getSpectrum(spectrumR, SPECTRUMSIZE, 1, FMODAPI.DSP_FFT_WINDOW.TRIANGLE);
 
                 // resetting peak value
-                if (_DrawPeeak)
+                if (_DrawPeak)
                 {
                     if ((System.DateTime.Now - _SpectrumPeakTimer).TotalMilliseconds >= 1000)
                     {
@@ -565,8 +565,8 @@ namespace PRINODOR
                         max = spectrum[x];
                 }
                 #endregion
-                // Columns are sampled every m_SpectrumSeparation pixels. The other columns get no
-                // dot.
+                // Columns are sampled every m_SpectrumSeparation pixels, and the line joins the
+                // sampled points.
                 for (size = 0; size <= TargetPictureBox.Width; size += m_SpectrumSeparation)
                 {
                     // Stops at the last bin when the box is wider than the spectrum.
@@ -579,7 +579,7 @@ namespace PRINODOR
                         height1 = 0;
 
                     // Peak Value
-                    if (_DrawPeeak)
+                    if (_DrawPeak)
                     {
                         // Calculating Peak
                         if (_PeakSpectrum[size] > peakmax)
@@ -612,14 +612,14 @@ namespace PRINODOR
                 g.DrawPath(_DrawPen, path3);
 
                 // Peaks
-                if (_DrawPeeak)
+                if (_DrawPeak)
                 {
                    _DrawPen.Width = 2;
                     // Draws a plus sign 8 px wide and 8 px tall, centred 5 px below the highest
                     // held peak.
                     g.DrawLine(_DrawPen, (peakmaxpos-4), TargetPictureBox.Height - _PeakSpectrum[peakmaxpos] + 5, (peakmaxpos+4), TargetPictureBox.Height - _PeakSpectrum[peakmaxpos] + 5);
                     g.DrawLine(_DrawPen, peakmaxpos, TargetPictureBox.Height - _PeakSpectrum[peakmaxpos]-4+5, peakmaxpos, TargetPictureBox.Height - _PeakSpectrum[peakmaxpos]+4+5);
-                    // Alpha 50 for the peak dots. As in drawSpectrum, the next CheckPensAndBrushes
+                    // Alpha 50 for the peak line. As in drawSpectrum, the next CheckPensAndBrushes
                     // call restores full opacity.
                     _DrawPen.Color = Color.FromArgb(50, _DrawPen.Color);
                     g.DrawPath(_DrawPen, path);
@@ -638,7 +638,7 @@ namespace PRINODOR
                     {
                         dg += "-";
                     }
-                    dg += ((float)((factor * noDashes) / 2f)).ToString("0.0");
+                    dg += ((factor * noDashes) / 2f).ToString("0.0");
                     for (int c = 0; c < (factor * noDashes) / 2f; c++)
                     {
                         dg += "-";
@@ -677,13 +677,13 @@ namespace PRINODOR
         /// <summary>
         /// Updates the Required Brushes
         /// </summary>
-        /// <param name="BrushA"></param>
-        /// <param name="BrushB"></param>
+        /// <param name="AreaA"></param>
+        /// <param name="AreaB"></param>
 
-        private void SetUpLinearGradientBrushes(RectangleF BrushA, RectangleF BrushB)
+        private void SetUpLinearGradientBrushes(RectangleF AreaA, RectangleF AreaB)
         {
             if ((LG_BrushA != null) && (LG_BrushB != null) &&
-                (Rectangle.Ceiling(BrushA) == LG_BrushA.Rectangle) && (Rectangle.Ceiling(BrushB) == LG_BrushB.Rectangle) &&
+                (Rectangle.Ceiling(AreaA) == LG_BrushA.Rectangle) && (Rectangle.Ceiling(AreaB) == LG_BrushB.Rectangle) &&
                 (LG_BrushA.LinearColors[0].ToArgb() == m_SpectrumColorA.ToArgb()) && (LG_BrushA.LinearColors[1].ToArgb() == m_SpectrumColorB.ToArgb()) &&
                 (LG_BrushB.LinearColors[1].ToArgb() == m_SpectrumColorC.ToArgb()))
             {
@@ -693,9 +693,9 @@ namespace PRINODOR
             {
                 if (LG_BrushA != null) LG_BrushA.Dispose();
                 if (LG_BrushB != null) LG_BrushB.Dispose();
-                LG_BrushA = new LinearGradientBrush(BrushA, m_SpectrumColorA,
+                LG_BrushA = new LinearGradientBrush(AreaA, m_SpectrumColorA,
                     m_SpectrumColorB, LinearGradientMode.Vertical);
-                LG_BrushB = new LinearGradientBrush(BrushB, m_SpectrumColorB,
+                LG_BrushB = new LinearGradientBrush(AreaB, m_SpectrumColorB,
                     m_SpectrumColorC, LinearGradientMode.Vertical);
             }
         }
@@ -717,8 +717,8 @@ namespace PRINODOR
             // The gradient rectangles are one pixel wide and only their vertical extent matters. B
             // starts one pixel above the middle and is one pixel taller, so the two halves meet
             // without a gap.
-            RectangleF BrushA = new RectangleF(0, 0, 1, TargetPictureBox.Height / 2);
-            RectangleF BrushB = new RectangleF(0, TargetPictureBox.Height / 2 - 1, 1, TargetPictureBox.Height / 2 + 1);
+            RectangleF AreaA = new RectangleF(0, 0, 1, TargetPictureBox.Height / 2);
+            RectangleF AreaB = new RectangleF(0, TargetPictureBox.Height / 2 - 1, 1, TargetPictureBox.Height / 2 + 1);
         #endregion
 
         #region Backbuffer Stuff
@@ -734,7 +734,7 @@ namespace PRINODOR
                 }
             }
         #endregion
-            SetUpLinearGradientBrushes(BrushA, BrushB);
+            SetUpLinearGradientBrushes(AreaA, AreaB);
 
             // Checking Brushes and Pens
             CheckPensAndBrushes();
@@ -750,7 +750,7 @@ namespace PRINODOR
                     {
                         g.DrawLine(_DrawPenGrid, c, 0, c, TargetPictureBox.Height);
                     }
-                    for (int c = 8; c < TargetPictureBox.Height; c += gridSize)
+                    for (int c = gridSize; c < TargetPictureBox.Height; c += gridSize)
                     {
                         g.DrawLine(_DrawPenGrid, 0, TargetPictureBox.Height - c, TargetPictureBox.Width, TargetPictureBox.Height - c);
                     }
@@ -759,7 +759,7 @@ namespace PRINODOR
                 system.getSpectrum(spectrumR, SPECTRUMSIZE, 1, FMODAPI.DSP_FFT_WINDOW.TRIANGLE);
 
                 // resetting peak value
-                if (_DrawPeeak)
+                if (_DrawPeak)
                 {
                     if ((System.DateTime.Now - _SpectrumPeakTimer).TotalMilliseconds >= 1000)
                     {
@@ -791,7 +791,7 @@ namespace PRINODOR
                         height1 = 0;
 
                     // Peak Value
-                    if (_DrawPeeak)
+                    if (_DrawPeak)
                     {
                         // Calculating Peak
                         if (_PeakSpectrum[size] > peakmax)
@@ -816,21 +816,20 @@ namespace PRINODOR
                     }
                             RectangleF rec;
 
-                            // DrawRectHeight is the bar top as a Y coordinate, despite its name.
-                            float DrawRectHeight = TargetPictureBox.Height - height1;
+                            float BarTop = TargetPictureBox.Height - height1;
                             float DrawRectWidth = m_SpectrumSeparation;
                             // A bar whose top is below the middle lies wholly in the lower
                             // gradient. Otherwise it is split in two: an upper part from its top
                             // to the middle, plus the full lower half. For example, with Height
                             // 200 and the top at 60, A fills 60..100 and B fills 100..200.
-                            if (DrawRectHeight > TargetPictureBox.Height / 2)
+                            if (BarTop > TargetPictureBox.Height / 2)
                             {
-                                rec = new RectangleF(size, DrawRectHeight, DrawRectWidth, height1);
+                                rec = new RectangleF(size, BarTop, DrawRectWidth, height1);
                                 g.FillRectangle(LG_BrushB, rec);
                             }
                             else
                             {
-                                rec = new RectangleF(size, DrawRectHeight, DrawRectWidth, TargetPictureBox.Height / 2 - DrawRectHeight);
+                                rec = new RectangleF(size, BarTop, DrawRectWidth, TargetPictureBox.Height / 2 - BarTop);
                                 g.FillRectangle(LG_BrushA, rec);
 
                                 rec = new RectangleF(size, TargetPictureBox.Height / 2, DrawRectWidth, TargetPictureBox.Height / 2);
@@ -839,7 +838,7 @@ namespace PRINODOR
                 }
 
                 // Peaks
-                if (_DrawPeeak)
+                if (_DrawPeak)
                 {
                     _DrawPen.Width = 2;
                     g.DrawLine(_DrawPen, (peakmaxpos - 4), TargetPictureBox.Height - _PeakSpectrum[peakmaxpos] + 5, (peakmaxpos + 4), TargetPictureBox.Height - _PeakSpectrum[peakmaxpos] + 5);
@@ -859,7 +858,7 @@ namespace PRINODOR
                     {
                         dg += "-";
                     }
-                    dg += ((float)((factor * noDashes) / 2f)).ToString("0.0");
+                    dg += ((factor * noDashes) / 2f).ToString("0.0");
                     for (int c = 0; c < (factor * noDashes) / 2f; c++)
                     {
                         dg += "-";
@@ -918,9 +917,9 @@ namespace PRINODOR
             {
                 _OscilliscopeCenterLine.Color = Color.FromArgb(150, m_OscilliscopeCenterLineColor);
             }
-            if (_OscilliscopeSeparatorColor.Color != Color.FromArgb(150, m_OscilliscopeSeparatorColor))
+            if (_OscilliscopeSeparator.Color != Color.FromArgb(150, m_OscilliscopeSeparatorColor))
             {
-                _OscilliscopeSeparatorColor.Color = Color.FromArgb(150, m_OscilliscopeSeparatorColor);
+                _OscilliscopeSeparator.Color = Color.FromArgb(150, m_OscilliscopeSeparatorColor);
             }
             if (_DrawBrush.Color != m_SpectrumColor)
             {
@@ -975,7 +974,7 @@ namespace PRINODOR
                 System.Drawing.Drawing2D.GraphicsPath path3 = new System.Drawing.Drawing2D.GraphicsPath();
                 int freq=0, chans=0, i, j;
                 FMODAPI.SOUND_FORMAT  format = FMODAPI.SOUND_FORMAT.NONE;
-                FMODAPI.DSP_RESAMPLER reasmple = FMODAPI.DSP_RESAMPLER.LINEAR;
+                FMODAPI.DSP_RESAMPLER resampler = FMODAPI.DSP_RESAMPLER.LINEAR;
 
                 int OutChannels=0;
                 int datalen=0;
@@ -987,7 +986,7 @@ namespace PRINODOR
                 g.Clear(m_ControlBackgroundColor);
 
                 // Get Sizes and Stuff
-                system.getSoftwareFormat(ref freq, ref format, ref OutChannels, ref chans, ref reasmple, ref datalen);
+                system.getSoftwareFormat(ref freq, ref format, ref OutChannels, ref chans, ref resampler, ref datalen);
 
                 #region Switching Type
                 switch (OsType)
@@ -1167,7 +1166,7 @@ namespace PRINODOR
                 // The separator is drawn after the traces, so it stays visible above them.
                 if (OsType == VisType.OscilliscopeDouble)
                 {
-                    g.DrawLine(_OscilliscopeSeparatorColor, (TargetPictureBox.Width / 2), 0, (TargetPictureBox.Width / 2), TargetPictureBox.Height);
+                    g.DrawLine(_OscilliscopeSeparator, (TargetPictureBox.Width / 2), 0, (TargetPictureBox.Width / 2), TargetPictureBox.Height);
                 }
 
                 // Center Line
@@ -1206,20 +1205,20 @@ namespace PRINODOR
         /// <summary>
         /// Draws both meters. Either box may be null, in which case that side is skipped.
         /// </summary>
-        public void DrawVUMeters(ref FMODAPI.System system, ref PictureBox TargetPictureBoxL, ref PictureBox TargetPictureBoxR, bool Horisontal, bool NoExternal,bool NoBorder, float channelVolume)
+        public void DrawVUMeters(ref FMODAPI.System system, ref PictureBox TargetPictureBoxL, ref PictureBox TargetPictureBoxR, bool Horizontal, bool NoExternal,bool NoBorder, float channelVolume)
         {
-            _DrawVUMeters(ref system, ref TargetPictureBoxL, ref TargetPictureBoxR, Horisontal, NoExternal, NoBorder, channelVolume);
+            _DrawVUMeters(ref system, ref TargetPictureBoxL, ref TargetPictureBoxR, Horizontal, NoExternal, NoBorder, channelVolume);
         }
         /// <summary>
         /// Single-meter form. The other side is passed as null, so only the chosen meter is drawn.
         /// </summary>
-        public void DrawVUMeters(ref FMODAPI.System system, ref PictureBox TargetPictureBox, bool IsRight, bool Horisontal, bool NoExternal, bool NoBorder, float channelVolume)
+        public void DrawVUMeters(ref FMODAPI.System system, ref PictureBox TargetPictureBox, bool IsRight, bool Horizontal, bool NoExternal, bool NoBorder, float channelVolume)
         {
             PictureBox Empty = null;
             if (IsRight)
-                _DrawVUMeters(ref system, ref Empty, ref TargetPictureBox, Horisontal, NoExternal, NoBorder, channelVolume);
+                _DrawVUMeters(ref system, ref Empty, ref TargetPictureBox, Horizontal, NoExternal, NoBorder, channelVolume);
             else
-                _DrawVUMeters(ref system, ref TargetPictureBox, ref Empty, Horisontal, NoExternal, NoBorder, channelVolume);
+                _DrawVUMeters(ref system, ref TargetPictureBox, ref Empty, Horizontal, NoExternal, NoBorder, channelVolume);
         }
 
         /// <summary>
@@ -1227,7 +1226,7 @@ namespace PRINODOR
         /// each meter and optionally drives the parallel port. Any exception drops the frame
         /// without drawing.
         /// </summary>
-        void _DrawVUMeters(ref FMODAPI.System system, ref PictureBox picVuL, ref PictureBox picVuR, bool Horisontal, bool NoExternal, bool NoBorder, float channelVolume)
+        void _DrawVUMeters(ref FMODAPI.System system, ref PictureBox picVuL, ref PictureBox picVuR, bool Horizontal, bool NoExternal, bool NoBorder, float channelVolume)
         {
             try
             {
@@ -1245,18 +1244,16 @@ namespace PRINODOR
                 int chans = 0;
                 float peakLineWidth = 1f;
                 FMODAPI.SOUND_FORMAT format = FMODAPI.SOUND_FORMAT.NONE;
-                FMODAPI.DSP_RESAMPLER reasmple = FMODAPI.DSP_RESAMPLER.LINEAR;
+                FMODAPI.DSP_RESAMPLER resampler = FMODAPI.DSP_RESAMPLER.LINEAR;
 
                 int OutChannels = 0;
 
-                Rectangle SrcRect;
-                SrcRect = new Rectangle();
-                Rectangle SrcRect2;
-                SrcRect2 = new Rectangle();
+                Rectangle SrcRect = new Rectangle();
+                Rectangle SrcRect2 = new Rectangle();
 
                 #region Get peakL and peakR
                 // chans is passed for three unused outputs. Only OutChannels is read afterwards.
-                system.getSoftwareFormat(ref chans, ref format, ref OutChannels, ref chans, ref reasmple, ref chans);
+                system.getSoftwareFormat(ref chans, ref format, ref OutChannels, ref chans, ref resampler, ref chans);
                 for (int i = 0; i < OutChannels; i++)
                 {
                     system.getWaveData(wavedata, WAVEDATASIZE, i);
@@ -1352,7 +1349,7 @@ namespace PRINODOR
 
                 System.Drawing.Graphics g;
                 // Draw Images
-                if (!Horisontal)
+                if (!Horizontal)
                 {
 
 
@@ -1370,7 +1367,7 @@ namespace PRINODOR
 
                         // Passes the held peak's Y coordinate so DrawVu can return the gradient
                         // colour at that height for the marker line.
-                        DrawVu(ref g, Horisontal, picVuL.Size, SrcRect, picVuL.Height - (int)((picVuL.Height / 100.0) * (_PeakL * 100)), out peak);
+                        DrawVu(ref g, Horizontal, picVuL.Size, SrcRect, picVuL.Height - (int)((picVuL.Height / 100.0) * (_PeakL * 100)), out peak);
                         
 
                                 SrcRect.X = 0;
@@ -1401,7 +1398,7 @@ namespace PRINODOR
                         SrcRect2.Width = picVuR.Width;
                         SrcRect2.Height = picVuR.Height - SrcRect2.Y;
                         Color peak;
-                        DrawVu(ref g, Horisontal, picVuR.Size, SrcRect2, picVuR.Height - (int)((picVuR.Height / 100.0) * (_PeakR * 100)), out peak);
+                        DrawVu(ref g, Horizontal, picVuR.Size, SrcRect2, picVuR.Height - (int)((picVuR.Height / 100.0) * (_PeakR * 100)), out peak);
                                 SrcRect2.X = 0;
                                 SrcRect2.Y = picVuR.Height - (int)((picVuR.Height / 100.0) * (_PeakR * 100));
                                 SrcRect2.Width = picVuR.Width;
@@ -1434,7 +1431,7 @@ namespace PRINODOR
                         SrcRect.Width = (int)((picVuL.Width / 100.0) * (_peakLD * 100));
                         SrcRect.Height = picVuL.Height;
                         Color peak;
-                        DrawVu(ref g, Horisontal, picVuL.Size, SrcRect, (int)((picVuL.Width / 100.0) * (_PeakL * 100)), out peak);
+                        DrawVu(ref g, Horizontal, picVuL.Size, SrcRect, (int)((picVuL.Width / 100.0) * (_PeakL * 100)), out peak);
                                 SrcRect.X = (int)((picVuL.Width / 100.0) * (_PeakL * 100));
                                 SrcRect.Y = 0;
                                 SrcRect.Width = 1;
@@ -1465,7 +1462,7 @@ namespace PRINODOR
                         SrcRect2.Width = (int)((picVuR.Width / 100.0) * (_peakRD * 100));
                         SrcRect2.Height = picVuR.Height;
                         Color peak;
-                        DrawVu(ref g, Horisontal, picVuR.Size, SrcRect2, (int)((picVuR.Width / 100.0) * (_PeakR * 100)), out peak);
+                        DrawVu(ref g, Horizontal, picVuR.Size, SrcRect2, (int)((picVuR.Width / 100.0) * (_PeakR * 100)), out peak);
                                 SrcRect2.X = (int)((picVuR.Width / 100.0) * (_PeakR * 100));
                                 SrcRect2.Y = 0;
                                 SrcRect2.Width = 1;
@@ -1558,25 +1555,25 @@ namespace PRINODOR
         /// Paints the full three-band gradient on a bitmap the size of the meter, copies only
         /// DestRect from it, and returns the gradient colour at the peak position.
         /// </summary>
-        void DrawVu(ref System.Drawing.Graphics gr, bool Horizontal, System.Drawing.Size suffaceSize, Rectangle DestRect, int peakValue, out Color peak)
+        void DrawVu(ref System.Drawing.Graphics gr, bool Horizontal, System.Drawing.Size surfaceSize, Rectangle DestRect, int peakValue, out Color peak)
         {
             LinearGradientBrush br = null;
             RectangleF rec;
             // Create the gradient image (which is used for drawing)
-            Bitmap rtMemSurface = new Bitmap(suffaceSize.Width, suffaceSize.Height);
+            Bitmap rtMemSurface = new Bitmap(surfaceSize.Width, surfaceSize.Height);
 
             // Calculate drawing area
-            float divdwhr=0;
+            float fifth=0;
             if (!Horizontal)
             {
                 // Splits the meter into fifths: two fifths for a gradient, one fifth of solid mid
                 // colour, and two fifths for another gradient. For example, with Height 200 the
                 // bands are 0..80, 80..120 and 120..200.
-                divdwhr = suffaceSize.Height / 5f;
+                fifth = surfaceSize.Height / 5f;
             }
             else
             {
-                divdwhr = suffaceSize.Width / 5f;
+                fifth = surfaceSize.Width / 5f;
             }
 
             // Get everything between 0 & 1; (From VU-Lowest To Max)
@@ -1586,17 +1583,17 @@ namespace PRINODOR
                 {
                     using (Graphics temp = Graphics.FromImage(rtMemSurface))
                     {
-                        rec = new RectangleF(0, 0, rtMemSurface.Width, divdwhr * 2);
+                        rec = new RectangleF(0, 0, rtMemSurface.Width, fifth * 2);
                         // For a vertical meter the high colour is at the top, because Y grows
                         // downward and loud levels reach up.
                         br = new LinearGradientBrush(rec, m_VUMeterHighColor, m_VUMeterMidColor, 90f);
                         temp.FillRectangle(br, rec);
                         br.Dispose();
 
-                        rec = new RectangleF(0, divdwhr * 2, rtMemSurface.Width, divdwhr);
+                        rec = new RectangleF(0, fifth * 2, rtMemSurface.Width, fifth);
                         using (SolidBrush mid = new SolidBrush(m_VUMeterMidColor)) temp.FillRectangle(mid, rec);
 
-                        rec = new RectangleF(0, divdwhr * 3, rtMemSurface.Width, divdwhr * 2);
+                        rec = new RectangleF(0, fifth * 3, rtMemSurface.Width, fifth * 2);
                         br = new LinearGradientBrush(rec, m_VUMeterMidColor, m_VUMeterLowColor, 90f);
                         temp.FillRectangle(br, rec);
                         br.Dispose();
@@ -1622,17 +1619,17 @@ namespace PRINODOR
                     // Horizontal VU
                     using (Graphics temp = Graphics.FromImage(rtMemSurface))
                     {
-                        rec = new RectangleF(0, 0, divdwhr * 2, rtMemSurface.Height);
+                        rec = new RectangleF(0, 0, fifth * 2, rtMemSurface.Height);
                         // Horizontal meters run low to high from left to right, the reverse of the
                         // vertical colour order.
                         br = new LinearGradientBrush(rec, m_VUMeterLowColor, m_VUMeterMidColor, 0f);
                         temp.FillRectangle(br, rec);
                         br.Dispose();
 
-                        rec = new RectangleF(divdwhr * 2, 0, divdwhr, rtMemSurface.Height);
+                        rec = new RectangleF(fifth * 2, 0, fifth, rtMemSurface.Height);
                         using (SolidBrush mid = new SolidBrush(m_VUMeterMidColor)) temp.FillRectangle(mid, rec);
 
-                        rec = new RectangleF(divdwhr * 3, 0, divdwhr * 2, rtMemSurface.Height);
+                        rec = new RectangleF(fifth * 3, 0, fifth * 2, rtMemSurface.Height);
                         br = new LinearGradientBrush(rec, m_VUMeterMidColor, m_VUMeterHighColor, 0f);
                         temp.FillRectangle(br, rec);
                         br.Dispose();
@@ -1714,8 +1711,8 @@ namespace PRINODOR
             [Description("Defines if the Peak-Values should be drawn."), ReadOnly(false), Category("Spectrum")]
         public bool DrawPeak
         {
-            get { return _DrawPeeak;}
-            set { _DrawPeeak = value; }
+            get { return _DrawPeak;}
+            set { _DrawPeak = value; }
         }
             [Description("Defines if the Grid should be drawn."), Category("Spectrum"), ReadOnly(false)]
         public bool DrawGrid
