@@ -139,18 +139,18 @@ namespace PRINODOR
 
                 gfx.Clear(BackColor);
 
-                int l = 0;
+                int block = 0;
                 // Units per pixel, so the global peak reaches the half height: peak 3000 at height
                 // 200 gives 3000/200 = 15, times 2 = 30 units per pixel.
-                float ts = (float)_WFData.globalpeak / _Buffer.Height * 2;
+                float unitsPerPixel = (float)_WFData.globalpeak / _Buffer.Height * 2;
 
                 // A zero or tiny result (a near-silent file) falls back to full-scale
                 // short.MaxValue so the division below is never by zero.
-                if (ts < 0.1)
-                    ts = (float)short.MaxValue / _Buffer.Height * 2;
+                if (unitsPerPixel < 0.1)
+                    unitsPerPixel = (float)short.MaxValue / _Buffer.Height * 2;
                 // Pixels per sample block, e.g. 800 px over 4000 blocks gives 0.2, so blocks
                 // overlap several to a pixel.
-                float ns = (float)_Buffer.Width / (float)_WFData.audiolength;
+                float blockWidth = (float)_Buffer.Width / (float)_WFData.audiolength;
 
 
                 try
@@ -160,12 +160,12 @@ namespace PRINODOR
                     RectangleF r = new RectangleF(0, 0, 1, _Buffer.Height / 2);
 
                     // Dynamic Color
-                    System.Drawing.Drawing2D.LinearGradientBrush b1 = new System.Drawing.Drawing2D.LinearGradientBrush(r, PeakColor, WeakColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
+                    System.Drawing.Drawing2D.LinearGradientBrush upperBrush = new System.Drawing.Drawing2D.LinearGradientBrush(r, PeakColor, WeakColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
 
                     r = new RectangleF(0, _Buffer.Height / 2, 1, _Buffer.Height / 2);
 
                     // Dynamic Color
-                    System.Drawing.Drawing2D.LinearGradientBrush b2 = new System.Drawing.Drawing2D.LinearGradientBrush(r, WeakColor, PeakColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
+                    System.Drawing.Drawing2D.LinearGradientBrush lowerBrush = new System.Drawing.Drawing2D.LinearGradientBrush(r, WeakColor, PeakColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
 
                     // Draw Background (middle line)
                     if (Smooth == true)
@@ -177,29 +177,27 @@ namespace PRINODOR
                         using (Pen middle = new Pen(WeakColor)) gfx.DrawLine(middle, 0, _Buffer.Height / 2f, (float)(_Buffer.Width), _Buffer.Height / 2f);
                     }
 
-                    float w = ns;
-
-                    // l advances one block per step and stops at the array length, so narrow data
+                    // block advances one per step and stops at the array length, so narrow data
                     // repeats its last value instead of overrunning.
-                    for (float i = 0; i < _Buffer.Width - 1; i += ns)
+                    for (float i = 0; i < _Buffer.Width - 1; i += blockWidth)
                     {
                         if (this.disposed == true)
                             return null;
 
                         // Max steg så det inte dras outanför
-                        if (l + 1 <= _WFData.peakdata.Length)
-                            l++;
+                        if (block + 1 <= _WFData.peakdata.Length)
+                            block++;
 
                         // Above
-                        r = new RectangleF(i, (_Buffer.Height / 2f) - (float)(_WFData.peakdata[l - 1] / ts), w, (float)(_WFData.peakdata[l - 1] / ts));
-                        gfx.FillRectangle(b1, r);
+                        r = new RectangleF(i, (_Buffer.Height / 2f) - (_WFData.peakdata[block - 1] / unitsPerPixel), blockWidth, (_WFData.peakdata[block - 1] / unitsPerPixel));
+                        gfx.FillRectangle(upperBrush, r);
 
                         // Below
-                        r = new RectangleF(i, (_Buffer.Height / 2f), w, (float)(_WFData.peakdata[l - 1] / ts));
-                        gfx.FillRectangle(b2, r);
+                        r = new RectangleF(i, (_Buffer.Height / 2f), blockWidth, (_WFData.peakdata[block - 1] / unitsPerPixel));
+                        gfx.FillRectangle(lowerBrush, r);
                     }
-                    b1.Dispose();
-                    b2.Dispose();
+                    upperBrush.Dispose();
+                    lowerBrush.Dispose();
                 }
                 catch (Exception )
                 {}
