@@ -129,8 +129,7 @@ namespace PRINODOR
         {
             try
             {
-                string WaveFormFile = "";
-                WaveFormFile = Path.ChangeExtension(SoundFile, ".uwf");
+                string WaveFormFile = Path.ChangeExtension(SoundFile, ".uwf");
                 if (File.Exists(WaveFormFile))
                 {
                     File.Delete(WaveFormFile);
@@ -243,7 +242,7 @@ namespace PRINODOR
                 if (version < VersionMatch)
                     return null;
                 // Ticks count from DateTime.MinValue, so this rebuilds the saved time; the saved
-                // Kind is not kept, which matters for the equality test below.
+                // Kind is not kept, which the equality test below ignores (it compares ticks only).
                 WaveFormData.filemodfied = DateTime.MinValue.AddTicks(br.ReadInt64());
                 WaveFormData.filename = br.ReadString();
                 WaveFormData.filesize = br.ReadInt64();
