@@ -30,7 +30,7 @@ namespace PRINODOR
         /// Refilled per channel by getWaveData; resized lazily by AdjustWaveLength whenever
         /// WaveDataSize is changed.
         /// </summary>
-        private float[] wavedata = new float[256];
+        private float[] wavedata = new float[_def_WaveLength];
         private const int _def_WaveLength = 256;
         private const int _def_ThreadDelay = 15;
         private const int _def_PeakClearDelay = 1000;
@@ -87,7 +87,7 @@ namespace PRINODOR
         private Bitmap bufferR;
 
         /// <summary>
-        /// Thread delay (times per second specified.)
+        /// Sleep in milliseconds after each drawing pass.
         /// </summary>
         public int ThreadDelay { get; set; }
 
