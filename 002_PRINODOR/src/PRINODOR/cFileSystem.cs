@@ -167,9 +167,9 @@ namespace PRINODOR
 
 			string Qry = "";
 
-			List<string> m = new List<string>();
-			List<string> min = new List<string>();
-			List<string> m2 = new List<string>();
+			List<string> PlusWords = new List<string>();
+			List<string> MinusWords = new List<string>();
+			List<string> PlainWords = new List<string>();
 
 			// Words come both from ExplicitWords and from the comma-separated Filter. Both feed
 			// the same three lists, so the sign rules apply equally to each source.
@@ -179,14 +179,14 @@ namespace PRINODOR
 				{
 					if (ExplicitWords[i].Substring(0, 1) == "+")
 					{
-						m.Add(ExplicitWords[i].Remove(0, 1));
+						PlusWords.Add(ExplicitWords[i].Remove(0, 1));
 					}
 					else if (ExplicitWords[i].Substring(0, 1) == "-")
 					{
-						min.Add(ExplicitWords[i].Remove(0, 1));
+						MinusWords.Add(ExplicitWords[i].Remove(0, 1));
 					}
 					else
-						m2.Add(ExplicitWords[i]);
+						PlainWords.Add(ExplicitWords[i]);
 				}
 			}
 
@@ -212,22 +212,22 @@ namespace PRINODOR
 
 						if (Fields[q].Substring(0, 1) == "+")
 						{
-							m.Add(Fields[q].Remove(0, 1));
+							PlusWords.Add(Fields[q].Remove(0, 1));
 						}
 						else if (Fields[q].Substring(0, 1) == "-")
 						{
-							min.Add(Fields[q].Remove(0, 1));
+							MinusWords.Add(Fields[q].Remove(0, 1));
 						}
 						else
-							m2.Add(Fields[q]);
+							PlainWords.Add(Fields[q]);
 					}
 				}
 
 				// Example: "rock,+live,-demo" gives ((…rock…)) AND ((…live…)) AND NOT ((…demo…)).
-				if (m2.Count > 0)
+				if (PlainWords.Count > 0)
 				{
 					Qry += "(";
-					for (int i = 0; i < m2.Count; i++)
+					for (int i = 0; i < PlainWords.Count; i++)
 					{
 						Qry += @"(
 					FolderPath like @FilterA_" + i + @" or					
@@ -238,7 +238,7 @@ namespace PRINODOR
 					attFormattedDuration like @FilterA_" + i + @" or 
 					attAlbum like @FilterA_" + i + @" or
 					attGenre like @FilterA_" + i + @")";
-						if (i < (m2.Count - 1)) Qry += " OR ";
+						if (i < (PlainWords.Count - 1)) Qry += " OR ";
 
 						portParam = new OleDbParameter();
 						portParam.DbType = DbType.String;
@@ -248,13 +248,13 @@ namespace PRINODOR
 						portParam.ParameterName = "FilterA_" + i;
 						// The value has no % added, so LIKE matches the whole column unless the
 						// word itself contains wildcards.
-						portParam.Value = m2[i];
+						portParam.Value = PlainWords[i];
 						Parameters.Add(portParam);
 					}
 					Qry += ")";
 				}
 
-				if (m.Count > 0)
+				if (PlusWords.Count > 0)
 				{
 					if (Qry.Length > 0)
 					{
@@ -263,7 +263,7 @@ namespace PRINODOR
 					else
 						Qry += " (";
 
-					for (int i = 0; i < m.Count; i++)
+					for (int i = 0; i < PlusWords.Count; i++)
 					{
 						Qry += @"(
 					FolderPath like @FilterB_" + i + @" or					
@@ -276,12 +276,12 @@ namespace PRINODOR
 					attGenre like @FilterB_" + i + @")";
 						// "+" words are joined with AND, so every one of them must appear
 						// somewhere in the row.
-						if (i < (m.Count - 1)) Qry += " AND ";
+						if (i < (PlusWords.Count - 1)) Qry += " AND ";
 
 						portParam = new OleDbParameter();
 						portParam.DbType = DbType.String;
 						portParam.ParameterName = "FilterB_" + i;
-						portParam.Value = m[i];
+						portParam.Value = PlusWords[i];
 						Parameters.Add(portParam);
 
 					}
@@ -289,7 +289,7 @@ namespace PRINODOR
 					Qry += ")";
 				}
 
-				if (min.Count > 0)
+				if (MinusWords.Count > 0)
 				{
 					if (Qry.Length > 0)
 					{
@@ -297,7 +297,7 @@ namespace PRINODOR
 					}
 					else Qry += " NOT (";
 
-					for (int i = 0; i < min.Count; i++)
+					for (int i = 0; i < MinusWords.Count; i++)
 					{
 						Qry += @"(
 					FolderPath like @FilterC_" + i + @" or					
@@ -310,12 +310,12 @@ namespace PRINODOR
 					attGenre like @FilterC_" + i + @")";
 						// "-" words are ORed inside NOT, so a row is dropped if it matches any one
 						// of them.
-						if (i < (min.Count - 1)) Qry += " OR ";
+						if (i < (MinusWords.Count - 1)) Qry += " OR ";
 
 						portParam = new OleDbParameter();
 						portParam.DbType = DbType.String;
 						portParam.ParameterName = "FilterC_" + i;
-						portParam.Value = min[i];
+						portParam.Value = MinusWords[i];
 						Parameters.Add(portParam);
 					}
 
@@ -344,10 +344,10 @@ namespace PRINODOR
 			List<OleDbParameter> ParamList = new List<OleDbParameter>();
 
 
-			string[] a = Filter.Split(',');
-			ArrayList m = new ArrayList();
-			ArrayList min = new ArrayList();
-			ArrayList m2 = new ArrayList();
+			string[] Words = Filter.Split(',');
+			ArrayList PlusWords = new ArrayList();
+			ArrayList MinusWords = new ArrayList();
+			ArrayList PlainWords = new ArrayList();
 			OleDbCommand cmd;
 			string sQuery;
 			string sFilter_ALL;
@@ -359,27 +359,27 @@ namespace PRINODOR
 
 			// Leading spaces are trimmed, so the sign after a comma is seen. "rock, +live" becomes
 			// "rock" and "+live".
-			for (int z = 0; z < a.Length; z++)
+			for (int z = 0; z < Words.Length; z++)
 			{
-				a[z] = a[z].TrimStart();
+				Words[z] = Words[z].TrimStart();
 			}
 
-			for (int q = 0; q < a.Length; q++)
+			for (int q = 0; q < Words.Length; q++)
 			{
 				// A piece with no text after trimming, as from a doubled or trailing comma, is
 				// skipped.
-				if (a[q].Length == 0) continue;
+				if (Words[q].Length == 0) continue;
 
-				if (a[q].Substring(0, 1) == "+")
+				if (Words[q].Substring(0, 1) == "+")
 				{
-					m.Add(a[q].Substring(1, (a[q].Length - 1)));
+					PlusWords.Add(Words[q].Substring(1, (Words[q].Length - 1)));
 				}
-				else if (a[q].Substring(0, 1) == "-")
+				else if (Words[q].Substring(0, 1) == "-")
 				{
-					min.Add(a[q].Substring(1, (a[q].Length - 1)));
+					MinusWords.Add(Words[q].Substring(1, (Words[q].Length - 1)));
 				}
 				else
-					m2.Add(a[q]);
+					PlainWords.Add(Words[q]);
 			}
 
 			sQuery = "";
@@ -393,10 +393,10 @@ namespace PRINODOR
 			try
 			{
 
-				if (m2.Count > 0)
+				if (PlainWords.Count > 0)
 				{
 					sFilter_ALL += "(";
-					for (int z = 0; z < m2.Count; z++)
+					for (int z = 0; z < PlainWords.Count; z++)
 					{
 						// FilterCount carries across all three groups, so every parameter name is
 						// unique. The parameters are added in the same order the placeholders
@@ -418,10 +418,10 @@ namespace PRINODOR
 						//If we are not searching text, dont use wildcards
 						if (UseWildCard == false)
 						{
-							portParam.Value = m2[z].ToString().TrimStart().TrimEnd();
+							portParam.Value = PlainWords[z].ToString().TrimStart().TrimEnd();
 						}
 						else
-							portParam.Value = "%" + m2[z].ToString().TrimStart().TrimEnd() + "%";
+							portParam.Value = "%" + PlainWords[z].ToString().TrimStart().TrimEnd() + "%";
 
 						ParamList.Add(portParam);
 
@@ -429,10 +429,10 @@ namespace PRINODOR
 					sFilter_ALL += ")";
 				}
 
-				if (m.Count > 0)
+				if (PlusWords.Count > 0)
 				{
 					sFilter_ADD += "(";
-					for (int z = 0; z < m.Count; z++)
+					for (int z = 0; z < PlusWords.Count; z++)
 					{
 						FilterCount++;
 						sFilter_ADD += (z > 0 ? " AND " : "") + @"(
@@ -451,10 +451,10 @@ namespace PRINODOR
 						//If we are not searching text, dont use wildcards
 						if (UseWildCard == false)
 						{
-							portParam.Value = m[z].ToString().TrimStart().TrimEnd();
+							portParam.Value = PlusWords[z].ToString().TrimStart().TrimEnd();
 						}
 						else
-							portParam.Value = "%" + m[z].ToString().TrimStart().TrimEnd() + "%";
+							portParam.Value = "%" + PlusWords[z].ToString().TrimStart().TrimEnd() + "%";
 
 						ParamList.Add(portParam);
 
@@ -462,10 +462,10 @@ namespace PRINODOR
 					sFilter_ADD += ")";
 				}
 
-				if (min.Count > 0)
+				if (MinusWords.Count > 0)
 				{
 					sFilter_REMOVE += "(";
-					for (int z = 0; z < min.Count; z++)
+					for (int z = 0; z < MinusWords.Count; z++)
 					{
 						FilterCount++;
 						sFilter_REMOVE += (z > 0 ? " OR " : "") + @"(
@@ -484,10 +484,10 @@ namespace PRINODOR
 						//If we are not searching text, dont use wildcards
 						if (UseWildCard == false)
 						{
-							portParam.Value = min[z].ToString().TrimStart().TrimEnd();
+							portParam.Value = MinusWords[z].ToString().TrimStart().TrimEnd();
 						}
 						else
-							portParam.Value = "%" + min[z].ToString().TrimStart().TrimEnd() + "%";
+							portParam.Value = "%" + MinusWords[z].ToString().TrimStart().TrimEnd() + "%";
 
 						ParamList.Add(portParam);
 
@@ -496,14 +496,14 @@ namespace PRINODOR
 				}
 
 
-				if (m2.Count > 0)
+				if (PlainWords.Count > 0)
 				{
 					sFilterBuilder = sFilter_ALL;
 				}
 
-				if (m.Count > 0)
+				if (PlusWords.Count > 0)
 				{
-					if (m2.Count > 0)
+					if (PlainWords.Count > 0)
 					{
 						sFilterBuilder += " AND " + sFilter_ADD;
 					}
@@ -512,9 +512,9 @@ namespace PRINODOR
 
 				// If only "-" words are given, the clause is just NOT, so it keeps the rows that
 				// match none of them.
-				if (min.Count > 0)
+				if (MinusWords.Count > 0)
 				{
-					if (m.Count > 0 || m2.Count > 0)
+					if (PlusWords.Count > 0 || PlainWords.Count > 0)
 					{
 						sFilterBuilder += " AND NOT " + sFilter_REMOVE;
 					}
