@@ -85,21 +85,19 @@ namespace PRINODOR
 			{
 				DirectoryInfo di = new DirectoryInfo(PluginPath);
 
-				FileInfo[] fileList;
-				fileList = di.GetFiles("*.upa");
+				FileInfo[] fileList = di.GetFiles("*.upa");
 
 				foreach (FileInfo f in fileList)
 				{
 					try
 					{
-						Assembly ass = Assembly.LoadFile(f.FullName);
-						Type type = null;
+						Assembly assembly = Assembly.LoadFile(f.FullName);
 						// If the name is not found, GetType returns null and CreateInstance
 						// throws. The plugin is then logged as failed.
-						type = ass.GetType("cAttributeHandler");
-						iAttributeHandler iAdd = (iAttributeHandler)Activator.CreateInstance(type);
+						Type type = assembly.GetType("cAttributeHandler");
+						iAttributeHandler handler = (iAttributeHandler)Activator.CreateInstance(type);
 
-						ret.Add(iAdd);
+						ret.Add(handler);
 					}
 					catch (Exception ex)
 					{
@@ -139,8 +137,8 @@ namespace PRINODOR
 
 			// The built-in handler is added after the loaded plugins, so it is tried last for any
 			// extension.
-			cAttributeHandler xml_json = new cAttributeHandler();
-			ret.Add(xml_json);
+			cAttributeHandler builtInHandler = new cAttributeHandler();
+			ret.Add(builtInHandler);
 
 			//Done adding plugins
 			if (ret.Count > 0)
@@ -718,7 +716,7 @@ namespace PRINODOR
 			string Qry = "";
 			string genres = "";
 			string NoFiles = "";
-			string NoScriptFiles = "";
+			string NoFolders = "";
 			OleDbDataReader reader = null;
 			OleDbCommand cmd;
 			List<cFile> Files = new List<cFile>();
@@ -736,7 +734,7 @@ namespace PRINODOR
 				for (int e = 0; e < ExcludeWords.Length; e++)
 				{
 					NoFiles += "filename not like @NoFile_" + e + (e < (ExcludeWords.Length-1) ? " AND " : "");
-					NoScriptFiles += "FolderPath not like @NoFolder_" + e + (e < (ExcludeWords.Length-1) ? " AND " : "");
+					NoFolders += "FolderPath not like @NoFolder_" + e + (e < (ExcludeWords.Length-1) ? " AND " : "");
 				}
 			}
 
@@ -757,8 +755,8 @@ namespace PRINODOR
 				if (NoFiles.Length > 0)
 					Qry += " AND (" + NoFiles + ")";
 
-				if (NoScriptFiles.Length > 0)
-					Qry += " AND (" + NoScriptFiles + ")";
+				if (NoFolders.Length > 0)
+					Qry += " AND (" + NoFolders + ")";
 
 
 
@@ -773,7 +771,7 @@ namespace PRINODOR
 					ExcludeStr = " WHERE (" + NoFiles + ")";
 				}
 
-				if (NoScriptFiles.Length > 0)
+				if (NoFolders.Length > 0)
 				{
 					if (ExcludeStr.Length == 0)
 					{
@@ -782,7 +780,7 @@ namespace PRINODOR
 					else
 						ExcludeStr += " AND ";
 
-					ExcludeStr += "(" + NoScriptFiles + ")";
+					ExcludeStr += "(" + NoFolders + ")";
 				}
 
 				Qry += ExcludeStr;
@@ -1121,7 +1119,7 @@ namespace PRINODOR
 				cmd.Parameters.Add(portParam);
 
 
-				fID = (int)Convert.ToInt32(cmd.ExecuteScalar());
+				fID = Convert.ToInt32(cmd.ExecuteScalar());
 				return GetDBFolder(fID, Con);
 			}
 			catch
@@ -1320,7 +1318,7 @@ namespace PRINODOR
 			OleDbParameter portParam = new OleDbParameter();
 			portParam.ParameterName = "FolderPath";
 			portParam.DbType = DbType.String;
-			portParam.Value = (string)FolderPath;
+			portParam.Value = FolderPath;
 			cmd.Parameters.Add(portParam);
 			string ret = (string)cmd.ExecuteScalar();
 			return ret;
@@ -1421,7 +1419,7 @@ namespace PRINODOR
 			OleDbParameter portParam = new OleDbParameter();
 			portParam.ParameterName = "FolderPath";
 			portParam.DbType = DbType.String;
-			portParam.Value = (string)FolderPath;
+			portParam.Value = FolderPath;
 			cmd.Parameters.Add(portParam);
 			string ret = (string)cmd.ExecuteScalar();
 			return ret;
@@ -1655,7 +1653,7 @@ namespace PRINODOR
 		/// </summary>
 		public bool FileExistsInDB(string FileName, string FolderPath, OleDbConnection Con, ref DateTime FileModifiedDate)
 		{
-			OleDbParameter portParam = new OleDbParameter();
+			OleDbParameter portParam;
 			OleDbCommand cmd = new OleDbCommand("SELECT TAB_FILES.FileName,TAB_FILES.dateModified FROM TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FolderID WHERE TAB_FILES.FILENAME = @FileName AND TAB_FOLDERS.FOLDERPATH = @FolderPath", Con);
 			OleDbDataReader reader = null;
 
@@ -1701,7 +1699,7 @@ namespace PRINODOR
 		/// </summary>
 		public bool FileExistsInDB(string FileName, int FileLength, OleDbConnection Con)
 		{
-			OleDbParameter portParam = new OleDbParameter();
+			OleDbParameter portParam;
 			OleDbCommand cmd = new OleDbCommand("SELECT TAB_FILES.FileName FROM TAB_FILES WHERE TAB_FILES.FILENAME = @FileName AND TAB_FILES.attDataSize = @DataSize", Con);
 
 			portParam = new OleDbParameter();
@@ -1736,7 +1734,7 @@ namespace PRINODOR
 		/// </summary>
 		public string GetDBFile(string FileName, int FileLength, OleDbConnection Con)
 		{
-			OleDbParameter portParam = new OleDbParameter();
+			OleDbParameter portParam;
 			OleDbDataReader reader = null;
 			OleDbCommand cmd = new OleDbCommand("SELECT TAB_FILES.FileName,TAB_FOLDERS.FolderPath FROM TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FolderID WHERE TAB_FILES.FILENAME = @FileName AND TAB_FILES.attDataSize = @DataSize", Con);
 
@@ -2080,7 +2078,6 @@ namespace PRINODOR
 
 				foreach (cFile UJFile in Files)
 				{
-					string FI = UJFile.FileName;
 					FolderSize += UJFile.Attributes.DataSize;
 					NumberOfFiles++;
 
@@ -2372,7 +2369,7 @@ namespace PRINODOR
 
 			try
 			{
-				int val = 0;
+				int FilesCounted = 0;
 
 				ret = new cFilesAndFolders();
 
@@ -2467,7 +2464,7 @@ namespace PRINODOR
 								}
 							}
 
-							val++;
+							FilesCounted++;
 
 							ret.Files += 1;
 							ret.TotalBytes += fi.Length;
@@ -2476,7 +2473,7 @@ namespace PRINODOR
 				}
 
 				// A folder is counted only if at least one of its files will be processed.
-				if (val > 0) ret.Folders += 1;
+				if (FilesCounted > 0) ret.Folders += 1;
 
 				return ret;
 			}
@@ -2516,7 +2513,7 @@ namespace PRINODOR
 
 		private bool ScanFolder(string Path, string FilePattern, bool Recursive, OleDbConnection Con, ScanModes ScanMode)
 		{
-			int val = 0;
+			int FilesRead = 0;
 			bool StopScan = false;
 
 			// A cancelled scan unwinds quietly. The remaining recursive calls return at once.
@@ -2619,7 +2616,7 @@ namespace PRINODOR
 								// errors are collected in FileErrors.
 								if (UJFile.Attributes != null)
 								{
-									val++;
+									FilesRead++;
 									AddFolderFiles.Add(UJFile);
 								}
 							}
@@ -2627,7 +2624,7 @@ namespace PRINODOR
 					}
 				}
 
-				if (val > 0)
+				if (FilesRead > 0)
 				{
 					// A folder with no readable matching files gets no database row.
 					AddDBFolder(AddFolderFiles, Dir.FullName, Con);
@@ -2778,7 +2775,7 @@ namespace PRINODOR
 
 				if (RemoveFile == false)
 				{
-					//If the file is enabled, then test if its still present
+					//If the folder is enabled, then test if its still present
 					RemoveFile = !(Directory.Exists((string)reader["FolderPath"]));
 				}
 
@@ -2874,20 +2871,20 @@ namespace PRINODOR
 			//Find and remove dangling folder id's
 			cmd = new OleDbCommand(@"SELECT TAB_FOLDERS.ID FROM TAB_FILES RIGHT JOIN TAB_FOLDERS ON TAB_FILES.FolderID = TAB_FOLDERS.ID GROUP BY TAB_FOLDERS.ID HAVING (((Count(TAB_FILES.FileName))=0))", Con);
 			reader = cmd.ExecuteReader();
-			System.Collections.ArrayList List = new System.Collections.ArrayList();
+			System.Collections.ArrayList EmptyFolderIDs = new System.Collections.ArrayList();
 			string IDQry = "";
 
 			while (reader.Read())
 			{
-				List.Add((int)reader["ID"]);
+				EmptyFolderIDs.Add((int)reader["ID"]);
 			}
 			reader.Close();
 
-			if (List.Count > 0)
+			if (EmptyFolderIDs.Count > 0)
 			{
-				for (int i = 0; i < List.Count; i++)
+				for (int i = 0; i < EmptyFolderIDs.Count; i++)
 				{
-					IDQry += List[i].ToString() + (i < (List.Count - 1) ? "," : "");
+					IDQry += EmptyFolderIDs[i].ToString() + (i < (EmptyFolderIDs.Count - 1) ? "," : "");
 				}
 				cmd = new OleDbCommand(@"DELETE FROM TAB_FOLDERS WHERE ID IN (" + IDQry + ")", Con);
 				cmd.ExecuteNonQuery();
@@ -2946,11 +2943,11 @@ namespace PRINODOR
 
 			try
 			{
-				long ss =(long)(Math.Log((double)Size) / Math.Log(1024));
+				long Unit =(long)(Math.Log((double)Size) / Math.Log(1024));
 
-				if ((ss <= 4L) && (ss >= 0L))
+				if ((Unit <= 4L) && (Unit >= 0L))
 				{
-					switch (((int)ss))
+					switch (((int)Unit))
 					{
 						// Below 1024 bytes, the count is shown in bytes.
 						case 0:
