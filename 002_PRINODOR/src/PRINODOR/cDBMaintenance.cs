@@ -26,22 +26,22 @@ namespace PRINODOR
         public static string UpgradeDatabase(ref OleDbConnection Con)
         {
             // The shipped schema, made in memory from schema.sql.
-            OleDbConnection Cur = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=':memory:';");
+            OleDbConnection Shipped = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=':memory:';");
             string Columns = "SELECT name || ' ' || type AS v FROM pragma_table_info(@Name)";
             try
             {
-                Cur.Open();
+                Shipped.Open();
                 Execute("BEGIN", Con);
                 foreach (string View in Values("SELECT name AS v FROM sqlite_master WHERE type = 'view'", Con, null))
                     Execute("DROP VIEW " + View, Con);
 
                 foreach (string Type in new string[] { "table", "index", "view" })
-                    foreach (string Name in Values("SELECT name AS v FROM sqlite_master WHERE type = @Name AND sql IS NOT NULL", Cur, Type))
+                    foreach (string Name in Values("SELECT name AS v FROM sqlite_master WHERE type = @Name AND sql IS NOT NULL", Shipped, Type))
                     {
-                        string Sql = Values("SELECT sql AS v FROM sqlite_master WHERE name = @Name", Cur, Name)[0];
+                        string Sql = Values("SELECT sql AS v FROM sqlite_master WHERE name = @Name", Shipped, Name)[0];
                         if (Values("SELECT name AS v FROM sqlite_master WHERE name = @Name", Con, Name).Count == 0)
                             Execute(Sql, Con);
-                        else if (Type == "table" && string.Join(",", Values(Columns, Cur, Name)) != string.Join(",", Values(Columns, Con, Name)))
+                        else if (Type == "table" && string.Join(",", Values(Columns, Shipped, Name)) != string.Join(",", Values(Columns, Con, Name)))
                         {
                             // SQLite can't reorder or retype columns: the table is made anew and
                             // given the data of the columns both have.
@@ -52,7 +52,7 @@ namespace PRINODOR
                             Execute("DROP TABLE " + Name + "_old", Con);
                         }
                         if (Type == "table")
-                            AddMissingRows(Name, Cur, Con);
+                            AddMissingRows(Name, Shipped, Con);
                     }
 
                 Execute("PRAGMA user_version = " + DB_VERSION, Con);
@@ -66,15 +66,15 @@ namespace PRINODOR
             }
             finally
             {
-                Cur.Close();
+                Shipped.Close();
             }
         }
 
         /// <summary>The rows schema.sql puts in a table (the built-in playlists), where their ID is missing.</summary>
-        private static void AddMissingRows(string Table, OleDbConnection Cur, OleDbConnection Con)
+        private static void AddMissingRows(string Table, OleDbConnection Shipped, OleDbConnection Con)
         {
-            List<string> Cols = Values("SELECT name AS v FROM pragma_table_info(@Name)", Cur, Table);
-            OleDbDataReader reader = new OleDbCommand("SELECT * FROM " + Table, Cur).ExecuteReader();
+            List<string> Cols = Values("SELECT name AS v FROM pragma_table_info(@Name)", Shipped, Table);
+            OleDbDataReader reader = new OleDbCommand("SELECT * FROM " + Table, Shipped).ExecuteReader();
             while (reader.Read())
             {
                 OleDbCommand cmd = new OleDbCommand("INSERT OR IGNORE INTO " + Table + " (" + string.Join(",", Cols) + ") VALUES (@" + string.Join(",@", Cols) + ")", Con);
