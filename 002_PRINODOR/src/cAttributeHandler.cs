@@ -83,8 +83,6 @@ public class cAttributeHandler : iAttributeHandler
                 if (f.Tag.Comment != null)
                     aTag.Description = f.Tag.Comment;
 
-                TimeSpan d = f.Properties.Duration;
-
                 // Duration: 
                 aTag.Duration = f.Properties.Duration.TotalMilliseconds;
 

@@ -17,14 +17,14 @@ namespace PRINODOR
         }
 
         /// <summary>
-        /// Siz is the total play time in seconds.
+        /// Seconds is the total play time.
         /// </summary>
-        public cPlaylist(int PlaylistID, string PlaylistName, int FilesCount, double Siz)
+        public cPlaylist(int PlaylistID, string PlaylistName, int FilesCount, double Seconds)
         {
             this.PlaylistID = PlaylistID;
             this.PlaylistName = PlaylistName;
             this.FilesCount = FilesCount;
-            m_Seconds = Siz;
+            m_Seconds = Seconds;
         }
 
         /// <summary>
