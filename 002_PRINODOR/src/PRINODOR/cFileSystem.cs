@@ -85,21 +85,19 @@ namespace PRINODOR
 			{
 				DirectoryInfo di = new DirectoryInfo(PluginPath);
 
-				FileInfo[] fileList;
-				fileList = di.GetFiles("*.upa");
+				FileInfo[] fileList = di.GetFiles("*.upa");
 
 				foreach (FileInfo f in fileList)
 				{
 					try
 					{
-						Assembly ass = Assembly.LoadFile(f.FullName);
-						Type type = null;
+						Assembly assembly = Assembly.LoadFile(f.FullName);
 						// If the name is not found, GetType returns null and CreateInstance
 						// throws. The plugin is then logged as failed.
-						type = ass.GetType("cAttributeHandler");
-						iAttributeHandler iAdd = (iAttributeHandler)Activator.CreateInstance(type);
+						Type type = assembly.GetType("cAttributeHandler");
+						iAttributeHandler handler = (iAttributeHandler)Activator.CreateInstance(type);
 
-						ret.Add(iAdd);
+						ret.Add(handler);
 					}
 					catch (Exception ex)
 					{
@@ -139,8 +137,8 @@ namespace PRINODOR
 
 			// The built-in handler is added after the loaded plugins, so it is tried last for any
 			// extension.
-			cAttributeHandler xml_json = new cAttributeHandler();
-			ret.Add(xml_json);
+			cAttributeHandler builtInHandler = new cAttributeHandler();
+			ret.Add(builtInHandler);
 
 			//Done adding plugins
 			if (ret.Count > 0)
@@ -167,9 +165,9 @@ namespace PRINODOR
 
 			string Qry = "";
 
-			List<string> m = new List<string>();
-			List<string> min = new List<string>();
-			List<string> m2 = new List<string>();
+			List<string> PlusWords = new List<string>();
+			List<string> MinusWords = new List<string>();
+			List<string> PlainWords = new List<string>();
 
 			// Words come both from ExplicitWords and from the comma-separated Filter. Both feed
 			// the same three lists, so the sign rules apply equally to each source.
@@ -179,14 +177,14 @@ namespace PRINODOR
 				{
 					if (ExplicitWords[i].Substring(0, 1) == "+")
 					{
-						m.Add(ExplicitWords[i].Remove(0, 1));
+						PlusWords.Add(ExplicitWords[i].Remove(0, 1));
 					}
 					else if (ExplicitWords[i].Substring(0, 1) == "-")
 					{
-						min.Add(ExplicitWords[i].Remove(0, 1));
+						MinusWords.Add(ExplicitWords[i].Remove(0, 1));
 					}
 					else
-						m2.Add(ExplicitWords[i]);
+						PlainWords.Add(ExplicitWords[i]);
 				}
 			}
 
@@ -212,22 +210,22 @@ namespace PRINODOR
 
 						if (Fields[q].Substring(0, 1) == "+")
 						{
-							m.Add(Fields[q].Remove(0, 1));
+							PlusWords.Add(Fields[q].Remove(0, 1));
 						}
 						else if (Fields[q].Substring(0, 1) == "-")
 						{
-							min.Add(Fields[q].Remove(0, 1));
+							MinusWords.Add(Fields[q].Remove(0, 1));
 						}
 						else
-							m2.Add(Fields[q]);
+							PlainWords.Add(Fields[q]);
 					}
 				}
 
 				// Example: "rock,+live,-demo" gives ((…rock…)) AND ((…live…)) AND NOT ((…demo…)).
-				if (m2.Count > 0)
+				if (PlainWords.Count > 0)
 				{
 					Qry += "(";
-					for (int i = 0; i < m2.Count; i++)
+					for (int i = 0; i < PlainWords.Count; i++)
 					{
 						Qry += @"(
 					FolderPath like @FilterA_" + i + @" or					
@@ -238,7 +236,7 @@ namespace PRINODOR
 					attFormattedDuration like @FilterA_" + i + @" or 
 					attAlbum like @FilterA_" + i + @" or
 					attGenre like @FilterA_" + i + @")";
-						if (i < (m2.Count - 1)) Qry += " OR ";
+						if (i < (PlainWords.Count - 1)) Qry += " OR ";
 
 						portParam = new OleDbParameter();
 						portParam.DbType = DbType.String;
@@ -248,13 +246,13 @@ namespace PRINODOR
 						portParam.ParameterName = "FilterA_" + i;
 						// The value has no % added, so LIKE matches the whole column unless the
 						// word itself contains wildcards.
-						portParam.Value = m2[i];
+						portParam.Value = PlainWords[i];
 						Parameters.Add(portParam);
 					}
 					Qry += ")";
 				}
 
-				if (m.Count > 0)
+				if (PlusWords.Count > 0)
 				{
 					if (Qry.Length > 0)
 					{
@@ -263,7 +261,7 @@ namespace PRINODOR
 					else
 						Qry += " (";
 
-					for (int i = 0; i < m.Count; i++)
+					for (int i = 0; i < PlusWords.Count; i++)
 					{
 						Qry += @"(
 					FolderPath like @FilterB_" + i + @" or					
@@ -276,12 +274,12 @@ namespace PRINODOR
 					attGenre like @FilterB_" + i + @")";
 						// "+" words are joined with AND, so every one of them must appear
 						// somewhere in the row.
-						if (i < (m.Count - 1)) Qry += " AND ";
+						if (i < (PlusWords.Count - 1)) Qry += " AND ";
 
 						portParam = new OleDbParameter();
 						portParam.DbType = DbType.String;
 						portParam.ParameterName = "FilterB_" + i;
-						portParam.Value = m[i];
+						portParam.Value = PlusWords[i];
 						Parameters.Add(portParam);
 
 					}
@@ -289,7 +287,7 @@ namespace PRINODOR
 					Qry += ")";
 				}
 
-				if (min.Count > 0)
+				if (MinusWords.Count > 0)
 				{
 					if (Qry.Length > 0)
 					{
@@ -297,7 +295,7 @@ namespace PRINODOR
 					}
 					else Qry += " NOT (";
 
-					for (int i = 0; i < min.Count; i++)
+					for (int i = 0; i < MinusWords.Count; i++)
 					{
 						Qry += @"(
 					FolderPath like @FilterC_" + i + @" or					
@@ -310,12 +308,12 @@ namespace PRINODOR
 					attGenre like @FilterC_" + i + @")";
 						// "-" words are ORed inside NOT, so a row is dropped if it matches any one
 						// of them.
-						if (i < (min.Count - 1)) Qry += " OR ";
+						if (i < (MinusWords.Count - 1)) Qry += " OR ";
 
 						portParam = new OleDbParameter();
 						portParam.DbType = DbType.String;
 						portParam.ParameterName = "FilterC_" + i;
-						portParam.Value = min[i];
+						portParam.Value = MinusWords[i];
 						Parameters.Add(portParam);
 					}
 
@@ -344,10 +342,10 @@ namespace PRINODOR
 			List<OleDbParameter> ParamList = new List<OleDbParameter>();
 
 
-			string[] a = Filter.Split(',');
-			ArrayList m = new ArrayList();
-			ArrayList min = new ArrayList();
-			ArrayList m2 = new ArrayList();
+			string[] Words = Filter.Split(',');
+			ArrayList PlusWords = new ArrayList();
+			ArrayList MinusWords = new ArrayList();
+			ArrayList PlainWords = new ArrayList();
 			OleDbCommand cmd;
 			string sQuery;
 			string sFilter_ALL;
@@ -359,27 +357,27 @@ namespace PRINODOR
 
 			// Leading spaces are trimmed, so the sign after a comma is seen. "rock, +live" becomes
 			// "rock" and "+live".
-			for (int z = 0; z < a.Length; z++)
+			for (int z = 0; z < Words.Length; z++)
 			{
-				a[z] = a[z].TrimStart();
+				Words[z] = Words[z].TrimStart();
 			}
 
-			for (int q = 0; q < a.Length; q++)
+			for (int q = 0; q < Words.Length; q++)
 			{
 				// A piece with no text after trimming, as from a doubled or trailing comma, is
 				// skipped.
-				if (a[q].Length == 0) continue;
+				if (Words[q].Length == 0) continue;
 
-				if (a[q].Substring(0, 1) == "+")
+				if (Words[q].Substring(0, 1) == "+")
 				{
-					m.Add(a[q].Substring(1, (a[q].Length - 1)));
+					PlusWords.Add(Words[q].Substring(1, (Words[q].Length - 1)));
 				}
-				else if (a[q].Substring(0, 1) == "-")
+				else if (Words[q].Substring(0, 1) == "-")
 				{
-					min.Add(a[q].Substring(1, (a[q].Length - 1)));
+					MinusWords.Add(Words[q].Substring(1, (Words[q].Length - 1)));
 				}
 				else
-					m2.Add(a[q]);
+					PlainWords.Add(Words[q]);
 			}
 
 			sQuery = "";
@@ -393,10 +391,10 @@ namespace PRINODOR
 			try
 			{
 
-				if (m2.Count > 0)
+				if (PlainWords.Count > 0)
 				{
 					sFilter_ALL += "(";
-					for (int z = 0; z < m2.Count; z++)
+					for (int z = 0; z < PlainWords.Count; z++)
 					{
 						// FilterCount carries across all three groups, so every parameter name is
 						// unique. The parameters are added in the same order the placeholders
@@ -418,10 +416,10 @@ namespace PRINODOR
 						//If we are not searching text, dont use wildcards
 						if (UseWildCard == false)
 						{
-							portParam.Value = m2[z].ToString().TrimStart().TrimEnd();
+							portParam.Value = PlainWords[z].ToString().TrimStart().TrimEnd();
 						}
 						else
-							portParam.Value = "%" + m2[z].ToString().TrimStart().TrimEnd() + "%";
+							portParam.Value = "%" + PlainWords[z].ToString().TrimStart().TrimEnd() + "%";
 
 						ParamList.Add(portParam);
 
@@ -429,10 +427,10 @@ namespace PRINODOR
 					sFilter_ALL += ")";
 				}
 
-				if (m.Count > 0)
+				if (PlusWords.Count > 0)
 				{
 					sFilter_ADD += "(";
-					for (int z = 0; z < m.Count; z++)
+					for (int z = 0; z < PlusWords.Count; z++)
 					{
 						FilterCount++;
 						sFilter_ADD += (z > 0 ? " AND " : "") + @"(
@@ -451,10 +449,10 @@ namespace PRINODOR
 						//If we are not searching text, dont use wildcards
 						if (UseWildCard == false)
 						{
-							portParam.Value = m[z].ToString().TrimStart().TrimEnd();
+							portParam.Value = PlusWords[z].ToString().TrimStart().TrimEnd();
 						}
 						else
-							portParam.Value = "%" + m[z].ToString().TrimStart().TrimEnd() + "%";
+							portParam.Value = "%" + PlusWords[z].ToString().TrimStart().TrimEnd() + "%";
 
 						ParamList.Add(portParam);
 
@@ -462,10 +460,10 @@ namespace PRINODOR
 					sFilter_ADD += ")";
 				}
 
-				if (min.Count > 0)
+				if (MinusWords.Count > 0)
 				{
 					sFilter_REMOVE += "(";
-					for (int z = 0; z < min.Count; z++)
+					for (int z = 0; z < MinusWords.Count; z++)
 					{
 						FilterCount++;
 						sFilter_REMOVE += (z > 0 ? " OR " : "") + @"(
@@ -484,10 +482,10 @@ namespace PRINODOR
 						//If we are not searching text, dont use wildcards
 						if (UseWildCard == false)
 						{
-							portParam.Value = min[z].ToString().TrimStart().TrimEnd();
+							portParam.Value = MinusWords[z].ToString().TrimStart().TrimEnd();
 						}
 						else
-							portParam.Value = "%" + min[z].ToString().TrimStart().TrimEnd() + "%";
+							portParam.Value = "%" + MinusWords[z].ToString().TrimStart().TrimEnd() + "%";
 
 						ParamList.Add(portParam);
 
@@ -496,14 +494,14 @@ namespace PRINODOR
 				}
 
 
-				if (m2.Count > 0)
+				if (PlainWords.Count > 0)
 				{
 					sFilterBuilder = sFilter_ALL;
 				}
 
-				if (m.Count > 0)
+				if (PlusWords.Count > 0)
 				{
-					if (m2.Count > 0)
+					if (PlainWords.Count > 0)
 					{
 						sFilterBuilder += " AND " + sFilter_ADD;
 					}
@@ -512,9 +510,9 @@ namespace PRINODOR
 
 				// If only "-" words are given, the clause is just NOT, so it keeps the rows that
 				// match none of them.
-				if (min.Count > 0)
+				if (MinusWords.Count > 0)
 				{
-					if (m.Count > 0 || m2.Count > 0)
+					if (PlusWords.Count > 0 || PlainWords.Count > 0)
 					{
 						sFilterBuilder += " AND NOT " + sFilter_REMOVE;
 					}
@@ -718,7 +716,7 @@ namespace PRINODOR
 			string Qry = "";
 			string genres = "";
 			string NoFiles = "";
-			string NoScriptFiles = "";
+			string NoFolders = "";
 			OleDbDataReader reader = null;
 			OleDbCommand cmd;
 			List<cFile> Files = new List<cFile>();
@@ -736,7 +734,7 @@ namespace PRINODOR
 				for (int e = 0; e < ExcludeWords.Length; e++)
 				{
 					NoFiles += "filename not like @NoFile_" + e + (e < (ExcludeWords.Length-1) ? " AND " : "");
-					NoScriptFiles += "FolderPath not like @NoFolder_" + e + (e < (ExcludeWords.Length-1) ? " AND " : "");
+					NoFolders += "FolderPath not like @NoFolder_" + e + (e < (ExcludeWords.Length-1) ? " AND " : "");
 				}
 			}
 
@@ -757,8 +755,8 @@ namespace PRINODOR
 				if (NoFiles.Length > 0)
 					Qry += " AND (" + NoFiles + ")";
 
-				if (NoScriptFiles.Length > 0)
-					Qry += " AND (" + NoScriptFiles + ")";
+				if (NoFolders.Length > 0)
+					Qry += " AND (" + NoFolders + ")";
 
 
 
@@ -773,7 +771,7 @@ namespace PRINODOR
 					ExcludeStr = " WHERE (" + NoFiles + ")";
 				}
 
-				if (NoScriptFiles.Length > 0)
+				if (NoFolders.Length > 0)
 				{
 					if (ExcludeStr.Length == 0)
 					{
@@ -782,7 +780,7 @@ namespace PRINODOR
 					else
 						ExcludeStr += " AND ";
 
-					ExcludeStr += "(" + NoScriptFiles + ")";
+					ExcludeStr += "(" + NoFolders + ")";
 				}
 
 				Qry += ExcludeStr;
@@ -1121,7 +1119,7 @@ namespace PRINODOR
 				cmd.Parameters.Add(portParam);
 
 
-				fID = (int)Convert.ToInt32(cmd.ExecuteScalar());
+				fID = Convert.ToInt32(cmd.ExecuteScalar());
 				return GetDBFolder(fID, Con);
 			}
 			catch
@@ -1320,7 +1318,7 @@ namespace PRINODOR
 			OleDbParameter portParam = new OleDbParameter();
 			portParam.ParameterName = "FolderPath";
 			portParam.DbType = DbType.String;
-			portParam.Value = (string)FolderPath;
+			portParam.Value = FolderPath;
 			cmd.Parameters.Add(portParam);
 			string ret = (string)cmd.ExecuteScalar();
 			return ret;
@@ -1421,7 +1419,7 @@ namespace PRINODOR
 			OleDbParameter portParam = new OleDbParameter();
 			portParam.ParameterName = "FolderPath";
 			portParam.DbType = DbType.String;
-			portParam.Value = (string)FolderPath;
+			portParam.Value = FolderPath;
 			cmd.Parameters.Add(portParam);
 			string ret = (string)cmd.ExecuteScalar();
 			return ret;
@@ -1655,7 +1653,7 @@ namespace PRINODOR
 		/// </summary>
 		public bool FileExistsInDB(string FileName, string FolderPath, OleDbConnection Con, ref DateTime FileModifiedDate)
 		{
-			OleDbParameter portParam = new OleDbParameter();
+			OleDbParameter portParam;
 			OleDbCommand cmd = new OleDbCommand("SELECT TAB_FILES.FileName,TAB_FILES.dateModified FROM TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FolderID WHERE TAB_FILES.FILENAME = @FileName AND TAB_FOLDERS.FOLDERPATH = @FolderPath", Con);
 			OleDbDataReader reader = null;
 
@@ -1701,7 +1699,7 @@ namespace PRINODOR
 		/// </summary>
 		public bool FileExistsInDB(string FileName, int FileLength, OleDbConnection Con)
 		{
-			OleDbParameter portParam = new OleDbParameter();
+			OleDbParameter portParam;
 			OleDbCommand cmd = new OleDbCommand("SELECT TAB_FILES.FileName FROM TAB_FILES WHERE TAB_FILES.FILENAME = @FileName AND TAB_FILES.attDataSize = @DataSize", Con);
 
 			portParam = new OleDbParameter();
@@ -1736,7 +1734,7 @@ namespace PRINODOR
 		/// </summary>
 		public string GetDBFile(string FileName, int FileLength, OleDbConnection Con)
 		{
-			OleDbParameter portParam = new OleDbParameter();
+			OleDbParameter portParam;
 			OleDbDataReader reader = null;
 			OleDbCommand cmd = new OleDbCommand("SELECT TAB_FILES.FileName,TAB_FOLDERS.FolderPath FROM TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FolderID WHERE TAB_FILES.FILENAME = @FileName AND TAB_FILES.attDataSize = @DataSize", Con);
 
@@ -2080,7 +2078,6 @@ namespace PRINODOR
 
 				foreach (cFile UJFile in Files)
 				{
-					string FI = UJFile.FileName;
 					FolderSize += UJFile.Attributes.DataSize;
 					NumberOfFiles++;
 
@@ -2372,7 +2369,7 @@ namespace PRINODOR
 
 			try
 			{
-				int val = 0;
+				int FilesCounted = 0;
 
 				ret = new cFilesAndFolders();
 
@@ -2467,7 +2464,7 @@ namespace PRINODOR
 								}
 							}
 
-							val++;
+							FilesCounted++;
 
 							ret.Files += 1;
 							ret.TotalBytes += fi.Length;
@@ -2476,7 +2473,7 @@ namespace PRINODOR
 				}
 
 				// A folder is counted only if at least one of its files will be processed.
-				if (val > 0) ret.Folders += 1;
+				if (FilesCounted > 0) ret.Folders += 1;
 
 				return ret;
 			}
@@ -2516,7 +2513,7 @@ namespace PRINODOR
 
 		private bool ScanFolder(string Path, string FilePattern, bool Recursive, OleDbConnection Con, ScanModes ScanMode)
 		{
-			int val = 0;
+			int FilesRead = 0;
 			bool StopScan = false;
 
 			// A cancelled scan unwinds quietly. The remaining recursive calls return at once.
@@ -2619,7 +2616,7 @@ namespace PRINODOR
 								// errors are collected in FileErrors.
 								if (UJFile.Attributes != null)
 								{
-									val++;
+									FilesRead++;
 									AddFolderFiles.Add(UJFile);
 								}
 							}
@@ -2627,7 +2624,7 @@ namespace PRINODOR
 					}
 				}
 
-				if (val > 0)
+				if (FilesRead > 0)
 				{
 					// A folder with no readable matching files gets no database row.
 					AddDBFolder(AddFolderFiles, Dir.FullName, Con);
@@ -2778,7 +2775,7 @@ namespace PRINODOR
 
 				if (RemoveFile == false)
 				{
-					//If the file is enabled, then test if its still present
+					//If the folder is enabled, then test if its still present
 					RemoveFile = !(Directory.Exists((string)reader["FolderPath"]));
 				}
 
@@ -2874,20 +2871,20 @@ namespace PRINODOR
 			//Find and remove dangling folder id's
 			cmd = new OleDbCommand(@"SELECT TAB_FOLDERS.ID FROM TAB_FILES RIGHT JOIN TAB_FOLDERS ON TAB_FILES.FolderID = TAB_FOLDERS.ID GROUP BY TAB_FOLDERS.ID HAVING (((Count(TAB_FILES.FileName))=0))", Con);
 			reader = cmd.ExecuteReader();
-			System.Collections.ArrayList List = new System.Collections.ArrayList();
+			System.Collections.ArrayList EmptyFolderIDs = new System.Collections.ArrayList();
 			string IDQry = "";
 
 			while (reader.Read())
 			{
-				List.Add((int)reader["ID"]);
+				EmptyFolderIDs.Add((int)reader["ID"]);
 			}
 			reader.Close();
 
-			if (List.Count > 0)
+			if (EmptyFolderIDs.Count > 0)
 			{
-				for (int i = 0; i < List.Count; i++)
+				for (int i = 0; i < EmptyFolderIDs.Count; i++)
 				{
-					IDQry += List[i].ToString() + (i < (List.Count - 1) ? "," : "");
+					IDQry += EmptyFolderIDs[i].ToString() + (i < (EmptyFolderIDs.Count - 1) ? "," : "");
 				}
 				cmd = new OleDbCommand(@"DELETE FROM TAB_FOLDERS WHERE ID IN (" + IDQry + ")", Con);
 				cmd.ExecuteNonQuery();
@@ -2946,11 +2943,11 @@ namespace PRINODOR
 
 			try
 			{
-				long ss =(long)(Math.Log((double)Size) / Math.Log(1024));
+				long Unit =(long)(Math.Log((double)Size) / Math.Log(1024));
 
-				if ((ss <= 4L) && (ss >= 0L))
+				if ((Unit <= 4L) && (Unit >= 0L))
 				{
-					switch (((int)ss))
+					switch (((int)Unit))
 					{
 						// Below 1024 bytes, the count is shown in bytes.
 						case 0:
