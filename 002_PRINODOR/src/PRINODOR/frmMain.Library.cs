@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using System.Collections.Generic;
 using Microsoft.Win32;
 using Microsoft.VisualBasic;
 using PRINODOR.lgLCD;
@@ -31,7 +30,7 @@ namespace PRINODOR {
         private bool RandomTrack() {
             cFileSystem Fs = new cFileSystem();
             cFolder SelFolder;
-            List<cFile> AllFilesInNextFolder;
+            List<cFile> AllFilesInList;
             if (!Settings.PlayingFromPlaylist) {
                 if (Settings.LastFolderID.Length == 0) return false;
 
@@ -54,9 +53,9 @@ namespace PRINODOR {
 
                 SelFolder = Fs.GetDBFolder(Settings.LastFolderID, this.Con);
                 if (SelFolder == null) return false;
-                AllFilesInNextFolder = SelFolder.GetDBFiles(m_FileListSort, false, this.Con);
-                if (AllFilesInNextFolder == null) return false;
-                if (AllFilesInNextFolder.Count == 0) return false;
+                AllFilesInList = SelFolder.GetDBFiles(m_FileListSort, false, this.Con);
+                if (AllFilesInList == null) return false;
+                if (AllFilesInList.Count == 0) return false;
 
             } else { // PlayList
                 if (Settings.LastPlaylistID < 0) return false;
@@ -76,11 +75,11 @@ namespace PRINODOR {
                 }
 
                 SelFolder = new cFolder();
-                AllFilesInNextFolder = SelFolder.GetDBPlaylistFiles(Settings.LastPlaylistID, m_PlaylistSort, Con);
-                if (AllFilesInNextFolder == null) return false;
+                AllFilesInList = SelFolder.GetDBPlaylistFiles(Settings.LastPlaylistID, m_PlaylistSort, Con);
+                if (AllFilesInList == null) return false;
                 // An empty playlist would make Next(0) return 0 and the indexer throw, so it is
                 // rejected here, as an empty folder is above.
-                if (AllFilesInNextFolder.Count == 0) return false;
+                if (AllFilesInList.Count == 0) return false;
                 if (Settings.LastPlaylistID == 0) MessageBox.Show("Fatal error, we need to investigate this!");
             }
             cFile NewFile;
@@ -88,13 +87,13 @@ namespace PRINODOR {
             if (Settings.PlayingFromPlaylist) {
 
                 do {
-                    NewFile = AllFilesInNextFolder[_RandomObj.Next(AllFilesInNextFolder.Count)];
-                } while ((AllFilesInNextFolder.Count > 1 && (NewFile.ID == Settings.LastPlaylistFileID || m_Random_PlayedTracks.IndexOf(NewFile.ID.ToString()) > -1)) == true);
+                    NewFile = AllFilesInList[_RandomObj.Next(AllFilesInList.Count)];
+                } while ((AllFilesInList.Count > 1 && (NewFile.ID == Settings.LastPlaylistFileID || m_Random_PlayedTracks.IndexOf(NewFile.ID.ToString()) > -1)) == true);
             } else {
 
                 do {
-                    NewFile = AllFilesInNextFolder[_RandomObj.Next(AllFilesInNextFolder.Count)];
-                } while ((AllFilesInNextFolder.Count > 1 && (NewFile.FileName == Settings.LastFileID || m_Random_PlayedTracks.IndexOf(NewFile.FileName) > -1)) == true);
+                    NewFile = AllFilesInList[_RandomObj.Next(AllFilesInList.Count)];
+                } while ((AllFilesInList.Count > 1 && (NewFile.FileName == Settings.LastFileID || m_Random_PlayedTracks.IndexOf(NewFile.FileName) > -1)) == true);
             }
             
             this.HandleFileSelect(NewFile.FolderPath, NewFile.FileName, false, NewFile.ID, true);
@@ -260,9 +259,9 @@ namespace PRINODOR {
         public void SetSpectrumTimer(bool enabled) {
             if (enabled == true) {
                 // The timer is assigned only when its state actually changes.
-                if (tmrSpectrum.Enabled == false) tmrSpectrum.Enabled = (bool)enabled;
+                if (tmrSpectrum.Enabled == false) tmrSpectrum.Enabled = enabled;
             } else {
-                if (tmrSpectrum.Enabled == true) tmrSpectrum.Enabled = (bool)enabled;
+                if (tmrSpectrum.Enabled == true) tmrSpectrum.Enabled = enabled;
             }
         }
         #endregion
@@ -277,9 +276,9 @@ namespace PRINODOR {
 
             // Jet OLE DB connection. The path is quoted so a database path with spaces still
             // parses.
-            string Xcon = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source='" + cFileTools.DatabasePath + "';";
+            string ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source='" + cFileTools.DatabasePath + "';";
             try {
-                this.Con = new System.Data.OleDb.OleDbConnection(Xcon);
+                this.Con = new System.Data.OleDb.OleDbConnection(ConnectionString);
                 this.Con.Open();
 
                 // When an upgrade is needed, the connection stays open only if the user agrees and
@@ -379,15 +378,15 @@ namespace PRINODOR {
                 fs.FileFoundToCount += new cFileSystem.CountFilesFileFound(this.FS_FileFoundToCount);
 
                 if (Paths == null) {
-                    ArrayList EnaPath = new ArrayList();
+                    ArrayList EnabledPaths = new ArrayList();
                     for (int i = 0; i < Settings.ScanPathsEnabled.Count; i++) {
                         if ((bool)Settings.ScanPathsEnabled[i] == true) {
-                            EnaPath.Add(Settings.ScanPaths[i]);
+                            EnabledPaths.Add(Settings.ScanPaths[i]);
                         }
                     }
                     // Duplicate enabled paths are reduced so the same path is not counted or
                     // scanned twice.
-                    Paths = GetUniqueScanArray(EnaPath);
+                    Paths = GetUniqueScanArray(EnabledPaths);
                 }
 
                 if (estimateFilesBeforeScanningToolStripMenuItem.Checked) {
@@ -481,7 +480,7 @@ namespace PRINODOR {
                     TimeSpan tSpan = DateTime.Now - StartTime;
                     double scanSpeedD;
                     // Files per second. For example, 500 files in 20 seconds shows "25.00 f/s".
-                    scanSpeedD = (double)(m_FilesProgress / tSpan.TotalSeconds);
+                    scanSpeedD = m_FilesProgress / tSpan.TotalSeconds;
                     scanSpeed = scanSpeedD.ToString("0.00") + " f/s";
                     StatusBarStripA.Text = RetFF.Files.ToString() + " file" + (RetFF.Files > 1 ? "s" : "") + "  in " + RetFF.Folders.ToString() + " folder" + (RetFF.Folders > 1 ? "s" : "") + " (" + fs.ConvBytes(RetFF.TotalBytes) + " - " + scanSpeed + ") Successfully added.";
                 } else {
@@ -518,7 +517,7 @@ namespace PRINODOR {
         /// messages so a stop click can be handled during counting.
         /// </summary>
         private void FS_FileFoundToCount(ref bool StopScan) {
-            StopScan = (bool)this.m_StopScan;
+            StopScan = this.m_StopScan;
             Application.DoEvents();
             return;
         }
@@ -588,8 +587,8 @@ namespace PRINODOR {
                 // A three-character path is a drive root such as "C:\", so the icon is chosen by
                 // drive type. Other folders use icon 1.
                 if (F.FolderPath.Length == 3) {
-                    DriveInfo SomeDrive = new DriveInfo(F.FolderPath);
-                    switch (SomeDrive.DriveType) {
+                    DriveInfo Drive = new DriveInfo(F.FolderPath);
+                    switch (Drive.DriveType) {
                         case DriveType.CDRom:
                             li.ImageIndex = 4;
                             break;
@@ -724,32 +723,32 @@ namespace PRINODOR {
 
             cFileSystem Fs = new cFileSystem();
             cFolder SelectedFolder;
-            List<cFile> FSelF;
+            List<cFile> SelectedFiles;
             
             if (isPlayList) {
                 PlayListID = Convert.ToInt32(FolderID);
                 // This empty folder object is only used to query the playlist files.
                 SelectedFolder = new cFolder("", 0, 0, 0, ""); 
-                FSelF = SelectedFolder.GetDBPlaylistFiles(Convert.ToInt32(FolderID), this.m_PlaylistSort, this.Con);
+                SelectedFiles = SelectedFolder.GetDBPlaylistFiles(Convert.ToInt32(FolderID), this.m_PlaylistSort, this.Con);
                 // Tag holds the playlist ID here and the folder ID for folders. RandomTrack
                 // compares it to decide whether to select the playing track.
                 this.lstFiles.Tag = Convert.ToInt32(FolderID);
                 this.lstFiles.AllowDrop = true;
             } else {
-                FSelF = new List<cFile>();
+                SelectedFiles = new List<cFile>();
                 SelectedFolder = Fs.GetDBFolder(FolderID, this.Con);
                 if (SelectedFolder != null) {
-                    FSelF = SelectedFolder.GetDBFiles(this.m_FileListSort, false, Con);
+                    SelectedFiles = SelectedFolder.GetDBFiles(this.m_FileListSort, false, Con);
                     this.lstFiles.Tag = SelectedFolder.ID;
                 }
                 this.lstFiles.AllowDrop = false;
             }
 
-            if (FSelF == null) return;
+            if (SelectedFiles == null) return;
             int i = 0;
 
             ListViewItem li;
-            foreach (cFile F in FSelF) {
+            foreach (cFile F in SelectedFiles) {
                 i++;
                 if (PlayListID == 2 && Settings.PartyMode) {
                     // Row numbers are padded to four digits, for example 7 becomes "0007", so they
