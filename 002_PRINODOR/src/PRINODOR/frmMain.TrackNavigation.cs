@@ -30,7 +30,7 @@ namespace PRINODOR
             System.Collections.Generic.List<cFile> files;
             bool found;
             bool Done = false;
-            int nextid = -1;
+            int firstid = -1;
 
             // In folder mode the current track is matched by file name against LastFileID. In
             // playlist mode it is matched by playlist row ID against LastPlaylistFileID.
@@ -57,7 +57,7 @@ namespace PRINODOR
                 }
                 // The first row's ID is kept for the wrap-around case below, because
                 // HandleFileSelect needs the playlist row ID as well as the path.
-                nextid = fs.GetPlaylistFirstID(Settings.LastPlaylistID, Con);
+                firstid = fs.GetPlaylistFirstID(Settings.LastPlaylistID, Con);
             }
 
             found = false;
@@ -111,7 +111,7 @@ namespace PRINODOR
             // at the first item.
             if (Done == false)
             {
-                HandleFileSelect(files[0].FolderPath, files[0].FileName, false, nextid, false);
+                HandleFileSelect(files[0].FolderPath, files[0].FileName, false, firstid, false);
                 if (Settings.PlayingFromPlaylist)
                 {
                     if ((int)lstFiles.Tag == Settings.LastPlaylistID ||
@@ -144,7 +144,7 @@ namespace PRINODOR
             cFolder SelectedFolder;
             System.Collections.Generic.List<cFile> files;
             bool done = false;
-            int previd = -1;
+            int lastid = -1;
 
             // Only folder playback needs a LastFolderID; playlist playback goes by the playlist.
             if (!Settings.PlayingFromPlaylist && Settings.LastFolderID.Length == 0) return;
@@ -166,7 +166,7 @@ namespace PRINODOR
                     Settings.LastPlaylistID, m_PlaylistSort, Con);
                 // The last row's ID is read before the null and empty checks, and it is only used
                 // for the wrap to the last item.
-                previd = fs.GetPlaylistLastID(Settings.LastPlaylistID, Con);
+                lastid = fs.GetPlaylistLastID(Settings.LastPlaylistID, Con);
                 if (files == null) return;
                 if (files.Count == 0) return;
             }
@@ -232,7 +232,7 @@ namespace PRINODOR
             {
                 HandleFileSelect(
                     files[files.Count -1].FolderPath,
-                    files[files.Count -1].FileName, false, previd, false);
+                    files[files.Count -1].FileName, false, lastid, false);
                 if (Settings.PlayingFromPlaylist)
                 {
                     if ((int)lstFiles.Tag == Settings.LastPlaylistID ||
@@ -282,12 +282,11 @@ namespace PRINODOR
 
                 Rectangle r = new Rectangle();
                 Rectangle OutRect = new Rectangle();
-                Rectangle rClient = new Rectangle();
-                Pen WhitePen = new Pen(ColorSchemes[Settings.ColorSchemeIndex].SeekLine);
+                Rectangle rClient = new Rectangle(0, 0, this.PosPanel.Width, this.PosPanel.Height);
+                Pen SeekLinePen = new Pen(ColorSchemes[Settings.ColorSchemeIndex].SeekLine);
 
                 double elapsed;
 
-                rClient = new Rectangle(0, 0, this.PosPanel.Width, this.PosPanel.Height);
                 //draw graphics in buffer bitmap
                 Graphics G = Graphics.FromImage(buffer);
 
@@ -360,7 +359,6 @@ namespace PRINODOR
                         // Alpha 180 leaves the waveform under the elapsed area partly visible.
                         Color FadeBlendedColored = Color.FromArgb(180,
                             ColorSchemes[Settings.ColorSchemeIndex].SeekBarElapsedColor);
-                        //green
                         using (SolidBrush ElapsedBrush = new SolidBrush(FadeBlendedColored))
                             G.FillRectangle(ElapsedBrush, r);
                     }
@@ -395,7 +393,7 @@ namespace PRINODOR
                             (this.PosPanel.Width / 2f) - (textSize.Width / 2f),
                             (this.PosPanel.Height / 2) - (textSize.Height / 2f));
 
-                        //draw text & green box
+                        //draw text & elapsed box
                         G.DrawString(MessageText, fnt, Brushes.White, TextPoint);
                         fnt.Dispose();
                         using (SolidBrush ElapsedBrush = new SolidBrush(FadeBlendedColored))
@@ -408,12 +406,12 @@ namespace PRINODOR
                             G.FillRectangle(ElapsedBrush, r);
                     }
 
-                    //white line
-                    G.DrawLine(WhitePen, r.Right - 1, r.Top, r.Right - 1, r.Bottom);
+                    //seek line
+                    G.DrawLine(SeekLinePen, r.Right - 1, r.Top, r.Right - 1, r.Bottom);
 
                 }
 
-                //draw white border
+                //draw border
                 OutRect.X = 0;
                 OutRect.Y = 0;
                 // Width and height are reduced by one so the right and bottom edges of the border
@@ -425,7 +423,7 @@ namespace PRINODOR
                     G.DrawRectangle(BorderPen, OutRect);
 
                 G.Dispose();
-                WhitePen.Dispose();
+                SeekLinePen.Dispose();
 
                 // PosPanel.Image is only set here, so the previous frame can be freed.
                 Image OldImage = PosPanel.Image;
@@ -636,7 +634,7 @@ namespace PRINODOR
         /// </summary>
         private void FMOD_TICK()
         {
-            bool IsPlaying = false;
+            bool Playing = false;
             bool Paused = false;
             bool HandleEOL;
 
@@ -697,8 +695,8 @@ namespace PRINODOR
 
             if (channel[_PrimaryChannelIndex] != null)
             {
-                channel[_PrimaryChannelIndex].isPlaying(ref IsPlaying);
-                if (!IsPlaying)
+                channel[_PrimaryChannelIndex].isPlaying(ref Playing);
+                if (!Playing)
                 {
                     // The text is only set when it changes, to avoid repainting on every tick.
                     if (pauseButton.Text != "4")
@@ -891,7 +889,7 @@ namespace PRINODOR
 
                         if (LastFileFound)
                         {
-                            // At the end of a list an explicit call moves to the next list. In
+                            // At the end of a list a call not from EndOfList moves to the next list. In
                             // Stop list mode, PlayFirstTrack runs after Stop. Called from
                             // EndOfList, PlayNextTrack wraps to the list's first track.
                             if (!FromEOL)
