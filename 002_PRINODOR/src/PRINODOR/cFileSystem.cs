@@ -347,7 +347,6 @@ namespace PRINODOR
 			ArrayList MinusWords = new ArrayList();
 			ArrayList PlainWords = new ArrayList();
 			OleDbCommand cmd;
-			string sQuery;
 			string sFilter_ALL;
 			string sFilter_ADD;
 			string sFilter_REMOVE;
@@ -380,7 +379,6 @@ namespace PRINODOR
 					PlainWords.Add(Words[q]);
 			}
 
-			sQuery = "";
 			sFilter_ALL = "";
 			sFilter_ADD = "";
 			sFilter_REMOVE = "";

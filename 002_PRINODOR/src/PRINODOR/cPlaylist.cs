@@ -30,7 +30,7 @@ namespace PRINODOR
         /// <summary>
         /// The total play time as hh:mm:ss, e.g. 3725 seconds gives "01:02:05".
         /// </summary>
-        public string WavSizeText
+        public string PlayTimeText
         {
             get
             {

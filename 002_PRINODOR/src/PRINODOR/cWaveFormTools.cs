@@ -21,7 +21,6 @@ namespace PRINODOR
         public event ReadingAudioDataHandler ReadingAudioData;
         public int VersionMatch = 3;
 
-        private bool disposed;
         public bool GlobalCancel;
 
         public cWaveFormTools()

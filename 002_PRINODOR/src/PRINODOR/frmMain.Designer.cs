@@ -690,7 +690,7 @@ namespace PRINODOR
             this.mnuOptions.Name = "mnuOptions";
             this.mnuOptions.Size = new Size(0x3d, 20);
             this.mnuOptions.Text = "Options";
-            this.mnuOptions.DropDownOpening += new EventHandler(this.minimizeToTrayToolStripMenuItem_DropDownOpening);
+            this.mnuOptions.DropDownOpening += new EventHandler(this.mnuOptions_DropDownOpening);
             this.menuOptionsMinimizeToTray.Name = "menuOptionsMinimizeToTray";
             this.menuOptionsMinimizeToTray.Size = new Size(0x103, 0x16);
             this.menuOptionsMinimizeToTray.Text = "Hide from taskbar while minimized";

@@ -545,7 +545,7 @@ namespace PRINODOR {
                 for (int i = 0; i < this.lstPlayLists.Items.Count; i++) {
                     if ((int)lstPlayLists.Items[i].Tag == OnlyUpdateCountFor_ID) {
                         lstPlayLists.Items[i].SubItems[1].Text = Changed.FilesCount.ToString();
-                        lstPlayLists.Items[i].SubItems[2].Text = Changed.WavSizeText;
+                        lstPlayLists.Items[i].SubItems[2].Text = Changed.PlayTimeText;
                         if (lstPlayLists.SelectedItems.Count == 1) {
                             if (lstPlayLists.SelectedItems[0].Tag == lstPlayLists.Items[i].Tag) {
                                 this.LoadSelectedPlaylist((int)lstPlayLists.Items[i].Tag);
@@ -564,7 +564,7 @@ namespace PRINODOR {
                     // which later code casts back.
                     li = lstPlayLists.Items.Add(PL.PlaylistName, 2);
                     li.SubItems.Add(PL.FilesCount.ToString());
-                    li.SubItems.Add(PL.WavSizeText);
+                    li.SubItems.Add(PL.PlayTimeText);
                     li.Tag = PL.PlaylistID;
                 }
 

@@ -678,7 +678,7 @@ namespace PRINODOR
             }
             else
             {
-                this._TrackEndSilense = 0;
+                this._TrackEndSilence = 0;
             }
         }
 

@@ -37,7 +37,7 @@ namespace PRINODOR
             sound[_PrimaryChannelIndex] = s;
 
             ClearWaveForm();
-            _TrackEndSilense = 0;
+            _TrackEndSilence = 0;
             LoadWaveForm(!autoGenerateWaveformToolStripMenuItem.Checked);
 
             cFileSystem fs = new cFileSystem(true);
@@ -356,7 +356,7 @@ namespace PRINODOR
         /// Seconds of near silence at the end of the track, from the waveform peaks: the trailing
         /// blocks under 1/20 of the loudest peak.
         /// </summary>
-        private double CalculateSilense(cWaveFormData d)
+        private double CalculateSilence(cWaveFormData d)
         {
             if (d == null || d.peakdata == null || d.peakdata.Length == 0 || d.globalpeak <= 0)
                 return 0;

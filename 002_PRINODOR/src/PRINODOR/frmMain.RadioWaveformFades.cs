@@ -469,10 +469,10 @@ namespace PRINODOR
                 }
 
                 // Trailing silence and the image are only updated when a waveform exists.
-                // Otherwise the previous _TrackEndSilense stays in place.
+                // Otherwise the previous _TrackEndSilence stays in place.
                 if (_WaveForm != null)
                 {
-                    _TrackEndSilense = CalculateSilense(_WaveForm._WFData);
+                    _TrackEndSilence = CalculateSilence(_WaveForm._WFData);
                     _WaveFormImage = img;
                 }
             }
@@ -583,7 +583,7 @@ namespace PRINODOR
             LoadColorScheme(ColorSchemes[Settings.ColorSchemeIndex]);
         }
 
-        private void minimizeToTrayToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        private void mnuOptions_DropDownOpening(object sender, EventArgs e)
         {
             mnuChooseColorScheme.DropDownItems.Clear();
             ToolStripMenuItem TI;
@@ -941,7 +941,7 @@ namespace PRINODOR
 
             if (IncludeSilenceCalculation && mnuFadeFromSilense.Checked)
             {
-                Time += (int)(Math.Ceiling(_TrackEndSilense));
+                Time += (int)(Math.Ceiling(_TrackEndSilence));
             }
 
             return Time;

@@ -78,7 +78,7 @@ namespace PRINODOR
             // closed, so no tick runs against closed resources during shutdown.
             tmrFMOD.Enabled = false;
 
-            AppIsRunnig = false;
+            AppIsRunning = false;
             this.CloseCon();
             this.SaveSettings();
         }
@@ -566,9 +566,9 @@ namespace PRINODOR
 
         private void Draw()
         {
-            // This loop runs until FormClosed clears AppIsRunnig, so it must run off the UI
+            // This loop runs until FormClosed clears AppIsRunning, so it must run off the UI
             // thread.
-            while (AppIsRunnig)
+            while (AppIsRunning)
             {
                 UpdateSpectrum();
             }

@@ -232,7 +232,7 @@ namespace PRINODOR
         private cFMODDisplayWaveForm.enCrossFadeSpeed _FadeSpeed = cFMODDisplayWaveForm.enCrossFadeSpeed.Normal;
         private cFMODDisplayWaveForm _WaveForm;
         private Bitmap _WaveFormImage;
-        private double _TrackEndSilense = 0;
+        private double _TrackEndSilence = 0;
         private BackgroundWorker BW = new BackgroundWorker();
         private BackgroundWorker RadioStationBackgroundUpdater;
         private Random _RandomObj = new Random();
@@ -266,7 +266,7 @@ namespace PRINODOR
         private bool m_StopScan;
         private bool m_FadeUP;
         private bool ShowMinimizeWarning = true;
-        private bool AppIsRunnig = true;
+        private bool AppIsRunning = true;
         private bool LCD_BUTTON_IsDOUBLE;
         private bool LCD_BUTTON_IsDOWN;
         private bool LCD_BUTTON_DOWN_IN_DELAY;
