@@ -199,7 +199,7 @@ namespace PRINODOR
 				else
 					Where = Where + " AND (";
 
-				OleDbParameter portParam;
+				OleDbParameter param;
 
 				if (Fields != null)
 				{
@@ -238,16 +238,16 @@ namespace PRINODOR
 					attGenre like @FilterA_" + i + @")";
 						if (i < (PlainWords.Count - 1)) Qry += " OR ";
 
-						portParam = new OleDbParameter();
-						portParam.DbType = DbType.String;
+						param = new OleDbParameter();
+						param.DbType = DbType.String;
 						// The prefixes A, B and C keep parameter names distinct between groups.
 						// Binding still follows the order in which the parameters are added, and
 						// that order matches the SQL.
-						portParam.ParameterName = "FilterA_" + i;
+						param.ParameterName = "FilterA_" + i;
 						// The value has no % added, so LIKE matches the whole column unless the
 						// word itself contains wildcards.
-						portParam.Value = PlainWords[i];
-						Parameters.Add(portParam);
+						param.Value = PlainWords[i];
+						Parameters.Add(param);
 					}
 					Qry += ")";
 				}
@@ -276,11 +276,11 @@ namespace PRINODOR
 						// somewhere in the row.
 						if (i < (PlusWords.Count - 1)) Qry += " AND ";
 
-						portParam = new OleDbParameter();
-						portParam.DbType = DbType.String;
-						portParam.ParameterName = "FilterB_" + i;
-						portParam.Value = PlusWords[i];
-						Parameters.Add(portParam);
+						param = new OleDbParameter();
+						param.DbType = DbType.String;
+						param.ParameterName = "FilterB_" + i;
+						param.Value = PlusWords[i];
+						Parameters.Add(param);
 
 					}
 
@@ -310,11 +310,11 @@ namespace PRINODOR
 						// of them.
 						if (i < (MinusWords.Count - 1)) Qry += " OR ";
 
-						portParam = new OleDbParameter();
-						portParam.DbType = DbType.String;
-						portParam.ParameterName = "FilterC_" + i;
-						portParam.Value = MinusWords[i];
-						Parameters.Add(portParam);
+						param = new OleDbParameter();
+						param.DbType = DbType.String;
+						param.ParameterName = "FilterC_" + i;
+						param.Value = MinusWords[i];
+						Parameters.Add(param);
 					}
 
 					Qry += ")";
@@ -337,7 +337,7 @@ namespace PRINODOR
 		public List<cFile> GetDBFilesWithFilter(string Filter, string OrderBy, bool UseWildCard, OleDbConnection Con)
 		{
 			List<cFile> ret = new List<cFile>();
-			OleDbParameter portParam;
+			OleDbParameter param;
 			OleDbDataReader reader = null;
 			List<OleDbParameter> ParamList = new List<OleDbParameter>();
 
@@ -407,19 +407,19 @@ namespace PRINODOR
 					attFormattedDuration like @Filter_" + FilterCount + @" or 
 					attAlbum like @Filter_" + FilterCount + @" or
 					attGenre like @Filter_" + FilterCount + @")";
-						portParam = new OleDbParameter();
-						portParam.DbType = DbType.String;
-						portParam.ParameterName = "Filter_" + FilterCount;
+						param = new OleDbParameter();
+						param.DbType = DbType.String;
+						param.ParameterName = "Filter_" + FilterCount;
 
 						//If we are not searching text, dont use wildcards
 						if (UseWildCard == false)
 						{
-							portParam.Value = PlainWords[z].ToString().TrimStart().TrimEnd();
+							param.Value = PlainWords[z].ToString().TrimStart().TrimEnd();
 						}
 						else
-							portParam.Value = "%" + PlainWords[z].ToString().TrimStart().TrimEnd() + "%";
+							param.Value = "%" + PlainWords[z].ToString().TrimStart().TrimEnd() + "%";
 
-						ParamList.Add(portParam);
+						ParamList.Add(param);
 
 					}
 					sFilter_ALL += ")";
@@ -440,19 +440,19 @@ namespace PRINODOR
 					attFormattedDuration like @Filter_" + FilterCount + @" or 
 					attAlbum like @Filter_" + FilterCount + @" or
 					attGenre like @Filter_" + FilterCount + @")";
-						portParam = new OleDbParameter();
-						portParam.DbType = DbType.String;
-						portParam.ParameterName = "Filter_" + FilterCount;
+						param = new OleDbParameter();
+						param.DbType = DbType.String;
+						param.ParameterName = "Filter_" + FilterCount;
 
 						//If we are not searching text, dont use wildcards
 						if (UseWildCard == false)
 						{
-							portParam.Value = PlusWords[z].ToString().TrimStart().TrimEnd();
+							param.Value = PlusWords[z].ToString().TrimStart().TrimEnd();
 						}
 						else
-							portParam.Value = "%" + PlusWords[z].ToString().TrimStart().TrimEnd() + "%";
+							param.Value = "%" + PlusWords[z].ToString().TrimStart().TrimEnd() + "%";
 
-						ParamList.Add(portParam);
+						ParamList.Add(param);
 
 					}
 					sFilter_ADD += ")";
@@ -473,19 +473,19 @@ namespace PRINODOR
 					attFormattedDuration like @Filter_" + FilterCount + @" or 
 					attAlbum like @Filter_" + FilterCount + @" or
 					attGenre like @Filter_" + FilterCount + @")";
-						portParam = new OleDbParameter();
-						portParam.DbType = DbType.String;
-						portParam.ParameterName = "Filter_" + FilterCount;
+						param = new OleDbParameter();
+						param.DbType = DbType.String;
+						param.ParameterName = "Filter_" + FilterCount;
 
 						//If we are not searching text, dont use wildcards
 						if (UseWildCard == false)
 						{
-							portParam.Value = MinusWords[z].ToString().TrimStart().TrimEnd();
+							param.Value = MinusWords[z].ToString().TrimStart().TrimEnd();
 						}
 						else
-							portParam.Value = "%" + MinusWords[z].ToString().TrimStart().TrimEnd() + "%";
+							param.Value = "%" + MinusWords[z].ToString().TrimStart().TrimEnd() + "%";
 
-						ParamList.Add(portParam);
+						ParamList.Add(param);
 
 					}
 					sFilter_REMOVE += ")";
@@ -1104,17 +1104,17 @@ namespace PRINODOR
 		public cFolder GetDBFolder(string Path, OleDbConnection Con)
 		{
 			OleDbCommand cmd;
-			OleDbParameter portParam;
+			OleDbParameter param;
 			int fID = 0;
 
 			try
 			{
 				cmd = new OleDbCommand("SELECT ID FROM TAB_FOLDERS WHERE FolderPath = @FolderPath", Con);
-				portParam = new OleDbParameter();
-				portParam.DbType = DbType.String;
-				portParam.ParameterName = "FolderPath";
-				portParam.Value = Path;
-				cmd.Parameters.Add(portParam);
+				param = new OleDbParameter();
+				param.DbType = DbType.String;
+				param.ParameterName = "FolderPath";
+				param.Value = Path;
+				cmd.Parameters.Add(param);
 
 
 				fID = Convert.ToInt32(cmd.ExecuteScalar());
@@ -1313,11 +1313,11 @@ namespace PRINODOR
 			// This throws if the folder has no files, because a null result cannot be cast. The
 			// method has no try block.
 			OleDbCommand cmd = new OleDbCommand("SELECT TOP 1 FileName from TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FOLDERID WHERE FolderPath = @FolderPath" + SortQry, Con);
-			OleDbParameter portParam = new OleDbParameter();
-			portParam.ParameterName = "FolderPath";
-			portParam.DbType = DbType.String;
-			portParam.Value = FolderPath;
-			cmd.Parameters.Add(portParam);
+			OleDbParameter param = new OleDbParameter();
+			param.ParameterName = "FolderPath";
+			param.DbType = DbType.String;
+			param.Value = FolderPath;
+			cmd.Parameters.Add(param);
 			string ret = (string)cmd.ExecuteScalar();
 			return ret;
 		}
@@ -1414,11 +1414,11 @@ namespace PRINODOR
 				SortQry = " ORDER BY FileName" + (SortDesc ? " ASC" : " DESC");
 
 			OleDbCommand cmd = new OleDbCommand("SELECT TOP 1 FileName from TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FOLDERID WHERE FolderPath = @FolderPath" + SortQry, Con);
-			OleDbParameter portParam = new OleDbParameter();
-			portParam.ParameterName = "FolderPath";
-			portParam.DbType = DbType.String;
-			portParam.Value = FolderPath;
-			cmd.Parameters.Add(portParam);
+			OleDbParameter param = new OleDbParameter();
+			param.ParameterName = "FolderPath";
+			param.DbType = DbType.String;
+			param.Value = FolderPath;
+			cmd.Parameters.Add(param);
 			string ret = (string)cmd.ExecuteScalar();
 			return ret;
 		}
@@ -1534,7 +1534,7 @@ namespace PRINODOR
 		/// </summary>
 		public int AddPlaylist(string PlaylistName, bool AutoRenameConflict, OleDbConnection Con)
 		{
-			OleDbParameter portParam;
+			OleDbParameter param;
 			OleDbCommand cmd;
 			int ret;
 
@@ -1562,9 +1562,9 @@ namespace PRINODOR
 				while (o2 != null || i == 0)
 				{
 					cmd = new OleDbCommand("SELECT PlaylistName from TAB_PLAYLISTS Where PlayListName = @PlaylistName", Con);
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "PlaylistName";
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "PlaylistName";
 					if (i > 0)
 					{
 						TestName = PlaylistName + " (" + i + ")";
@@ -1572,8 +1572,8 @@ namespace PRINODOR
 					else
 						TestName = PlaylistName;
 
-					portParam.Value = TestName;
-					cmd.Parameters.Add(portParam);
+					param.Value = TestName;
+					cmd.Parameters.Add(param);
 					o2 = cmd.ExecuteScalar();
 					i++;
 				}
@@ -1586,11 +1586,11 @@ namespace PRINODOR
 
 				// This INSERT relies on the table's column order: ID first, then the name.
 				cmd = new OleDbCommand("INSERT INTO TAB_PLAYLISTS VALUES (" + ret + ",@PlaylistName)", Con);
-				portParam = new OleDbParameter();
-				portParam.DbType = DbType.String;
-				portParam.ParameterName = "PlaylistName";
-				portParam.Value = PlaylistName;
-				cmd.Parameters.Add(portParam);
+				param = new OleDbParameter();
+				param.DbType = DbType.String;
+				param.ParameterName = "PlaylistName";
+				param.Value = PlaylistName;
+				cmd.Parameters.Add(param);
 
 				cmd.ExecuteNonQuery();
 
@@ -1618,14 +1618,14 @@ namespace PRINODOR
 		public bool FolderExistsInDatabase(string Path, OleDbConnection Con)
 		{
 			OleDbCommand cmd;
-			OleDbParameter portParam;
+			OleDbParameter param;
 
 			cmd = new OleDbCommand("SELECT ID FROM TAB_FOLDERS WHERE FOLDERPATH = @FolderPath", Con);
-			portParam = new OleDbParameter();
-			portParam.DbType = DbType.String;
-			portParam.ParameterName = "FolderPath";
-			portParam.Value = Path;
-			cmd.Parameters.Add(portParam);
+			param = new OleDbParameter();
+			param.DbType = DbType.String;
+			param.ParameterName = "FolderPath";
+			param.Value = Path;
+			cmd.Parameters.Add(param);
 
 			try
 			{
@@ -1651,21 +1651,21 @@ namespace PRINODOR
 		/// </summary>
 		public bool FileExistsInDB(string FileName, string FolderPath, OleDbConnection Con, ref DateTime FileModifiedDate)
 		{
-			OleDbParameter portParam;
+			OleDbParameter param;
 			OleDbCommand cmd = new OleDbCommand("SELECT TAB_FILES.FileName,TAB_FILES.dateModified FROM TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FolderID WHERE TAB_FILES.FILENAME = @FileName AND TAB_FOLDERS.FOLDERPATH = @FolderPath", Con);
 			OleDbDataReader reader = null;
 
-			portParam = new OleDbParameter();
-			portParam.DbType = DbType.String;
-			portParam.ParameterName = "FileName";
-			portParam.Value = FileName;
-			cmd.Parameters.Add(portParam);
+			param = new OleDbParameter();
+			param.DbType = DbType.String;
+			param.ParameterName = "FileName";
+			param.Value = FileName;
+			cmd.Parameters.Add(param);
 
-			portParam = new OleDbParameter();
-			portParam.DbType = DbType.String;
-			portParam.ParameterName = "FolderPath";
-			portParam.Value = FolderPath;
-			cmd.Parameters.Add(portParam);
+			param = new OleDbParameter();
+			param.DbType = DbType.String;
+			param.ParameterName = "FolderPath";
+			param.Value = FolderPath;
+			cmd.Parameters.Add(param);
 
 			try
 			{
@@ -1697,20 +1697,20 @@ namespace PRINODOR
 		/// </summary>
 		public bool FileExistsInDB(string FileName, int FileLength, OleDbConnection Con)
 		{
-			OleDbParameter portParam;
+			OleDbParameter param;
 			OleDbCommand cmd = new OleDbCommand("SELECT TAB_FILES.FileName FROM TAB_FILES WHERE TAB_FILES.FILENAME = @FileName AND TAB_FILES.attDataSize = @DataSize", Con);
 
-			portParam = new OleDbParameter();
-			portParam.DbType = DbType.String;
-			portParam.ParameterName = "FileName";
-			portParam.Value = FileName;
-			cmd.Parameters.Add(portParam);
+			param = new OleDbParameter();
+			param.DbType = DbType.String;
+			param.ParameterName = "FileName";
+			param.Value = FileName;
+			cmd.Parameters.Add(param);
 
-			portParam = new OleDbParameter();
-			portParam.DbType = DbType.Int32;
-			portParam.ParameterName = "DataSize";
-			portParam.Value = FileLength;
-			cmd.Parameters.Add(portParam);
+			param = new OleDbParameter();
+			param.DbType = DbType.Int32;
+			param.ParameterName = "DataSize";
+			param.Value = FileLength;
+			cmd.Parameters.Add(param);
 
 			try
 			{
@@ -1732,21 +1732,21 @@ namespace PRINODOR
 		/// </summary>
 		public string GetDBFile(string FileName, int FileLength, OleDbConnection Con)
 		{
-			OleDbParameter portParam;
+			OleDbParameter param;
 			OleDbDataReader reader = null;
 			OleDbCommand cmd = new OleDbCommand("SELECT TAB_FILES.FileName,TAB_FOLDERS.FolderPath FROM TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FolderID WHERE TAB_FILES.FILENAME = @FileName AND TAB_FILES.attDataSize = @DataSize", Con);
 
-			portParam = new OleDbParameter();
-			portParam.DbType = DbType.String;
-			portParam.ParameterName = "FileName";
-			portParam.Value = FileName;
-			cmd.Parameters.Add(portParam);
+			param = new OleDbParameter();
+			param.DbType = DbType.String;
+			param.ParameterName = "FileName";
+			param.Value = FileName;
+			cmd.Parameters.Add(param);
 
-			portParam = new OleDbParameter();
-			portParam.DbType = DbType.Int32;
-			portParam.ParameterName = "DataSize";
-			portParam.Value = FileLength;
-			cmd.Parameters.Add(portParam);
+			param = new OleDbParameter();
+			param.DbType = DbType.Int32;
+			param.ParameterName = "DataSize";
+			param.Value = FileLength;
+			cmd.Parameters.Add(param);
 
 			try
 			{
@@ -1780,25 +1780,25 @@ namespace PRINODOR
 		/// </summary>
 		public bool TrackExistsInPlayList(int PlayListID, string FileID, string FolderPath, OleDbConnection Con)
 		{
-			OleDbParameter portParam;
+			OleDbParameter param;
 			OleDbCommand cmd = new OleDbCommand("SELECT Count(ID) FROM TAB_PLAYLIST_DATA WHERE refID = @refID AND refFolderPath = @refFolderPath AND refFileID = @refFileID", Con);
-			portParam = new OleDbParameter();
-			portParam.DbType = DbType.Int32;
-			portParam.ParameterName = "refID";
-			portParam.Value = PlayListID;
-			cmd.Parameters.Add(portParam);
+			param = new OleDbParameter();
+			param.DbType = DbType.Int32;
+			param.ParameterName = "refID";
+			param.Value = PlayListID;
+			cmd.Parameters.Add(param);
 
-			portParam = new OleDbParameter();
-			portParam.DbType = DbType.String;
-			portParam.ParameterName = "refFolderPath";
-			portParam.Value = FolderPath;
-			cmd.Parameters.Add(portParam);
+			param = new OleDbParameter();
+			param.DbType = DbType.String;
+			param.ParameterName = "refFolderPath";
+			param.Value = FolderPath;
+			cmd.Parameters.Add(param);
 
-			portParam = new OleDbParameter();
-			portParam.DbType = DbType.String;
-			portParam.ParameterName = "refFileID";
-			portParam.Value = FileID;
-			cmd.Parameters.Add(portParam);
+			param = new OleDbParameter();
+			param.DbType = DbType.String;
+			param.ParameterName = "refFileID";
+			param.Value = FileID;
+			cmd.Parameters.Add(param);
 
 			int o1 = (int)cmd.ExecuteScalar();
 			if (o1 > 0)
@@ -1813,23 +1813,23 @@ namespace PRINODOR
 		public bool PlaylistTrackExist(int PlayListID, string FileID, string FolderPath, int SortIndex, OleDbConnection Con)
 		{
 			OleDbCommand cmd;
-			OleDbParameter portParam;
+			OleDbParameter param;
 			int ID = 0;
 
 			try
 			{
 				cmd = new OleDbCommand("SELECT count(ID) FROM TAB_PLAYLIST_DATA where refID = " + PlayListID + " AND refFolderPath = @refFolderPath AND refFileID = @refFileID", Con);
-				portParam = new OleDbParameter();
-				portParam.ParameterName = "refFolderPath";
-				portParam.DbType = DbType.String;
-				portParam.Value = FolderPath;
-				cmd.Parameters.Add(portParam);
+				param = new OleDbParameter();
+				param.ParameterName = "refFolderPath";
+				param.DbType = DbType.String;
+				param.Value = FolderPath;
+				cmd.Parameters.Add(param);
 
-				portParam = new OleDbParameter();
-				portParam.ParameterName = "refFileID";
-				portParam.DbType = DbType.String;
-				portParam.Value = FileID;
-				cmd.Parameters.Add(portParam);
+				param = new OleDbParameter();
+				param.ParameterName = "refFileID";
+				param.DbType = DbType.String;
+				param.Value = FileID;
+				cmd.Parameters.Add(param);
 
 				object o1 = cmd.ExecuteScalar();
 				ID = (int)o1;
@@ -1849,7 +1849,7 @@ namespace PRINODOR
 
 		public void AddTrackToPlayList(int PlayListID, string FileID, string FolderPath, int SortIndex, OleDbConnection Con)
 		{
-			OleDbParameter portParam;
+			OleDbParameter param;
 			OleDbCommand cmd;
 			int ID = 0;
 
@@ -1891,29 +1891,29 @@ namespace PRINODOR
 				// The VALUES order must follow the table's column order, and the parameters below
 				// are added in that same order.
 				cmd = new OleDbCommand("INSERT INTO TAB_PLAYLIST_DATA VALUES (" + ID + ", @refID,@refFolderPath,@refFileID,@SortID)", Con);
-				portParam = new OleDbParameter();
-				portParam.DbType = DbType.Int32;
-				portParam.ParameterName = "refID";
-				portParam.Value = PlayListID;
-				cmd.Parameters.Add(portParam);
+				param = new OleDbParameter();
+				param.DbType = DbType.Int32;
+				param.ParameterName = "refID";
+				param.Value = PlayListID;
+				cmd.Parameters.Add(param);
 
-				portParam = new OleDbParameter();
-				portParam.DbType = DbType.String;
-				portParam.ParameterName = "refFolderPath";
-				portParam.Value = FolderPath;
-				cmd.Parameters.Add(portParam);
+				param = new OleDbParameter();
+				param.DbType = DbType.String;
+				param.ParameterName = "refFolderPath";
+				param.Value = FolderPath;
+				cmd.Parameters.Add(param);
 
-				portParam = new OleDbParameter();
-				portParam.DbType = DbType.String;
-				portParam.ParameterName = "refFileID";
-				portParam.Value = FileID;
-				cmd.Parameters.Add(portParam);
+				param = new OleDbParameter();
+				param.DbType = DbType.String;
+				param.ParameterName = "refFileID";
+				param.Value = FileID;
+				cmd.Parameters.Add(param);
 
-				portParam = new OleDbParameter();
-				portParam.DbType = DbType.Int32;
-				portParam.ParameterName = "SortID";
-				portParam.Value = SortIndex;
-				cmd.Parameters.Add(portParam);
+				param = new OleDbParameter();
+				param.DbType = DbType.Int32;
+				param.ParameterName = "SortID";
+				param.Value = SortIndex;
+				cmd.Parameters.Add(param);
 
 
 
@@ -1987,18 +1987,18 @@ namespace PRINODOR
 
 			int ID = -1;
 			OleDbCommand cmd;
-			OleDbParameter portParam;
+			OleDbParameter param;
 			decimal FolderSize = 0;
 			int NumberOfFiles = 0;
 
 			try
 			{
 				cmd = new OleDbCommand("SELECT ID FROM TAB_FOLDERS WHERE FOLDERPATH = @FolderPath", Con);
-				portParam = new OleDbParameter();
-				portParam.DbType = DbType.String;
-				portParam.ParameterName = "FolderPath";
-				portParam.Value = FolderPath;
-				cmd.Parameters.Add(portParam);
+				param = new OleDbParameter();
+				param.DbType = DbType.String;
+				param.ParameterName = "FolderPath";
+				param.Value = FolderPath;
+				cmd.Parameters.Add(param);
 
 				object o1 = cmd.ExecuteScalar();
 				// If the folder is not found, ID stays -1 and a new folder row is created below.
@@ -2052,22 +2052,22 @@ namespace PRINODOR
 
 					//Add folder
 					cmd = new OleDbCommand("INSERT INTO TAB_FOLDERS VALUES(" + ID + ",@FolderPath,0,0,@FolderName)", Con);
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "FolderPath";
-					portParam.Value = FolderPath;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "FolderPath";
+					param.Value = FolderPath;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "FolderName";
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "FolderName";
 					// For a drive root such as "D:\", GetFileName returns "", so the full path is
 					// used as the display name.
 					string FN = Path.GetFileName(FolderPath);
 					if (FN.Length == 0)
 						FN = FolderPath;
-					portParam.Value = FN;
-					cmd.Parameters.Add(portParam);
+					param.Value = FN;
+					cmd.Parameters.Add(param);
 
 					cmd.ExecuteNonQuery();
 				}
@@ -2080,17 +2080,17 @@ namespace PRINODOR
 					NumberOfFiles++;
 
 					cmd = new OleDbCommand("SELECT attDataSize from TAB_FILES WHERE Filename = @Fn AND FolderID = @FID", Con);
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "Fn";
-					portParam.Value = UJFile.FileName;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "Fn";
+					param.Value = UJFile.FileName;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Int32;
-					portParam.ParameterName = "FID";
-					portParam.Value = ID;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Int32;
+					param.ParameterName = "FID";
+					param.Value = ID;
+					cmd.Parameters.Add(param);
 
 					try
 					{
@@ -2180,160 +2180,160 @@ namespace PRINODOR
 
 					// OLE DB binds these by position. They are added in the order the INSERT
 					// placeholders appear.
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Int32;
-					portParam.ParameterName = "FolderID";
-					portParam.Value = ID;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Int32;
+					param.ParameterName = "FolderID";
+					param.Value = ID;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "FileName";
-					portParam.Value = UJFile.FileName;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "FileName";
+					param.Value = UJFile.FileName;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attArtist";
-					portParam.Value = UJFile.Attributes.Artist;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attArtist";
+					param.Value = UJFile.Attributes.Artist;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attAuthor";
-					portParam.Value = UJFile.Attributes.Author;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attAuthor";
+					param.Value = UJFile.Attributes.Author;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attTitle";
-					portParam.Value = UJFile.Attributes.Title;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attTitle";
+					param.Value = UJFile.Attributes.Title;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attDescription";
-					portParam.Value = UJFile.Attributes.Description;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attDescription";
+					param.Value = UJFile.Attributes.Description;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Int32;
-					portParam.ParameterName = "attYear";
-					portParam.Value = UJFile.Attributes.Year;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Int32;
+					param.ParameterName = "attYear";
+					param.Value = UJFile.Attributes.Year;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attGenre";
-					portParam.Value = UJFile.Attributes.Genre;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attGenre";
+					param.Value = UJFile.Attributes.Genre;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attAbout";
-					portParam.Value = UJFile.Attributes.About;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attAbout";
+					param.Value = UJFile.Attributes.About;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Int32;
-					portParam.ParameterName = "attWidth";
-					portParam.Value = UJFile.Attributes.Width;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Int32;
+					param.ParameterName = "attWidth";
+					param.Value = UJFile.Attributes.Width;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Int32;
-					portParam.ParameterName = "attHeight";
-					portParam.Value = UJFile.Attributes.Height;
-					cmd.Parameters.Add(portParam);
-
-
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Boolean;
-					portParam.ParameterName = "attIsVideo";
-					portParam.Value = UJFile.Attributes.IsVideo;
-					cmd.Parameters.Add(portParam);
-
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Boolean;
-					portParam.ParameterName = "attIsStreaming";
-					portParam.Value = UJFile.Attributes.IsStreaming;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Int32;
+					param.ParameterName = "attHeight";
+					param.Value = UJFile.Attributes.Height;
+					cmd.Parameters.Add(param);
 
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Int32;
-					portParam.ParameterName = "attDataSize";
-					portParam.Value = UJFile.Attributes.DataSize;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Boolean;
+					param.ParameterName = "attIsVideo";
+					param.Value = UJFile.Attributes.IsVideo;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Double;
-					portParam.ParameterName = "attDuration";
-					portParam.Value = UJFile.Attributes.Duration;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Boolean;
+					param.ParameterName = "attIsStreaming";
+					param.Value = UJFile.Attributes.IsStreaming;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Boolean;
-					portParam.ParameterName = "attIsLocal";
-					portParam.Value = UJFile.Attributes.IsLocal;
-					cmd.Parameters.Add(portParam);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attFileType";
-					portParam.Value = UJFile.Attributes.FileType;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Int32;
+					param.ParameterName = "attDataSize";
+					param.Value = UJFile.Attributes.DataSize;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attMode";
-					portParam.Value = UJFile.Attributes.Mode;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Double;
+					param.ParameterName = "attDuration";
+					param.Value = UJFile.Attributes.Duration;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attBitRate";
-					portParam.Value = UJFile.Attributes.BitRate;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Boolean;
+					param.ParameterName = "attIsLocal";
+					param.Value = UJFile.Attributes.IsLocal;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attFrequency";
-					portParam.Value = UJFile.Attributes.Frequency;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attFileType";
+					param.Value = UJFile.Attributes.FileType;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attFormattedDuration";
-					portParam.Value = UJFile.Attributes.FormattedDuration;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attMode";
+					param.Value = UJFile.Attributes.Mode;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attLayer";
-					portParam.Value = UJFile.Attributes.Layer;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attBitRate";
+					param.Value = UJFile.Attributes.BitRate;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "attAlbum";
-					portParam.Value = UJFile.Attributes.Album;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attFrequency";
+					param.Value = UJFile.Attributes.Frequency;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Int32;
-					portParam.ParameterName = "attTrackNumber";
-					portParam.Value = UJFile.Attributes.TrackNumber;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attFormattedDuration";
+					param.Value = UJFile.Attributes.FormattedDuration;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.DateTime;
-					portParam.ParameterName = "dateModified";
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attLayer";
+					param.Value = UJFile.Attributes.Layer;
+					cmd.Parameters.Add(param);
+
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "attAlbum";
+					param.Value = UJFile.Attributes.Album;
+					cmd.Parameters.Add(param);
+
+					param = new OleDbParameter();
+					param.DbType = DbType.Int32;
+					param.ParameterName = "attTrackNumber";
+					param.Value = UJFile.Attributes.TrackNumber;
+					cmd.Parameters.Add(param);
+
+					param = new OleDbParameter();
+					param.DbType = DbType.DateTime;
+					param.ParameterName = "dateModified";
 					// Only whole seconds are stored. The sub-second part of the file time is
 					// dropped here, so the scan's later date comparison has to allow a tolerance
 					// instead of testing for exact equality.
-					portParam.Value = new DateTime(UJFile.Modified.Year, UJFile.Modified.Month, UJFile.Modified.Day, UJFile.Modified.Hour, UJFile.Modified.Minute, UJFile.Modified.Second);
-					cmd.Parameters.Add(portParam);
+					param.Value = new DateTime(UJFile.Modified.Year, UJFile.Modified.Month, UJFile.Modified.Day, UJFile.Modified.Hour, UJFile.Modified.Minute, UJFile.Modified.Second);
+					cmd.Parameters.Add(param);
 
 
 					cmd.ExecuteNonQuery();
@@ -2674,7 +2674,7 @@ namespace PRINODOR
 			List<cFile> MarkedFiles = new List<cFile>();
 			List<cFolder> MarkedFolders = new List<cFolder>();
 			OleDbDataReader reader;
-			OleDbParameter portParam;
+			OleDbParameter param;
 			OleDbCommand cmd;
 			bool RemoveFile = false;
 			int Pos = -1;
@@ -2685,11 +2685,11 @@ namespace PRINODOR
 			if (FolderPath.Length > 0)
 			{
 				cmd = new OleDbCommand(@"SELECT TAB_FILES.FILENAME,TAB_FOLDERS.FolderPath,TAB_FOLDERS.ID FROM TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FolderID WHERE TAB_FOLDERS.FolderPath = @FP", Con);
-				portParam = new OleDbParameter();
-				portParam.DbType = DbType.String;
-				portParam.ParameterName = "FP";
-				portParam.Value = FolderPath;
-				cmd.Parameters.Add(portParam);
+				param = new OleDbParameter();
+				param.DbType = DbType.String;
+				param.ParameterName = "FP";
+				param.Value = FolderPath;
+				cmd.Parameters.Add(param);
 			}
 			else
 				cmd = new OleDbCommand(@"SELECT TAB_FILES.FILENAME,TAB_FOLDERS.FolderPath,TAB_FOLDERS.ID FROM TAB_FILES INNER JOIN TAB_FOLDERS ON TAB_FOLDERS.ID = TAB_FILES.FolderID", Con);
@@ -2739,13 +2739,13 @@ namespace PRINODOR
 			if (FolderPath.Length > 0)
 			{
 				cmd = new OleDbCommand(@"SELECT TAB_FOLDERS.FOLDERPATH,TAB_FOLDERS.ID FROM TAB_FOLDERS WHERE FolderPath like @FP", Con);
-				portParam = new OleDbParameter();
-				portParam.DbType = DbType.String;
-				portParam.ParameterName = "FP";
+				param = new OleDbParameter();
+				param.DbType = DbType.String;
+				param.ParameterName = "FP";
 				// Wrapping FolderPath in % also catches subfolders and any other folder whose path
 				// contains it.
-				portParam.Value = "%" + FolderPath + "%";
-				cmd.Parameters.Add(portParam);
+				param.Value = "%" + FolderPath + "%";
+				cmd.Parameters.Add(param);
 			}
 			else
 				cmd = new OleDbCommand("SELECT TAB_FOLDERS.FOLDERPATH,TAB_FOLDERS.ID FROM TAB_FOLDERS", Con);
@@ -2795,11 +2795,11 @@ namespace PRINODOR
 				for (int i = 0; i < MarkedFolders.Count; i++)
 				{
 					cmd = new OleDbCommand(@"DELETE FROM TAB_FOLDERS WHERE FOLDERPATH = @FolderPath", Con);
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "FolderPath";
-					portParam.Value = MarkedFolders[i].FolderPath;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "FolderPath";
+					param.Value = MarkedFolders[i].FolderPath;
+					cmd.Parameters.Add(param);
 					cmd.ExecuteNonQuery();
 				}
 			}
@@ -2812,34 +2812,34 @@ namespace PRINODOR
 					int FileCount = 0;
 					int FolderFileSize = 0;
 					cmd = new OleDbCommand(@"SELECT COUNT(TAB_FILES.FILENAME) FROM TAB_FILES WHERE TAB_FILES.FILENAME = @FileName AND TAB_FILES.FolderID = @FolderID", Con);
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "FileName";
-					portParam.Value = MarkedFiles[f].FileName;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "FileName";
+					param.Value = MarkedFiles[f].FileName;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Int32;
-					portParam.ParameterName = "FolderID";
-					portParam.Value = MarkedFiles[f].ID;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Int32;
+					param.ParameterName = "FolderID";
+					param.Value = MarkedFiles[f].ID;
+					cmd.Parameters.Add(param);
 
 					// The count and size of the matching rows are subtracted from the folder
 					// before the rows are deleted, so the totals stay consistent.
 					FileCount = (int)cmd.ExecuteScalar();
 
 					cmd = new OleDbCommand(@"SELECT SUM(TAB_FILES.attDataSize) FROM TAB_FILES WHERE TAB_FILES.FILENAME = @FileName AND TAB_FILES.FolderID = @FolderID", Con);
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "FileName";
-					portParam.Value = MarkedFiles[f].FileName;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "FileName";
+					param.Value = MarkedFiles[f].FileName;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Int32;
-					portParam.ParameterName = "FolderID";
-					portParam.Value = MarkedFiles[f].ID;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Int32;
+					param.ParameterName = "FolderID";
+					param.Value = MarkedFiles[f].ID;
+					cmd.Parameters.Add(param);
 
 					// Access returns SUM over this column as a double. It must be unboxed as
 					// double before narrowing to int.
@@ -2849,17 +2849,17 @@ namespace PRINODOR
 					cmd.ExecuteNonQuery();
 
 					cmd = new OleDbCommand(@"DELETE FROM TAB_FILES WHERE TAB_FILES.FILENAME = @FileName AND TAB_FILES.FolderID = @FolderID", Con);
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.String;
-					portParam.ParameterName = "FileName";
-					portParam.Value = MarkedFiles[f].FileName;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.String;
+					param.ParameterName = "FileName";
+					param.Value = MarkedFiles[f].FileName;
+					cmd.Parameters.Add(param);
 
-					portParam = new OleDbParameter();
-					portParam.DbType = DbType.Int32;
-					portParam.ParameterName = "FolderID";
-					portParam.Value = MarkedFiles[f].ID;
-					cmd.Parameters.Add(portParam);
+					param = new OleDbParameter();
+					param.DbType = DbType.Int32;
+					param.ParameterName = "FolderID";
+					param.Value = MarkedFiles[f].ID;
+					cmd.Parameters.Add(param);
 
 					cmd.ExecuteNonQuery();
 				}

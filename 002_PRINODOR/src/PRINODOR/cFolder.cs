@@ -74,11 +74,11 @@ namespace PRINODOR
             try
             {
                 OleDbCommand cmd = new OleDbCommand(Sql, Con);
-                OleDbParameter portParam = new OleDbParameter();
-                portParam.DbType = DbType.Int32;
-                portParam.ParameterName = ParamName;
-                portParam.Value = ParamValue;
-                cmd.Parameters.Add(portParam);
+                OleDbParameter param = new OleDbParameter();
+                param.DbType = DbType.Int32;
+                param.ParameterName = ParamName;
+                param.Value = ParamValue;
+                cmd.Parameters.Add(param);
 
                 reader = cmd.ExecuteReader();
                 while (reader.Read())
